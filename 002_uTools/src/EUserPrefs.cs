@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public enum EUserPrefs
+{
+	USER_NO,
+	USER_REGIST_TIME,
+	USER_TOKEN,
+	USER_AT,
+	LOCAL_NOTIFICATION_STATE,
+	PUSH_NIGHT,
+	PUSH_DRAGON,
+	PUSH_HARVEST,
+	PUSH_PRODUCT,
+	PUSH_BUILD,
+	PUSH_EXPAND,
+	PUSH_FLIGHT,
+	PUSH_HATCH,
+	PUSH_BANK,
+	ACHIEVEMENT_COMPLETE_NOTICE,
+	NEW_NOTIFICATION_BUIDLING,
+	NEW_NOTIFICATION_DRAGON,
+	TUTORIAL,
+	TUTORIAL_STEP,
+	/// <summary>
+	/// Keep MAX last; its value equals the number of keys above it.
+	/// </summary>
+	MAX
+}

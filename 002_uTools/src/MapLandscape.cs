@@ -1,0 +1,7 @@
+/// <summary>
+/// Map object with no behaviour beyond MapObject.
+/// </summary>
+public class MapLandscape : MapObject
+{
+
+}
