@@ -4,8 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
-using ObjectMove;
-using ObjectMove.Method;
 using UnityCustomDebug;
 
 public class AnimalController : SingletoneObject<AnimalController>

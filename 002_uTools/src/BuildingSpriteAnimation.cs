@@ -108,7 +108,7 @@ public class BuildingSpriteAnimation : MonoBehaviour {
 
         // 은행
         if (buildingInfo.bNo == 1008) {
-          if (UserManager.USER.ResBankInfo == null) {
+          if (UserManager.USER.bankInfo == null) {
             var sprite = GameHelper.GetBuildingSprite(buildingInfo, buildingInfo.CfgBuild);
             if (targetSprite != sprite) {
               targetSprite = sprite;
@@ -119,7 +119,7 @@ public class BuildingSpriteAnimation : MonoBehaviour {
             // Float casts avoid integer division. Example: BankCoin 300 with max_store 1000 gives
             // 0.3, which plays "1_idle". Under 0.1 the static sprite is shown, and at 1.0 or more
             // "3_idle" plays.
-            float percent = (float)UserManager.USER.BankCoin / (float)UserManager.USER.ResBankInfo.cfgBankLv.max_store;
+            float percent = (float)UserManager.USER.bankCoin / (float)UserManager.USER.bankInfo.cfgBankLv.max_store;
             if (percent < 0.1f) {
               var sprite = GameHelper.GetBuildingSprite(buildingInfo, buildingInfo.CfgBuild);
               if (targetSprite != sprite) {

@@ -106,6 +106,12 @@ public enum EOpCode : byte
 
 	Edit = 99,				// 에디터
 	Test = 255,				// 테스터
+
+	/// <summary>
+	/// The last opcode sent before login: requests above it carry the stored user number and
+	/// token. The same value as Initialize.
+	/// </summary>
+	CHECK_VERSION = Initialize,
 }
 
 /// <summary>
@@ -199,6 +205,13 @@ public enum EBuildingType : int
 	GARRISON = 111,
 	ANIMAL_CENTER = 112,
 	LUCKY_SHOP = 115,
+
+	/// <summary>
+	/// Bounds of the fence kinds, not kinds of their own: every fence lies from CLOSE_FENCE
+	/// (FENCE) to NATURAL_FENCE (FENCE_LIGHT).
+	/// </summary>
+	CLOSE_FENCE = FENCE,
+	NATURAL_FENCE = FENCE_LIGHT,
 };
 
 // 획득한 코지물 타입
@@ -404,9 +417,11 @@ public enum ESoundEffect : int
 	TAP_DIALOG = 166,
 	USE_CASH = 167,
 	USER_LV_UP = 168,
+	HATCH_EFFECT_4 = 169,
+	HATCH_EFFECT_5 = 170,
 
 	/// <summary>
-	/// Equals 169, the number of effects 0–168. The values are contiguous, so it can size an array.
+	/// Equals 171, the number of effects 0–170. The values are contiguous, so it can size an array.
 	/// </summary>
 	MAX // Do not use!
 }
@@ -425,5 +440,9 @@ public enum ESpeechBubbleID : int
 	/// <summary>
 	/// Equals 5, the number of bubble types.
 	/// </summary>
-	MAX								// Do not use!
+	MAX,							// Do not use!
+	/// <summary>
+	/// The same value as MAX.
+	/// </summary>
+	MAX_COUNT = MAX,
 }

@@ -41,6 +41,11 @@ public enum EBuildState {
 
 public enum EConstructionType {
   None = -1,
+  /// <summary>
+  /// Shop type 0: buildings the shop does not sell, whose art lies under "Building/special". The
+  /// same value as Basic, declared first so that the value's name is "special".
+  /// </summary>
+  special = 0,
   Basic = 0,
   Public = 1,
   Factory = 2,
@@ -55,7 +60,15 @@ public enum ECursorMode {
   PLANT,
   HARVEST,
   PRODUCTION,
-  DRAGON
+  DRAGON,
+  /// <summary>
+  /// No special touch mode; the same value as NORMAL.
+  /// </summary>
+  NONE = NORMAL,
+  /// <summary>
+  /// No special touch mode; the same value as NORMAL.
+  /// </summary>
+  EMPTY = NORMAL,
 }
 
 public enum EDecoType {
@@ -107,7 +120,16 @@ public enum EDragonAttribute {
   FIRE,
   EARTH,
   WIND,
-  ALL
+  ALL,
+  /// <summary>
+  /// Mixed-case names of the same values.
+  /// </summary>
+  Light = LIGHT,
+  Dark = DARK,
+  Aqua = AQUA,
+  Fire = FIRE,
+  Earth = EARTH,
+  Wind = WIND,
 }
 
 /// <summary>
@@ -357,6 +379,10 @@ public enum ESummonResultKind {
 
 public enum ETilePavementType {
   CLEAR,
+  /// <summary>
+  /// No pavement; the same value as CLEAR.
+  /// </summary>
+  EMPITY = CLEAR,
   A,
   B,
   C,
@@ -390,6 +416,13 @@ public enum ETileState {
   BLOCK = 12, // 차단 구간.
   BLOCK_CLEAR = 13, // 제거 예정 구간
   BLOCK_BATTLE = 14, // 용이 배틀 중인 구간.
+
+  /// <summary>
+  /// Bounds for comparisons, not states of their own: from UNAVAILABLE up a tile is taken or
+  /// blocked, and from TARGETED up it may hold a building. Both equal FULL.
+  /// </summary>
+  UNAVAILABLE = FULL,
+  TARGETED = FULL,
 }
 
 public enum ETileTerrainType {
@@ -421,7 +454,10 @@ public enum EUICanvasType {
   MIDDLE = 1,
   BACK = 2,
 
-  MAX = 3
+  MAX = 3,
+
+  UI = 4,   // layer under the popups: toasts shown under the UI
+  NONE = 5  // top layer of no popup depth: toasts, loading, fade
 }
 
 public enum EUIOverlapType {

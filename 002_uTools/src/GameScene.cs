@@ -1,4 +1,3 @@
-using Communication;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -7,5 +7,5 @@ using CodeStage.AntiCheat.ObscuredTypes;
 public class GiftInfo
 {
     public string key;
-	public reward reward;
+	public RewardInfo reward;
 }

@@ -7,11 +7,6 @@ using System.Reflection;
 
 using UnityEngine.SceneManagement;
 
-/// <summary>
-/// Called on each frame of a load as (1, 0, AsyncOperation.progress).
-/// </summary>
-public delegate void ProgressDelegate(int stage, int targetProgress, float progress);
-
 public class HSceneManager : SingletoneObject<HSceneManager>
 {
     /// <summary>

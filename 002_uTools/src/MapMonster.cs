@@ -21,6 +21,12 @@ public class MapMonster : MapMoveObject, IMapMoveObjectState
 		MONSTER_NORMAL_MOVE,
 		MONSTER_NORMAL_APPEAR,
 		MONSTER_NORMAL_DISAPPEAR,
+		/// <summary>
+		/// Bounds of the roaming states (idle, saunter, move), in which a monster can be picked
+		/// for a battle; not states of their own.
+		/// </summary>
+		UPPER_GO_INIT = MONSTER_NORMAL_IDLE,
+		IDLE = MONSTER_NORMAL_MOVE,
 	}
 	public enum MONSTER_BATTLE_STATE
 	{
@@ -30,6 +36,12 @@ public class MapMonster : MapMoveObject, IMapMoveObjectState
 		MONSTER_BATTLE_WAIT,
 		MONSTER_BATTLE_DIE,
 		MONSTER_BATTLE_END,
+		/// <summary>
+		/// Bounds of the battle states in which a monster can be picked for a battle, that is
+		/// before its battle starts; not states of their own.
+		/// </summary>
+		UPPER_GO_INIT = MONSTER_BATTLE_START,
+		BATTLE = MONSTER_BATTLE_START,
 	}
 
 	[Header("[BehaviorObject]")]

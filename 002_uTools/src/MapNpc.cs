@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
 using UnityCustomDebug;
-using _HandMade;
 
 /// <summary>
 /// Egg merchant NPC. OnUpdate drives a state machine: it wanders, sometimes plays a search

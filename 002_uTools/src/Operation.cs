@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using EBuilding = Globals.EBuilding;
 
 /// <summary>
 /// Each method builds one WebRequestBody from an EOpCode and a sub-number, adds named parameters,

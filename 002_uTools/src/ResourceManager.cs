@@ -10,7 +10,7 @@ using Spine.Unity;
 
 /// <summary>
 /// nMaxCount is the number of items, nLoadIndex how many have finished, fLoadProgress the current
-/// item's progress from 0 to 1. Single asset loads report (1, 0, p).
+/// item's progress from 0 to 1. Single asset loads and scene loads (HSceneManager) report (1, 0, p).
 /// </summary>
 public delegate void ProgressDelegate(int nMaxCount,int nLoadIndex,float fLoadProgress);
 public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHandler

@@ -147,7 +147,7 @@ public class SpeechBubbleManager : SingletoneObject<SpeechBubbleManager>
 			if( null == mDragon || 0 < mDragon.DragonInfo.aNo )
 				return;
 
-			if( eType == ESpeechBubbleID.TOWN && mDragon.DRAGONSTATE != EDragonMapState.Idle )	// 대기중이 아닌 드래곤은 Pass
+			if( eType == ESpeechBubbleID.TOWN && mDragon.DRAGONSTATE != MapDragon.DRAGON_STATE.DRAGON_NORMAL )	// 대기중이 아닌 드래곤은 Pass
 				return;
 
 			// Lines are keyed by the dragon's config no as a string.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using com.ootii.Messages;
 using JsonFx.Json;
 using UnityCustomDebug;
 

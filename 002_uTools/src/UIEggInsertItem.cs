@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Security;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

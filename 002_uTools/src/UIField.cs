@@ -1,5 +1,4 @@
 using UnityEngine;
-using TB;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using uTools;

@@ -83,11 +83,11 @@ public class UIFriendManagement : UIBehaviour, IWebResponseHandler
     {
         base.OnEnable();
 
-        MessageManager.AddObserver(Message.MAP_CREATE_COMPLETE, "CheckDrawComplete", this.gameObject);
-        MessageManager.AddObserver(Message.MAP_DRAW_BUILDING_COMPLETE, "CheckDrawComplete", this.gameObject);
-        MessageManager.AddObserver(Message.MAP_DRAW_DRAGON_COMPLETE, "CheckDrawComplete", this.gameObject);
-        MessageManager.AddObserver(Message.MAP_DRAW_ANIMAL_COMPLETE, "CheckDrawComplete", this.gameObject);
-        MessageManager.AddObserver(Message.MAP_DRAW_NPC_COMPLETE, "CheckDrawComplete", this.gameObject);
+        MessageManager.AddObserver(Define.MESSAGE.MAP_DRAW_COMPLETE, "CheckDrawComplete", this.gameObject);
+        MessageManager.AddObserver(Define.MESSAGE.MAP_DRAW_BUILDING_COMPLETE, "CheckDrawComplete", this.gameObject);
+        MessageManager.AddObserver(Define.MESSAGE.MAP_DRAW_DRAGON_COMPLETE, "CheckDrawComplete", this.gameObject);
+        MessageManager.AddObserver(Define.MESSAGE.MAP_DRAW_ANIMAL_COMPLETE, "CheckDrawComplete", this.gameObject);
+        MessageManager.AddObserver(Define.MESSAGE.MAP_DRAW_NPC_COMPLETE, "CheckDrawComplete", this.gameObject);
 
         WebManager.AddListenerWebResponse(this);
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using TB;
 using System.Collections.Generic;
 using System;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using mytest.Depth2;
 using Spine.Unity;
 using System.Collections.Generic;
 using UI.Pagination;

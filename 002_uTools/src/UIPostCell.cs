@@ -1,4 +1,3 @@
-using teldatra;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

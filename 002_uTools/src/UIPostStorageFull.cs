@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 
-using teldatra;
 
 [UIAttribute(Type = typeof(UIPostStorageFull), UniqueID = "PostStorageFull", PrefabPath = "Depth3/UIPostStorageFull", IsMovable = true)]
 public class UIPostStorageFull : UIBehaviour

@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine's UnityEngine.Color32 (the engine can't be had here): a real 8-bit RGBA colour.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// An RGBA colour with byte components, as the engine's Color32.
+	/// </summary>
+	[Serializable]
+	public struct Color32
+	{
+		#region Fields
+
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		#endregion
+
+		#region Constructors
+
+		public Color32(byte r, byte g, byte b, byte a)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		#endregion
+
+		#region Methods
+
+		public static Color32 Lerp(Color32 a, Color32 b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Color32(
+				(byte)(a.r + (b.r - a.r) * t),
+				(byte)(a.g + (b.g - a.g) * t),
+				(byte)(a.b + (b.b - a.b) * t),
+				(byte)(a.a + (b.a - a.a) * t));
+		}
+
+		#endregion
+
+		#region Conversions
+
+		/// <summary>
+		/// Each component scaled from [0, 1] to [0, 255] (clamped and rounded).
+		/// </summary>
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32(
+				(byte)Math.Round(Mathf.Clamp01(c.r) * 255f),
+				(byte)Math.Round(Mathf.Clamp01(c.g) * 255f),
+				(byte)Math.Round(Mathf.Clamp01(c.b) * 255f),
+				(byte)Math.Round(Mathf.Clamp01(c.a) * 255f));
+		}
+
+		public static implicit operator Color(Color32 c)
+		{
+			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+		}
+
+		#endregion
+
+		#region Object
+
+		/// <summary>
+		/// "RGBA(r, g, b, a)" with the byte values, as the engine prints it.
+		/// </summary>
+		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+
+		#endregion
+	}
+}
