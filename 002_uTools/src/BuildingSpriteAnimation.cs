@@ -146,7 +146,7 @@ public class BuildingSpriteAnimation : MonoBehaviour {
         int size = buildingInfo.CfgBuild.size_x > buildingInfo.CfgBuild.size_y ? buildingInfo.CfgBuild.size_x : buildingInfo.CfgBuild.size_y;
         int size_2 = buildingInfo.CfgBuild.size_x < buildingInfo.CfgBuild.size_y ? buildingInfo.CfgBuild.size_x : buildingInfo.CfgBuild.size_y;
 
-        var sprite = ResourceManager.LoadSpriteInAtlas("Building/Construction", string.Format("Construction_{0}_{1}_{2}", size, size_2,
+        var sprite = ResourceManager.Instance.LoadSpriteInAtlas("Building/Construction", string.Format("Construction_{0}_{1}_{2}", size, size_2,
           GameHelper.GetGrade(buildingInfo.rt, buildingInfo.et)));
         if (targetSprite != sprite) {
           targetSprite = sprite;

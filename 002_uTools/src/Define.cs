@@ -194,7 +194,7 @@ public class Define
 				// Getter rule: DEV, or no connected URL, always resets the cached value to
 				// SYMBOL_BASE_URL. Otherwise the cache is filled only while empty, so later
 				// changes to WebManager.CONNECTED_SERVER_URL are not picked up here.
-				if(WebManager.ConnectedServer == WebManager.ConnectServer.DEV || string.IsNullOrEmpty(WebManager.CONNECTED_SERVER_URL))
+				if(WebManager.ConnectedServer == EServer.DEV || string.IsNullOrEmpty(WebManager.CONNECTED_SERVER_URL))
 				{
 					base_url = SYMBOL_BASE_URL;
 					

@@ -138,7 +138,7 @@ public static class GameHelper
     /// <summary>
     /// Attribute 0 to 6 and Kind 0 to 2 pick a tint. Any other pair stays white.
     /// </summary>
-    public static Color GetDragonAttributeColor(int Attribute, int Kind)
+    public static Color GetDragonAttributeColor(int Attribute, int Kind = 0)
     {
         Color color = Color.white;
         switch (Attribute)
@@ -1001,7 +1001,7 @@ public static class GameHelper
     /// A copy of the grayscale material is assigned only when the graphic's material name differs
     /// from the asset's. The amount is then set on whatever material the graphic holds.
     /// </summary>
-    public static void SetGrayScale(this Graphic graphic, float value)
+    public static void SetGrayScale(this Graphic graphic, float value = 1.0f)
     {
         Material material = SingletoneObject<ResourceManager>.Instance.Load<Material>("Materials/SpriteGrayscale");
         if (material.name != graphic.material.name)
@@ -1010,6 +1010,33 @@ public static class GameHelper
             graphic.material = setMaterial;
         }
         graphic.material.SetFloat("_GrayscaleAmount", value);
+    }
+
+    /// <summary>
+    /// Fits the object's circle collider (added if missing) around what its renderers and its
+    /// children's draw, so a touch anywhere on the drawing hits it.
+    /// </summary>
+    public static void FitCircleCollider2DToChildren(this GameObject go)
+    {
+        CircleCollider2D circleCollider = go.GetComponent<CircleCollider2D>();
+        if (circleCollider == null)
+        {
+            circleCollider = go.AddComponent<CircleCollider2D>();
+        }
+        Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+        if (renderers.Length == 0)
+        {
+            return;
+        }
+        Bounds bounds = renderers[0].bounds;
+        for (int i = 1; i < renderers.Length; ++i)
+        {
+            bounds.Encapsulate(renderers[i].bounds);
+        }
+        Vector3 localCenter = go.transform.InverseTransformPoint(bounds.center);
+        Vector3 scale = go.transform.lossyScale;
+        circleCollider.offset = new Vector2(localCenter.x, localCenter.y);
+        circleCollider.radius = Mathf.Max(Mathf.Abs(bounds.extents.x / scale.x), Mathf.Abs(bounds.extents.y / scale.y));
     }
 
     public static void SetGrayScaleChild(this Graphic graphic, float value)

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using UnityEngine.SceneManagement;
+using UnityCustomDebug;
 
 public class HSceneManager : SingletoneObject<HSceneManager>
 {

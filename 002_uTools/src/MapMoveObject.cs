@@ -785,7 +785,7 @@ public class MapMoveObject : MapObject
     }
 
     // 전투 몬스터 속도 초기화
-    protected void InitSpeed(float fMin, float fMax)
+    protected void InitSpeed(float fMin = 1.0f, float fMax = 2.0f)
     {
         // Clearing the base ratio first makes the Speed setter store this random value as the new
         // base.

@@ -116,9 +116,9 @@ public class NpcController : SingletoneObject<NpcController>
         // Order: unregister, deactivate the whole pool, then re-place the merchants in list order.
         ltMerchantInfo = info;
 
-        foreach (KeyValuePair<int, MapNpc> mapMerchant in dtMapMerchant)
+        foreach (KeyValuePair<int, MapNpc> item in dtMapMerchant)
         {
-            mapMerchant.Value.Init();
+            item.Value.Init();
         }
         dtMapMerchant.Clear();
 

@@ -389,6 +389,37 @@ public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHa
 		return m_LoadedAtlasSprite [atlasPath];
 	}
 	/// <summary>
+	/// A building's sprite clip: the frames "{no_re}_{animationName}_0", "_1", ... of the building
+	/// animation atlas, and the seconds one pass takes from the CfgBuildAnimation row of that no_re
+	/// (anim_complete, anim_action or anim_idle, by the clip's name). Null when the atlas has no such
+	/// frames, so the caller shows the static building sprite.
+	/// </summary>
+	public static BuildingSpriteAnimationInfo GetSpriteAnimationInfo(int no_re, string animationName)
+	{
+		Dictionary<string, Sprite> atlas = Instance.LoadAtlas("Building/Animation");
+		List<Sprite> sprites = new List<Sprite>();
+		Sprite sprite;
+		while (atlas != null && atlas.TryGetValue(string.Format("{0}_{1}_{2}", no_re, animationName, sprites.Count), out sprite))
+		{
+			sprites.Add(sprite);
+		}
+		if (sprites.Count == 0)
+		{
+			return null;
+		}
+
+		List<CfgBuildAnimation> cfgList = DataManager.GetCfgList<CfgBuildAnimation>();
+		CfgBuildAnimation cfg = (cfgList == null) ? null : cfgList.Find(item => item.no_re == no_re);
+		BuildingSpriteAnimationInfo info = new BuildingSpriteAnimationInfo();
+		info.sprites = sprites.ToArray();
+		if (cfg != null)
+		{
+			info.time = animationName.Contains("complete") ? cfg.anim_complete : animationName.Contains("action") ? cfg.anim_action : cfg.anim_idle;
+		}
+		return info;
+	}
+
+	/// <summary>
 	/// Atlas 내에 있는 스프라이트를 불러온다. 불러온 데이터는 캐싱되어 오브젝트 재생성 비용을 최소화 한다.
 	/// </summary>
 	public Sprite LoadSpriteInAtlas (string atlasPath, string spriteName, string serachName = null)

@@ -101,7 +101,7 @@ public class SocialManager : SingletoneObject<SocialManager> {
     #endregion
 
 
-    public void SocialLogin(ESocial Type, UnityAction<string> _IDReturnCallBack, UnityAction Fail) { 
+    public void SocialLogin(ESocial Type, UnityAction<string> _IDReturnCallBack, UnityAction Fail = null) { 
 
         // Stops any token wait left from an earlier attempt, so only this attempt's wait can go
         // on.

@@ -236,7 +236,7 @@ public class UIItem : MonoBehaviour, IReuseableScrollerElement
 		}
 	} 
 
-	public void SetDescription(bool value)
+	public void SetDescription(bool value = true)
 	{
 		if(value && ShowDescription)
 		{

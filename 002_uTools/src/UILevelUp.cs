@@ -76,14 +76,14 @@ public class UILevelUp : UIBehaviour {
         continue;
       // 보석 
       if (cfgLv.reward_type == 11) {
-        imgGoods.sprite = ResourceManager.LoadSpriteInAtlas(ATLAS, "icon_cash30");
+        imgGoods.sprite = ResourceManager.Instance.LoadSpriteInAtlas(ATLAS, "icon_cash30");
         cash += cfgLv.reward_cnt;
         txtGoods.text = cash.ToString();
         SingletoneObject<UserManager>.Instance.IncreaseCash(cfgLv.reward_cnt);
       }
       // 코인
       else {
-        imgGoods.sprite = ResourceManager.LoadSpriteInAtlas(ATLAS, "icon_coin30");
+        imgGoods.sprite = ResourceManager.Instance.LoadSpriteInAtlas(ATLAS, "icon_coin30");
         coin += cfgLv.reward_cnt;
         txtGoods.text = coin.ToString();
         SingletoneObject<UserManager>.Instance.IncreaseCoin(cfgLv.reward_cnt);

@@ -8,6 +8,7 @@ public class UISelectThumbnailCell : MonoBehaviour, IReuseableScrollerElement
 	{
 		public string thumbnail;
 		public Sprite sprite;
+		public bool isSelect;
 		public Action<Info> OnButtonThumbnail;
 	}
 

@@ -1181,7 +1181,7 @@ public class UserManager : SingletoneObject<UserManager> {
 			if(curDragonInfo == null) return;
 			var curDragon = SingletoneObject<DragonController>.Instance.GetMapDragon(curDragonInfo.dIdx);
 			if(null != curDragon) {
-				SingletoneObject<MapManager>.Instance.mapCamera.Move(curDragon.transform.position, action: () => {
+				SingletoneObject<MapManager>.Instance.mapCamera.Move(curDragon.transform.position, callback: () => {
   					curDragon.DragonActionComplete();
 					ltEndedActionDragon.Remove(curDragonInfo);
 					goActionNoti.SetActive(ltEndedActionDragon.Count > 0);

@@ -87,7 +87,7 @@ namespace Spine
 	}
 
 	/// <summary>
-	/// One instance of a skeleton: its data, current skin and alpha.
+	/// One instance of a skeleton: its data, current skin and colour.
 	/// </summary>
 	public class Skeleton
 	{
@@ -95,7 +95,10 @@ namespace Spine
 		public SkeletonData Data { get; private set; }
 		/// <summary>The current skin, or null when the default skin is used.</summary>
 		public Skin Skin { get; set; }
-		/// <summary>Alpha of the skeleton's colour, 1 when opaque.</summary>
+		/// <summary>The skeleton's colour, white and opaque at first, tinting every slot.</summary>
+		public float R { get; set; }
+		public float G { get; set; }
+		public float B { get; set; }
 		public float A { get; set; }
 		#endregion
 
@@ -104,7 +107,7 @@ namespace Spine
 		{
 			if (data == null) throw new ArgumentNullException("data", "data cannot be null.");
 			Data = data;
-			A = 1;
+			R = G = B = A = 1;
 		}
 		#endregion
 

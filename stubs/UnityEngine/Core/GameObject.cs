@@ -228,6 +228,11 @@ namespace UnityEngine
 			return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
 		}
 
+		public void GetComponentsInChildren<T>(List<T> result)
+		{
+			GetComponentsInChildren(false, result);
+		}
+
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
 		{
 			result.Clear();

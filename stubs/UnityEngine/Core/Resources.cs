@@ -1,10 +1,13 @@
 // Stand-in for the Unity engine's UnityEngine.Resources, AssetBundle and their requests (the engine
 // can't be had here). The game's art and prefabs can't be had either: a path that holds nothing
-// gives a blank placeholder of the asked type (see Placeholders), the same one each time.
+// gives a blank placeholder of the asked type (see Placeholders), the same one each time. A bundle
+// here is a zip of its asset files by asset path; its text files load as TextAssets.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 
 namespace UnityEngine
 {
@@ -104,11 +107,14 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A bundle holds none of the game's art here: its assets are blank placeholders by name.
+	/// A bundle: the asset files of its zip by asset path. Its text files load as TextAssets; the
+	/// game's art is not in it, so other assets are blank placeholders by name.
 	/// </summary>
 	public class AssetBundle : Object
 	{
+		private static readonly string[] TEXT_EXTENSIONS = { ".txt", ".json", ".bytes", ".csv", ".xml" };
 		private readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
+		private readonly Dictionary<string, byte[]> m_files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
 
 		public AssetBundle()
 		{
@@ -116,7 +122,13 @@ namespace UnityEngine
 
 		public static AssetBundle LoadFromFile(string path, uint crc = 0)
 		{
-			return File.Exists(path) ? new AssetBundle { name = Path.GetFileName(path) } : null;
+			if (!File.Exists(path))
+			{
+				return null;
+			}
+			AssetBundle bundle = LoadFromMemory(File.ReadAllBytes(path), crc);
+			bundle.name = Path.GetFileName(path);
+			return bundle;
 		}
 
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc = 0)
@@ -126,9 +138,31 @@ namespace UnityEngine
 			return request;
 		}
 
+		/// <summary>
+		/// The bundle in binary (a zip of asset files); bytes that are no zip give an empty bundle.
+		/// </summary>
 		public static AssetBundle LoadFromMemory(byte[] binary, uint crc = 0)
 		{
-			return new AssetBundle();
+			AssetBundle bundle = new AssetBundle();
+			try
+			{
+				using (ZipArchive zip = new ZipArchive(new MemoryStream(binary ?? new byte[0]), ZipArchiveMode.Read))
+				{
+					foreach (ZipArchiveEntry entry in zip.Entries)
+					{
+						using (MemoryStream content = new MemoryStream())
+						{
+							entry.Open().CopyTo(content);
+							bundle.m_files[entry.FullName] = content.ToArray();
+						}
+					}
+				}
+			}
+			catch (InvalidDataException)
+			{
+				bundle.m_files.Clear();
+			}
+			return bundle;
 		}
 
 		public Object LoadAsset(string name, Type type)
@@ -137,10 +171,25 @@ namespace UnityEngine
 			Object asset;
 			if (!m_assets.TryGetValue(key, out asset) || asset == null)
 			{
-				asset = Placeholders.Blank(type, Path.GetFileNameWithoutExtension(name));
+				byte[] file;
+				if ((type == typeof(TextAsset) || type == typeof(Object)) && m_files.TryGetValue(name, out file)
+					&& TEXT_EXTENSIONS.Contains(Path.GetExtension(name).ToLowerInvariant()))
+				{
+					asset = new TextAsset(Encoding.UTF8.GetString(file));
+					asset.name = Path.GetFileNameWithoutExtension(name);
+				}
+				else
+				{
+					asset = Placeholders.Blank(type, Path.GetFileNameWithoutExtension(name));
+				}
 				m_assets[key] = asset;
 			}
 			return asset;
+		}
+
+		public Object LoadAsset(string name)
+		{
+			return LoadAsset(name, typeof(Object));
 		}
 
 		public T LoadAsset<T>(string name) where T : Object
@@ -162,12 +211,12 @@ namespace UnityEngine
 
 		public string[] GetAllAssetNames()
 		{
-			return new string[0];
+			return m_files.Keys.Select(k => k.ToLowerInvariant()).ToArray();
 		}
 
 		public bool Contains(string name)
 		{
-			return false;
+			return m_files.ContainsKey(name);
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

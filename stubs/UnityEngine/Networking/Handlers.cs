@@ -97,8 +97,8 @@ namespace UnityEngine.Networking
 	}
 
 	/// <summary>
-	/// Receives an asset bundle. A successful download with a version is recorded in Caching; the
-	/// bundle given back is a blank AssetBundle (bundle files are not read here).
+	/// Receives an asset bundle. A successful download with a version is kept in Caching; a bundle
+	/// served from the cache gets the kept bytes.
 	/// </summary>
 	public sealed class DownloadHandlerAssetBundle : DownloadHandler
 	{
@@ -107,6 +107,7 @@ namespace UnityEngine.Networking
 		readonly bool m_useCache;
 		volatile bool m_success;
 		AssetBundle m_bundle;
+		byte[] m_body;
 
 		public DownloadHandlerAssetBundle(string url, uint crc)
 		{
@@ -131,7 +132,7 @@ namespace UnityEngine.Networking
 				if (!m_success)
 					return null;
 				if (m_bundle == null)
-					m_bundle = new AssetBundle();
+					m_bundle = AssetBundle.LoadFromMemory(m_body);
 				return m_bundle;
 			}
 		}
@@ -149,7 +150,13 @@ namespace UnityEngine.Networking
 		internal override void ReceiveBody(byte[] body, UnityWebRequest request, bool success)
 		{
 			if (success && m_useCache)
-				Caching.Add(m_url, (int)m_version);
+			{
+				if (body.Length == 0 && Caching.Content(m_url, (int)m_version) != null)
+					body = Caching.Content(m_url, (int)m_version);
+				else
+					Caching.Add(m_url, (int)m_version, body);
+			}
+			m_body = body;
 			m_success = success;
 			isDone = true;
 		}

@@ -16,6 +16,7 @@ namespace UnityEngine
 
 		static readonly object sync = new object();
 		static readonly Dictionary<string, DateTime> entries = new Dictionary<string, DateTime>();
+		static readonly Dictionary<string, byte[]> contents = new Dictionary<string, byte[]>();
 
 		#endregion
 
@@ -55,6 +56,7 @@ namespace UnityEngine
 		{
 			lock (sync)
 				entries.Clear();
+				contents.Clear();
 			return true;
 		}
 
@@ -65,10 +67,23 @@ namespace UnityEngine
 		/// <summary>
 		/// Records a downloaded bundle (called by DownloadHandlerAssetBundle).
 		/// </summary>
-		internal static void Add(string url, int version)
+		internal static void Add(string url, int version, byte[] content)
 		{
 			lock (sync)
+			{
 				entries[KeyOf(url, version)] = DateTime.UtcNow;
+				contents[KeyOf(url, version)] = content;
+			}
+		}
+
+		/// <summary>
+		/// The bytes of a cached bundle, or null when it is not cached.
+		/// </summary>
+		internal static byte[] Content(string url, int version)
+		{
+			byte[] content;
+			lock (sync)
+				return contents.TryGetValue(KeyOf(url, version), out content) ? content : null;
 		}
 
 		static string KeyOf(string url, int version)
