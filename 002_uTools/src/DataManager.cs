@@ -42,6 +42,8 @@ public class DataManager : SingletoneObject<DataManager>
 	// Rows turned into their classes, made on first read and dropped when the table changes.
 	private static Dictionary<Type, IList> g_dtList = new Dictionary<Type, IList>();
 	private static Dictionary<Type, IDictionary> g_dtDictionary = new Dictionary<Type, IDictionary>();
+	// Tables already reported missing, so each is logged once.
+	private static HashSet<Type> g_hsMissingTable = new HashSet<Type>();
 	#endregion
 
 	#region Properties
@@ -159,7 +161,7 @@ public class DataManager : SingletoneObject<DataManager>
 			DataAttribute attribute = (DataAttribute)Attribute.GetCustomAttribute(typeof(T), typeof(DataAttribute));
 			if (attribute == null || !DB.tables.TryGetValue(attribute.TableName, out table))
 			{
-				if (bLogMissing)
+				if (bLogMissing && g_hsMissingTable.Add(typeof(T)))
 				{
 					Debug.LogWarning("DataManager: table of " + typeof(T).Name + " is not loaded");
 				}
@@ -274,6 +276,7 @@ public class DataManager : SingletoneObject<DataManager>
 		g_db = null;
 		g_dtList.Clear();
 		g_dtDictionary.Clear();
+		g_hsMissingTable.Clear();
 		base.OnDestroyObject();
 	}
 	#endregion

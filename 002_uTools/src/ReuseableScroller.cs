@@ -16,8 +16,10 @@ public class ReuseableScroller : MonoBehaviour
 {
 	#region Variable
 	/// <summary>
-	/// Prefab every element is made from. Its root carries the IReuseableScrollerElement.
+	/// Prefab every element is made from. Its root carries the IReuseableScrollerElement. The
+	/// screens load it and set it in code when it is still empty.
 	/// </summary>
+	[System.NonSerialized]
 	public GameObject itemPreset;
 
 	/// <summary>

@@ -137,7 +137,16 @@ namespace UnityEngine
 				bool engineType = t.Assembly == typeof(Object).Assembly;
 				foreach (FieldInfo f in t.GetFields(FLAGS))
 				{
-					if (f.IsInitOnly || f.IsLiteral || !(engineType || IsSerialized(f)) || IsEvent(f.FieldType))
+					if (f.IsLiteral || !(engineType || IsSerialized(f)))
+					{
+						continue;
+					}
+					if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+					{
+						CopyPersistentCalls((Events.UnityEventBase)f.GetValue(from), (Events.UnityEventBase)f.GetValue(to), map);
+						continue;
+					}
+					if (f.IsInitOnly || IsEvent(f.FieldType))
 					{
 						continue;
 					}
@@ -147,6 +156,23 @@ namespace UnityEngine
 						f.SetValue(to, CopyValue(value, map, 0));
 					}
 				}
+			}
+		}
+
+		/// <summary>
+		/// An event's persistent calls go to the clone's own event, pointed at the copies of their
+		/// targets; its runtime listeners stay the original's.
+		/// </summary>
+		private static void CopyPersistentCalls(Events.UnityEventBase from, Events.UnityEventBase to, Dictionary<Object, Object> map)
+		{
+			if (from == null || to == null || from == to)
+			{
+				return;
+			}
+			foreach (KeyValuePair<Object, string> call in from.m_PersistentCalls)
+			{
+				Object target;
+				to.AddPersistentCall(call.Key != null && map.TryGetValue(call.Key, out target) ? target : call.Key, call.Value);
 			}
 		}
 

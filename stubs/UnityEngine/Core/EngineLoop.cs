@@ -338,11 +338,12 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			if (go != null)
 			{
-				Transform parent = go.transform.m_parent;
+				Transform transform = go.transform;
+				Transform parent = transform.m_parent;
 				go.OnEngineDestroy();
 				if (parent != null)
 				{
-					parent.m_children.Remove(go.transform);
+					parent.m_children.Remove(transform);
 				}
 				g_roots.Remove(go);
 				return;

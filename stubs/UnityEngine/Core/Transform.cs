@@ -49,8 +49,15 @@ namespace UnityEngine
 
 		public int childCount { get { return m_children.Count; } }
 
+		/// <summary>
+		/// The child at index; a blank placeholder has a blank child wherever the code looks.
+		/// </summary>
 		public Transform GetChild(int index)
 		{
+			while (index >= m_children.Count && gameObject.m_isPlaceholder)
+			{
+				Placeholders.AddBlankChild(gameObject, "Child" + m_children.Count);
+			}
 			return m_children[index];
 		}
 
@@ -137,7 +144,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The descendant at a "a/b/c" path of child names.
+		/// The descendant at a "a/b/c" path of child names; a blank placeholder has a blank child
+		/// wherever the code looks.
 		/// </summary>
 		public Transform Find(string n)
 		{
@@ -152,6 +160,10 @@ namespace UnityEngine
 						next = child;
 						break;
 					}
+				}
+				if (next == null && current.gameObject.m_isPlaceholder)
+				{
+					next = Placeholders.AddBlankChild(current.gameObject, part).transform;
 				}
 				if (next == null)
 				{

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's UnityEngine.Events.UnityEvent family (the engine can't be had here):
-// a real listener list, called in the order the listeners were added.
+// a real listener list, called in the order the listeners were added, after the persistent calls
+// (a target object and a method name, as a prefab's inspector sets them; Instantiate retargets them).
 using System;
 using System.Collections.Generic;
 
@@ -13,6 +14,23 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		private readonly List<Delegate> m_Calls = new List<Delegate>();
+		internal readonly List<KeyValuePair<Object, string>> m_PersistentCalls = new List<KeyValuePair<Object, string>>();
+
+		/// <summary> Adds a persistent call: the method of that name on target, with no argument. </summary>
+		internal void AddPersistentCall(Object target, string methodName)
+		{
+			m_PersistentCalls.Add(new KeyValuePair<Object, string>(target, methodName));
+		}
+
+		/// <summary> Calls the persistent calls whose target still lives. </summary>
+		protected void InvokePersistent()
+		{
+			foreach (KeyValuePair<Object, string> call in m_PersistentCalls.ToArray())
+			{
+				if (call.Key != null)
+					Messages.Invoke(call.Key, call.Value, null);
+			}
+		}
 
 		/// <summary> Adds a listener at the end of the list. </summary>
 		protected void AddCall(Delegate call)
@@ -40,10 +58,10 @@ namespace UnityEngine.Events
 			m_Calls.Clear();
 		}
 
-		/// <summary> Persistent (inspector) listeners: none are serialized here. </summary>
+		/// <summary> The number of persistent (inspector) calls. </summary>
 		public int GetPersistentEventCount()
 		{
-			return 0;
+			return m_PersistentCalls.Count;
 		}
 	}
 	#endregion
@@ -59,6 +77,7 @@ namespace UnityEngine.Events
 		/// <summary> Calls every listener in order. </summary>
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (Delegate d in GetCalls())
 				((UnityAction)d)();
 		}
@@ -74,6 +93,7 @@ namespace UnityEngine.Events
 		/// <summary> Calls every listener in order. </summary>
 		public void Invoke(T0 arg0)
 		{
+			InvokePersistent();
 			foreach (Delegate d in GetCalls())
 				((UnityAction<T0>)d)(arg0);
 		}
@@ -89,6 +109,7 @@ namespace UnityEngine.Events
 		/// <summary> Calls every listener in order. </summary>
 		public void Invoke(T0 arg0, T1 arg1)
 		{
+			InvokePersistent();
 			foreach (Delegate d in GetCalls())
 				((UnityAction<T0, T1>)d)(arg0, arg1);
 		}
@@ -104,6 +125,7 @@ namespace UnityEngine.Events
 		/// <summary> Calls every listener in order. </summary>
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
 		{
+			InvokePersistent();
 			foreach (Delegate d in GetCalls())
 				((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
 		}
@@ -119,6 +141,7 @@ namespace UnityEngine.Events
 		/// <summary> Calls every listener in order. </summary>
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
 		{
+			InvokePersistent();
 			foreach (Delegate d in GetCalls())
 				((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
 		}

@@ -1,0 +1,383 @@
+// Stand-in for the game server (it can't be had here): answers each API body from its data file
+// (Data/api/<op name>_<sub-key>.json), filling in the placeholders; it holds no game rules.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Microsoft.Extensions.Logging;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Builds the WebResponse of a request. The rd of each body is its data file with these
+	/// placeholders filled ("{{x}}" as a whole string value gives the value itself, typed; inside a
+	/// longer string it gives its text):
+	/// - {{field}}: the body's own field (or a header field such as _un), a number when it reads as
+	///   one; {{str:field}} keeps it text;
+	/// - {{user.path}}: the kept state of the user asked (the body's uNo when it names a known user,
+	///   else the sender);
+	/// - {{next.name}}: a new number from the sender's counter "name" (new indexes);
+	/// - {{now}}: the server time in Unix seconds;
+	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
+	///   table the body names.
+	/// A file &lt;op name&gt;_&lt;sub-key&gt;.save.json beside it (state path to value, "path[]" appends)
+	/// writes the sender's state. Account 1 makes a user, Account 2 gives a new token, Account 3
+	/// looks the account up (an empty rd, read as null, when there is none).
+	/// </summary>
+	public class Answers
+	{
+		#region Constants
+		private const int RS_OK = 1;				// EReturnCode.Ok
+		private const int RS_UNREGISTERED_USER = 11;	// EReturnCode.UnregisteredUser
+		private static readonly Regex PLACEHOLDER = new Regex(@"\{\{([^{}]+)\}\}");
+		private static readonly Regex WHOLE_PLACEHOLDER = new Regex(@"^\{\{([^{}]+)\}\}$");
+		/// <summary>
+		/// Plain JSON text: quotes as \" and other characters as they are, not \u escapes.
+		/// </summary>
+		private static readonly JsonSerializerOptions JSON_OPTIONS = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+		#endregion
+
+		#region Variables
+		private readonly string g_strApiFolder;
+		private readonly CfgStore g_cfg;
+		private readonly UserStore g_users;
+		private readonly ILogger g_logger;
+		#endregion
+
+		/// <summary>
+		/// One body being answered: what its placeholders read.
+		/// </summary>
+		private class Context
+		{
+			public Packet packet;
+			public PacketBody body;
+			public int now;
+			/// <summary>
+			/// The sender: the header's user, or the user an Account body makes or finds.
+			/// </summary>
+			public JsonObject sender;
+			/// <summary>
+			/// The user whose state the answer carries.
+			/// </summary>
+			public JsonObject asked;
+		}
+
+		public Answers(string dataFolder, UserStore users, ILogger logger)
+		{
+			g_strApiFolder = Path.Combine(dataFolder, "api");
+			g_cfg = new CfgStore(Path.Combine(dataFolder, "cfg"));
+			g_users = users;
+			g_logger = logger;
+		}
+
+		#region Response
+		/// <summary>
+		/// The WebResponse JSON {rs, rk, st, api:[{ak, op, sk, rd}]} of a parsed request.
+		/// </summary>
+		public string Respond(Packet packet)
+		{
+			int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			JsonArray api = new JsonArray();
+			int rs = RS_OK;
+
+			lock (g_users.Lock)
+			{
+				foreach (PacketBody body in packet.Bodies)
+				{
+					Context ctx = new Context { packet = packet, body = body, now = now };
+					if (!FindUsers(ctx))
+					{
+						g_logger.LogInformation("{0} {1}: unknown user {2}", OpCodes.Name(body.Op), body.SubKey, packet.UserNumber);
+						rs = RS_UNREGISTERED_USER;
+						api.Clear();
+						break;
+					}
+
+					api.Add(new JsonObject
+					{
+						["ak"] = body.ApiKey,
+						["op"] = body.Op,
+						["sk"] = body.SubKey,
+						["rd"] = Answer(ctx),
+					});
+				}
+			}
+
+			JsonObject response = new JsonObject
+			{
+				["rs"] = rs,
+				["rk"] = packet.RequestKey,
+				["st"] = now,
+				["api"] = api,
+			};
+			return response.ToJsonString(JSON_OPTIONS);
+		}
+
+		/// <summary>
+		/// Sets the sender and the asked user of the body; false when the sender is unknown.
+		/// </summary>
+		private bool FindUsers(Context ctx)
+		{
+			PacketBody body = ctx.body;
+			if (body.Op == OpCodes.Account && body.SubKey == 1)
+			{
+				ctx.sender = g_users.Create(ctx.now, Field(body, "at"), Field(body, "aid"), Field(body, "adid"));
+			}
+			else if (body.Op == OpCodes.Account && body.SubKey == 3)
+			{
+				ctx.sender = g_users.Find(Field(body, "at"), Field(body, "aid"));
+			}
+			else if (body.Op == OpCodes.Account && body.SubKey == 2)
+			{
+				int uNo;
+				int.TryParse(Field(body, "uNo"), out uNo);
+				ctx.sender = g_users.Get(uNo);
+				if (ctx.sender == null)
+				{
+					return false;
+				}
+				ctx.sender["lt"] = g_users.NewToken();
+				g_users.Save(ctx.sender);
+			}
+			else
+			{
+				ctx.sender = g_users.Get(ctx.packet.UserNumber);
+				if (ctx.sender == null && body.Op != OpCodes.Initialize)
+				{
+					return false;
+				}
+			}
+
+			int askedNo;
+			JsonObject asked = int.TryParse(Field(body, "uNo"), out askedNo) ? g_users.Get(askedNo) : null;
+			ctx.asked = asked ?? ctx.sender;
+			return true;
+		}
+
+		/// <summary>
+		/// The rd (JSON text) of one body, after its save file has written the sender's state.
+		/// </summary>
+		private string Answer(Context ctx)
+		{
+			string name = OpCodes.Name(ctx.body.Op) + "_" + ctx.body.SubKey;
+			if (ctx.body.Op == OpCodes.Account && ctx.body.SubKey == 3 && ctx.sender == null)
+			{
+				// No data at all (an empty rd), which the client reads as null: "no such account".
+				g_logger.LogInformation("{0}: no such account", name);
+				return string.Empty;
+			}
+
+			string savePath = Path.Combine(g_strApiFolder, name + ".save.json");
+			if (ctx.sender != null && File.Exists(savePath))
+			{
+				JsonObject save = JsonNode.Parse(File.ReadAllText(savePath)).AsObject();
+				foreach (KeyValuePair<string, JsonNode> item in save)
+				{
+					Write(ctx.sender, item.Key, Fill(item.Value, ctx));
+				}
+				g_users.Save(ctx.sender);
+			}
+
+			string path = Path.Combine(g_strApiFolder, name + ".json");
+			if (!File.Exists(path))
+			{
+				g_logger.LogWarning("{0}: no data file, answered {{}}", name);
+				return "{}";
+			}
+
+			JsonNode template = JsonNode.Parse(File.ReadAllText(path));
+			g_logger.LogInformation("{0}", name);
+			JsonNode rd = Fill(template, ctx);
+			return rd == null ? "null" : rd.ToJsonString(JSON_OPTIONS);
+		}
+		#endregion
+
+		#region Placeholders
+		/// <summary>
+		/// A copy of the template with its placeholders filled.
+		/// </summary>
+		private JsonNode Fill(JsonNode template, Context ctx)
+		{
+			if (template == null)
+			{
+				return null;
+			}
+			if (template is JsonObject)
+			{
+				JsonObject result = new JsonObject();
+				foreach (KeyValuePair<string, JsonNode> item in template.AsObject())
+				{
+					result[item.Key] = Fill(item.Value, ctx);
+				}
+				return result;
+			}
+			if (template is JsonArray)
+			{
+				JsonArray result = new JsonArray();
+				foreach (JsonNode item in template.AsArray())
+				{
+					result.Add(Fill(item, ctx));
+				}
+				return result;
+			}
+
+			JsonValue value = template.AsValue();
+			string text;
+			if (!value.TryGetValue(out text) || !text.Contains("{{"))
+			{
+				return template.DeepClone();
+			}
+
+			Match whole = WHOLE_PLACEHOLDER.Match(text);
+			if (whole.Success)
+			{
+				return Resolve(whole.Groups[1].Value, ctx);
+			}
+			return JsonValue.Create(PLACEHOLDER.Replace(text, match =>
+			{
+				JsonNode node = Resolve(match.Groups[1].Value, ctx);
+				if (node == null) return string.Empty;
+				string nodeText;
+				return node is JsonValue && node.AsValue().TryGetValue(out nodeText) ? nodeText : node.ToJsonString(JSON_OPTIONS);
+			}));
+		}
+
+		/// <summary>
+		/// The value a placeholder names, or null.
+		/// </summary>
+		private JsonNode Resolve(string expr, Context ctx)
+		{
+			if (expr == "now")
+			{
+				return JsonValue.Create(ctx.now);
+			}
+			if (expr == "cfg.list")
+			{
+				return g_cfg.List();
+			}
+			if (expr == "cfg.last")
+			{
+				return JsonValue.Create(g_cfg.Last());
+			}
+			if (expr == "cfg.rows")
+			{
+				return g_cfg.Rows(Field(ctx.body, "name"));
+			}
+			if (expr.StartsWith("user.", StringComparison.Ordinal))
+			{
+				JsonNode node = Read(ctx.asked, expr.Substring(5));
+				return node == null ? null : node.DeepClone();
+			}
+			if (expr.StartsWith("next.", StringComparison.Ordinal))
+			{
+				return NextNumber(ctx.sender, expr.Substring(5));
+			}
+			if (expr.StartsWith("str:", StringComparison.Ordinal))
+			{
+				string field = Field(ctx.body, expr.Substring(4)) ?? Field(ctx.packet.Header, expr.Substring(4));
+				return field == null ? null : JsonValue.Create(field);
+			}
+
+			string text = Field(ctx.body, expr) ?? Field(ctx.packet.Header, expr);
+			if (text == null)
+			{
+				return null;
+			}
+			long number;
+			if (long.TryParse(text, out number))
+			{
+				return number >= int.MinValue && number <= int.MaxValue ? JsonValue.Create((int)number) : JsonValue.Create(number);
+			}
+			return JsonValue.Create(text);
+		}
+
+		/// <summary>
+		/// The next number of the user's counter (kept under "next"), starting at 1000.
+		/// </summary>
+		private JsonNode NextNumber(JsonObject user, string counter)
+		{
+			if (user == null)
+			{
+				return null;
+			}
+			JsonObject next = user["next"] as JsonObject;
+			if (next == null)
+			{
+				user["next"] = next = new JsonObject();
+			}
+			long value = next[counter] == null ? 1000 : next[counter].GetValue<long>() + 1;
+			next[counter] = value;
+			g_users.Save(user);
+			return value >= int.MinValue && value <= int.MaxValue ? JsonValue.Create((int)value) : JsonValue.Create(value);
+		}
+		#endregion
+
+		#region State
+		/// <summary>
+		/// The node at a dotted path ("tutorial.no"), or null.
+		/// </summary>
+		private static JsonNode Read(JsonObject user, string path)
+		{
+			JsonNode node = user;
+			foreach (string part in path.Split('.'))
+			{
+				if (!(node is JsonObject))
+				{
+					return null;
+				}
+				node = node.AsObject()[part];
+			}
+			return node;
+		}
+
+		/// <summary>
+		/// Sets the node at a dotted path, making the objects on the way; "path[]" appends to the
+		/// array there.
+		/// </summary>
+		private static void Write(JsonObject user, string path, JsonNode value)
+		{
+			bool append = path.EndsWith("[]", StringComparison.Ordinal);
+			string[] parts = (append ? path.Substring(0, path.Length - 2) : path).Split('.');
+			JsonObject parent = user;
+			for (int i = 0; i < parts.Length - 1; i++)
+			{
+				JsonObject child = parent[parts[i]] as JsonObject;
+				if (child == null)
+				{
+					parent[parts[i]] = child = new JsonObject();
+				}
+				parent = child;
+			}
+
+			string last = parts[parts.Length - 1];
+			if (append)
+			{
+				JsonArray array = parent[last] as JsonArray;
+				if (array == null)
+				{
+					parent[last] = array = new JsonArray();
+				}
+				array.Add(value);
+			}
+			else
+			{
+				parent[last] = value;
+			}
+		}
+
+		private static string Field(PacketBody body, string name)
+		{
+			return Field(body.Fields, name);
+		}
+
+		private static string Field(Dictionary<string, string> fields, string name)
+		{
+			string value;
+			return fields.TryGetValue(name, out value) ? value : null;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,112 @@
+// Stand-in for the game server (it can't be had here): the web host on loopback. It answers the
+// client's PUT /_route.hb, whatever Host it names (api.game.example:4000), also in proxy form.
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Starts the server: `dotnet run --project stubs/GameServer -- --urls http://127.0.0.1:4000
+	/// [--state folder]`, or in-process with Start.
+	/// </summary>
+	public static class Host
+	{
+		#region Constants
+		/// <summary>
+		/// The client's request path (Define.SERVER.SYMBOL_BASE_URL).
+		/// </summary>
+		private const string ROUTE_PATH = "/_route.hb";
+		#endregion
+
+		#region Start
+		/// <summary>
+		/// Starts the server in-process on url (e.g. http://127.0.0.1:4000), keeping its users under
+		/// stateFolder; dataFolder defaults to the Data folder beside the assembly. Disposing the
+		/// result stops it.
+		/// </summary>
+		public static IDisposable Start(string url, string stateFolder, string dataFolder = null)
+		{
+			WebApplication app = Build(new string[0], stateFolder, dataFolder, false);
+			app.Urls.Add(url);
+			app.StartAsync().GetAwaiter().GetResult();
+			return new Running(app);
+		}
+
+		/// <summary>
+		/// The web application: ASP.NET's own arguments (--urls ...) come from args.
+		/// </summary>
+		public static WebApplication Build(string[] args, string stateFolder, string dataFolder, bool log)
+		{
+			WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
+			builder.Logging.ClearProviders();
+			if (log)
+			{
+				builder.Logging.AddSimpleConsole(options => options.SingleLine = true);
+				builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
+			}
+
+			WebApplication app = builder.Build();
+			dataFolder = dataFolder ?? Path.Combine(AppContext.BaseDirectory, "Data");
+			UserStore users = new UserStore(stateFolder, Path.Combine(dataFolder, "newuser.json"));
+			Answers answers = new Answers(dataFolder, users, app.Services.GetRequiredService<ILoggerFactory>().CreateLogger("GameServer"));
+
+			app.Run(context => Route(context, answers));
+			return app;
+		}
+		#endregion
+
+		#region Route
+		/// <summary>
+		/// PUT (or POST) /_route.hb: a framed packet in, the WebResponse JSON out; 400 for a packet
+		/// that can't be read, 404 for anything else.
+		/// </summary>
+		private static async Task Route(HttpContext context, Answers answers)
+		{
+			HttpRequest request = context.Request;
+			if (request.Path != ROUTE_PATH || (request.Method != HttpMethods.Put && request.Method != HttpMethods.Post))
+			{
+				context.Response.StatusCode = StatusCodes.Status404NotFound;
+				return;
+			}
+
+			MemoryStream body = new MemoryStream();
+			await request.Body.CopyToAsync(body);
+			Packet packet = Packet.Parse(body.ToArray());
+			if (packet == null)
+			{
+				context.Response.StatusCode = StatusCodes.Status400BadRequest;
+				return;
+			}
+
+			context.Response.ContentType = "application/json; charset=utf-8";
+			await context.Response.WriteAsync(answers.Respond(packet));
+		}
+		#endregion
+
+		/// <summary>
+		/// A started server; Dispose stops it.
+		/// </summary>
+		private class Running : IDisposable
+		{
+			private WebApplication g_app;
+
+			public Running(WebApplication app)
+			{
+				g_app = app;
+			}
+
+			public void Dispose()
+			{
+				if (g_app == null) return;
+				g_app.StopAsync().GetAwaiter().GetResult();
+				((IDisposable)g_app).Dispose();
+				g_app = null;
+			}
+		}
+	}
+}
