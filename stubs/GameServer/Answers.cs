@@ -22,7 +22,8 @@ namespace GameServer
 	/// - {{next.name}}: a new number from the sender's counter "name" (new indexes);
 	/// - {{now}}: the server time in Unix seconds;
 	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
-	///   table the body names.
+	///   table the body names;
+	/// - {{bundles}}: the asset bundle list.
 	/// A file &lt;op name&gt;_&lt;sub-key&gt;.save.json beside it (state path to value, "path[]" appends)
 	/// writes the sender's state. Account 1 makes a user, Account 2 gives a new token, Account 3
 	/// looks the account up (an empty rd, read as null, when there is none).
@@ -43,6 +44,7 @@ namespace GameServer
 		#region Variables
 		private readonly string g_strApiFolder;
 		private readonly CfgStore g_cfg;
+		private readonly Bundles g_bundles;
 		private readonly UserStore g_users;
 		private readonly ILogger g_logger;
 		#endregion
@@ -65,10 +67,11 @@ namespace GameServer
 			public JsonObject asked;
 		}
 
-		public Answers(string dataFolder, UserStore users, ILogger logger)
+		public Answers(string dataFolder, Bundles bundles, UserStore users, ILogger logger)
 		{
 			g_strApiFolder = Path.Combine(dataFolder, "api");
 			g_cfg = new CfgStore(Path.Combine(dataFolder, "cfg"));
+			g_bundles = bundles;
 			g_users = users;
 			g_logger = logger;
 		}
@@ -265,6 +268,10 @@ namespace GameServer
 			if (expr == "cfg.rows")
 			{
 				return g_cfg.Rows(Field(ctx.body, "name"));
+			}
+			if (expr == "bundles")
+			{
+				return g_bundles.List();
 			}
 			if (expr.StartsWith("user.", StringComparison.Ordinal))
 			{

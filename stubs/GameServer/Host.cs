@@ -1,5 +1,6 @@
 // Stand-in for the game server (it can't be had here): the web host on loopback. It answers the
-// client's PUT /_route.hb, whatever Host it names (api.game.example:4000), also in proxy form.
+// client's PUT /_route.hb and GET /download/<platform>/<version>/<bundle>, whatever Host it names
+// (api.game.example:4000), also in proxy form.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -21,13 +22,18 @@ namespace GameServer
 		/// The client's request path (Define.SERVER.SYMBOL_BASE_URL).
 		/// </summary>
 		private const string ROUTE_PATH = "/_route.hb";
+		/// <summary>
+		/// The bundles' path (Define.SERVER.BUNDLE_BASE_URL).
+		/// </summary>
+		private const string DOWNLOAD_PATH = "/download/";
 		#endregion
 
 		#region Start
 		/// <summary>
 		/// Starts the server in-process on url (e.g. http://127.0.0.1:4000), keeping its users under
-		/// stateFolder; dataFolder defaults to the Data folder beside the assembly. Disposing the
-		/// result stops it.
+		/// stateFolder; dataFolder defaults to the Data folder beside the assembly, and the bundles
+		/// come from the client's Data folder, copied beside it as Bundles. Disposing the result
+		/// stops it.
 		/// </summary>
 		public static IDisposable Start(string url, string stateFolder, string dataFolder = null)
 		{
@@ -53,9 +59,10 @@ namespace GameServer
 			WebApplication app = builder.Build();
 			dataFolder = dataFolder ?? Path.Combine(AppContext.BaseDirectory, "Data");
 			UserStore users = new UserStore(stateFolder, Path.Combine(dataFolder, "newuser.json"));
-			Answers answers = new Answers(dataFolder, users, app.Services.GetRequiredService<ILoggerFactory>().CreateLogger("GameServer"));
+			Bundles bundles = new Bundles(Path.Combine(AppContext.BaseDirectory, "Bundles"));
+			Answers answers = new Answers(dataFolder, bundles, users, app.Services.GetRequiredService<ILoggerFactory>().CreateLogger("GameServer"));
 
-			app.Run(context => Route(context, answers));
+			app.Run(context => Route(context, answers, bundles));
 			return app;
 		}
 		#endregion
@@ -63,11 +70,23 @@ namespace GameServer
 		#region Route
 		/// <summary>
 		/// PUT (or POST) /_route.hb: a framed packet in, the WebResponse JSON out; 400 for a packet
-		/// that can't be read, 404 for anything else.
+		/// that can't be read. GET /download/...: a bundle's zip. 404 for anything else.
 		/// </summary>
-		private static async Task Route(HttpContext context, Answers answers)
+		private static async Task Route(HttpContext context, Answers answers, Bundles bundles)
 		{
 			HttpRequest request = context.Request;
+			if (request.Method == HttpMethods.Get && request.Path.StartsWithSegments(DOWNLOAD_PATH.TrimEnd('/')))
+			{
+				byte[] bundle = bundles.Find(Path.GetFileName(request.Path.Value));
+				if (bundle == null)
+				{
+					context.Response.StatusCode = StatusCodes.Status404NotFound;
+					return;
+				}
+				context.Response.ContentType = "application/octet-stream";
+				await context.Response.Body.WriteAsync(bundle);
+				return;
+			}
 			if (request.Path != ROUTE_PATH || (request.Method != HttpMethods.Put && request.Method != HttpMethods.Post))
 			{
 				context.Response.StatusCode = StatusCodes.Status404NotFound;

@@ -1,9 +1,11 @@
 // Stand-in for the Unity engine's UnityEngine.Resources, AssetBundle and their requests (the engine
 // can't be had here). The game's art and prefabs can't be had either: a path that holds nothing
 // gives a blank placeholder of the asked type (see Placeholders), the same one each time. A bundle
-// here is a zip of its asset files by asset path; its text files load as TextAssets.
+// here is a zip of its asset files by asset path; its text files load as TextAssets, and an image's
+// sprites are listed, without pixels, in a "<image>.sprites" file: a line "name width height" each.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -197,9 +199,36 @@ namespace UnityEngine
 			return (T)LoadAsset(name, typeof(T));
 		}
 
+		/// <summary>
+		/// The asset and its sub-assets: an image's blank sprites as its ".sprites" file lists them.
+		/// </summary>
 		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object
 		{
-			return new[] { LoadAsset<T>(name) };
+			byte[] file;
+			if (typeof(T) != typeof(Sprite) || !m_files.TryGetValue(name + ".sprites", out file))
+			{
+				return new[] { LoadAsset<T>(name) };
+			}
+			string key = typeof(T).FullName + "[]:" + name;
+			List<Object> sprites = new List<Object>();
+			foreach (string line in Encoding.UTF8.GetString(file).Split('\n'))
+			{
+				string[] parts = line.Trim().Split(' ');
+				if (parts.Length != 3)
+				{
+					continue;
+				}
+				Object sprite;
+				if (!m_assets.TryGetValue(key + parts[0], out sprite))
+				{
+					Rect rect = new Rect(0.0f, 0.0f, float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
+					sprite = Sprite.Create(new Texture2D((int)rect.width, (int)rect.height), rect, new Vector2(0.5f, 0.0f));
+					sprite.name = parts[0];
+					m_assets[key + parts[0]] = sprite;
+				}
+				sprites.Add(sprite);
+			}
+			return sprites.Cast<T>().ToArray();
 		}
 
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object

@@ -1,25 +1,20 @@
 // Stand-in for the Unity engine's UnityEngine.Caching (the engine can't be had here): the asset
-// bundle cache remembers, for this run, which bundle URL and version were downloaded.
+// bundle cache keeps each downloaded bundle in a file under Application.persistentDataPath, by URL
+// and version, so a later start finds it.
 using System;
-using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace UnityEngine
 {
 	/// <summary>
 	/// The asset bundle cache, as the engine's Caching. A bundle downloaded through
-	/// UnityWebRequest.GetAssetBundle with a version is recorded; IsVersionCached then finds it and
-	/// a later request for the same URL and version is served from the cache.
+	/// UnityWebRequest.GetAssetBundle with a version is kept; IsVersionCached then finds it and a
+	/// later request for the same URL and version is served from the cache.
 	/// </summary>
 	public static class Caching
 	{
-		#region Fields
-
-		static readonly object sync = new object();
-		static readonly Dictionary<string, DateTime> entries = new Dictionary<string, DateTime>();
-		static readonly Dictionary<string, byte[]> contents = new Dictionary<string, byte[]>();
-
-		#endregion
-
 		#region API
 
 		/// <summary>The cache is ready at once.</summary>
@@ -30,8 +25,7 @@ namespace UnityEngine
 		/// </summary>
 		public static bool IsVersionCached(string url, int version)
 		{
-			lock (sync)
-				return entries.ContainsKey(KeyOf(url, version));
+			return File.Exists(PathOf(url, version));
 		}
 
 		/// <summary>
@@ -39,14 +33,11 @@ namespace UnityEngine
 		/// </summary>
 		public static bool MarkAsUsed(string url, int version)
 		{
-			lock (sync)
-			{
-				string key = KeyOf(url, version);
-				if (!entries.ContainsKey(key))
-					return false;
-				entries[key] = DateTime.UtcNow;
-				return true;
-			}
+			string path = PathOf(url, version);
+			if (!File.Exists(path))
+				return false;
+			File.SetLastWriteTimeUtc(path, DateTime.UtcNow);
+			return true;
 		}
 
 		/// <summary>
@@ -54,9 +45,9 @@ namespace UnityEngine
 		/// </summary>
 		public static bool CleanCache()
 		{
-			lock (sync)
-				entries.Clear();
-				contents.Clear();
+			string folder = Folder;
+			if (Directory.Exists(folder))
+				Directory.Delete(folder, true);
 			return true;
 		}
 
@@ -64,16 +55,15 @@ namespace UnityEngine
 
 		#region Stand-in internals
 
+		static string Folder { get { return Path.Combine(Application.persistentDataPath, "UnityCache"); } }
+
 		/// <summary>
-		/// Records a downloaded bundle (called by DownloadHandlerAssetBundle).
+		/// Keeps a downloaded bundle (called by DownloadHandlerAssetBundle).
 		/// </summary>
 		internal static void Add(string url, int version, byte[] content)
 		{
-			lock (sync)
-			{
-				entries[KeyOf(url, version)] = DateTime.UtcNow;
-				contents[KeyOf(url, version)] = content;
-			}
+			Directory.CreateDirectory(Folder);
+			File.WriteAllBytes(PathOf(url, version), content);
 		}
 
 		/// <summary>
@@ -81,14 +71,14 @@ namespace UnityEngine
 		/// </summary>
 		internal static byte[] Content(string url, int version)
 		{
-			byte[] content;
-			lock (sync)
-				return contents.TryGetValue(KeyOf(url, version), out content) ? content : null;
+			string path = PathOf(url, version);
+			return File.Exists(path) ? File.ReadAllBytes(path) : null;
 		}
 
-		static string KeyOf(string url, int version)
+		static string PathOf(string url, int version)
 		{
-			return version.ToString() + "|" + url;
+			byte[] hash = SHA256.HashData(Encoding.UTF8.GetBytes(version.ToString() + "|" + url));
+			return Path.Combine(Folder, Convert.ToHexString(hash, 0, 16));
 		}
 
 		#endregion
