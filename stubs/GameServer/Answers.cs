@@ -47,6 +47,11 @@ namespace GameServer
 		private readonly Bundles g_bundles;
 		private readonly UserStore g_users;
 		private readonly ILogger g_logger;
+
+		/// <summary>
+		/// The names ("Initialize_2") of the bodies answered so far, in order.
+		/// </summary>
+		public readonly List<string> Answered = new List<string>();
 		#endregion
 
 		/// <summary>
@@ -166,6 +171,7 @@ namespace GameServer
 		private string Answer(Context ctx)
 		{
 			string name = OpCodes.Name(ctx.body.Op) + "_" + ctx.body.SubKey;
+			Answered.Add(name);
 			if (ctx.body.Op == OpCodes.Account && ctx.body.SubKey == 3 && ctx.sender == null)
 			{
 				// No data at all (an empty rd), which the client reads as null: "no such account".

@@ -2,6 +2,7 @@
 // client's PUT /_route.hb and GET /download/<platform>/<version>/<bundle>, whatever Host it names
 // (api.game.example:4000), also in proxy form.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
@@ -35,18 +36,19 @@ namespace GameServer
 		/// come from the client's Data folder, copied beside it as Bundles. Disposing the result
 		/// stops it.
 		/// </summary>
-		public static IDisposable Start(string url, string stateFolder, string dataFolder = null)
+		public static Running Start(string url, string stateFolder, string dataFolder = null)
 		{
-			WebApplication app = Build(new string[0], stateFolder, dataFolder, false);
+			Answers answers;
+			WebApplication app = Build(new string[0], stateFolder, dataFolder, false, out answers);
 			app.Urls.Add(url);
 			app.StartAsync().GetAwaiter().GetResult();
-			return new Running(app);
+			return new Running(app, answers);
 		}
 
 		/// <summary>
 		/// The web application: ASP.NET's own arguments (--urls ...) come from args.
 		/// </summary>
-		public static WebApplication Build(string[] args, string stateFolder, string dataFolder, bool log)
+		public static WebApplication Build(string[] args, string stateFolder, string dataFolder, bool log, out Answers answers)
 		{
 			WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 			builder.Logging.ClearProviders();
@@ -60,9 +62,10 @@ namespace GameServer
 			dataFolder = dataFolder ?? Path.Combine(AppContext.BaseDirectory, "Data");
 			UserStore users = new UserStore(stateFolder, Path.Combine(dataFolder, "newuser.json"));
 			Bundles bundles = new Bundles(Path.Combine(AppContext.BaseDirectory, "Bundles"));
-			Answers answers = new Answers(dataFolder, bundles, users, app.Services.GetRequiredService<ILoggerFactory>().CreateLogger("GameServer"));
+			Answers served = new Answers(dataFolder, bundles, users, app.Services.GetRequiredService<ILoggerFactory>().CreateLogger("GameServer"));
 
-			app.Run(context => Route(context, answers, bundles));
+			app.Run(context => Route(context, served, bundles));
+			answers = served;
 			return app;
 		}
 		#endregion
@@ -110,13 +113,23 @@ namespace GameServer
 		/// <summary>
 		/// A started server; Dispose stops it.
 		/// </summary>
-		private class Running : IDisposable
+		public class Running : IDisposable
 		{
 			private WebApplication g_app;
+			private readonly Answers g_answers;
 
-			public Running(WebApplication app)
+			internal Running(WebApplication app, Answers answers)
 			{
 				g_app = app;
+				g_answers = answers;
+			}
+
+			/// <summary>
+			/// The names of the bodies answered so far ("Initialize_2").
+			/// </summary>
+			public List<string> Answered
+			{
+				get { return g_answers.Answered; }
 			}
 
 			public void Dispose()

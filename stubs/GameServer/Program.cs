@@ -29,7 +29,8 @@ namespace GameServer
 				}
 			}
 
-			WebApplication app = Host.Build(rest.ToArray(), stateFolder, null, true);
+			Answers answers;
+			WebApplication app = Host.Build(rest.ToArray(), stateFolder, null, true, out answers);
 			Console.WriteLine("GameServer: users kept in " + Path.GetFullPath(stateFolder));
 			app.Run();
 		}

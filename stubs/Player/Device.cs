@@ -63,12 +63,14 @@ namespace Player
 
 		#region Screen
 		/// <summary>
-		/// The open screens: the scene's own canvas, then each open screen (UIBehaviour) and map UI
-		/// (MapUIBehaviour), with their shown texts and the buttons that take a tap.
+		/// The scene, then the open screens: the scene's own canvas, then each open screen
+		/// (UIBehaviour) and map UI (MapUIBehaviour), with their shown texts and the buttons that take
+		/// a tap.
 		/// </summary>
 		public static string ShowScreen()
 		{
 			StringBuilder sb = new StringBuilder();
+			sb.AppendLine("scene " + SceneManager.GetActiveScene().name);
 			if (IsBlocked())
 			{
 				sb.AppendLine("(the screen takes no touch now: UIManager blocks events)");
@@ -83,7 +85,7 @@ namespace Player
 					sb.AppendLine("  button " + button.gameObject.name + "  (" + Path(button.gameObject) + ")");
 				}
 			}
-			if (0 == sb.Length)
+			if (0 == ScreenRoots().Count)
 			{
 				sb.AppendLine("(nothing on the screen)");
 			}
