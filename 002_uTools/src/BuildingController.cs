@@ -488,6 +488,10 @@ public class BuildingController : SingletoneObject<BuildingController>
             {
                 type = typeof(MapDragonHall);
             }
+            else if (cfgBuild.BuildingType == EBuildingType.LUCKY_SHOP)
+            {
+                type = typeof(MapLuckyShop);
+            }
             else
             {
                 type = typeof(MapBuilding);
