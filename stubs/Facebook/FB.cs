@@ -53,7 +53,7 @@ namespace Facebook.Unity
 				return;
 			}
 			initCalled = true;
-			FacebookRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				LocalFacebookUser user = LocalFacebookUser.Load();
 				if (user != null && user.loggedIn)
@@ -85,7 +85,7 @@ namespace Facebook.Unity
 		{
 			RequireInit();
 			List<string> granted = new List<string>(permissions ?? new string[0]);
-			FacebookRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				LocalFacebookUser user = LocalFacebookUser.LoadOrCreate();
 				user.SignIn(granted);
@@ -140,7 +140,7 @@ namespace Facebook.Unity
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
 			RequireInit();
-			FacebookRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				Result result = AnswerGraph(query, method);
 				if (callback != null)

@@ -1,6 +1,7 @@
 // Stand-in for the Firebase SDK's Firebase.Messaging (FirebaseMessaging and its event arguments;
 // the SDK can't be had here): hands out a push token made on this machine; no message ever arrives.
 using System;
+using UnityEngine;
 
 namespace Firebase.Messaging
 {
@@ -24,7 +25,7 @@ namespace Firebase.Messaging
 			add
 			{
 				tokenReceived += value;
-				FirebaseRunner.NextFrame(() =>
+				EngineLoop.NextFrame(() =>
 				{
 					// Only a handler that is still subscribed hears the token.
 					if (tokenReceived == null || Array.IndexOf(tokenReceived.GetInvocationList(), value) < 0)

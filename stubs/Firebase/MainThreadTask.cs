@@ -1,6 +1,7 @@
 // Part of the Firebase SDK stand-in (the SDK can't be had here): the Task<T> that the stand-in's
 // asynchronous calls return, run on the engine's frame loop.
 using System;
+using UnityEngine;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -46,7 +47,7 @@ namespace Firebase
 
 		protected override void QueueTask(Task task)
 		{
-			FirebaseRunner.NextFrame(() => TryExecuteTask(task));
+			EngineLoop.NextFrame(() => TryExecuteTask(task));
 		}
 
 		protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)

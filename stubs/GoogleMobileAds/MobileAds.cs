@@ -2,6 +2,7 @@
 // AdPosition, Reward, AdFailedToLoadEventArgs; the plug-in can't be had here): no ad network is
 // reached from this machine.
 using System;
+using UnityEngine;
 using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
@@ -122,7 +123,7 @@ namespace GoogleMobileAds.Api
 		/// </summary>
 		internal static void Next(Action<AdFailedToLoadEventArgs> raise)
 		{
-			AdsRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				AdFailedToLoadEventArgs args = new AdFailedToLoadEventArgs();
 				args.Message = Message;

@@ -77,7 +77,7 @@ namespace GooglePlayGames
 		public void LoadFriends(Action<bool> callback)
 		{
 			bool signedIn = platform.IsAuthenticated();
-			PlayGamesRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				if (callback != null)
 					callback(signedIn);

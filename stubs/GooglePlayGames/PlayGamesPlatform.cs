@@ -91,7 +91,7 @@ namespace GooglePlayGames
 		/// </summary>
 		internal void Authenticate(Action<bool, string> callback)
 		{
-			PlayGamesRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				if (player == null)
 				{
@@ -145,7 +145,7 @@ namespace GooglePlayGames
 		{
 			bool accepted = player != null && !string.IsNullOrEmpty(achievementID);
 			Log("ReportProgress " + achievementID + " " + progress + (accepted ? "" : ": not signed in or no id"));
-			PlayGamesRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				if (callback != null)
 					callback(accepted);

@@ -19,6 +19,7 @@ namespace UnityEngine
 		private static readonly List<InvokeEntry> g_invokes = new List<InvokeEntry>();
 		private static readonly List<AsyncOperation> g_watched = new List<AsyncOperation>();
 		private static readonly List<Task> g_tasks = new List<Task>();
+		private static readonly List<KeyValuePair<int, Action>> g_nextFrame = new List<KeyValuePair<int, Action>>();
 		private static int g_buildingPrefab;
 
 		private class InvokeEntry
@@ -83,6 +84,7 @@ namespace UnityEngine
 					Messages.Call(mb, "Start", null, false);
 				}
 			}
+			RunNextFrameCalls();
 			foreach (MonoBehaviour mb in LiveBehaviours())
 			{
 				if (mb.m_started && mb.m_onEnabled && !mb.m_destroyed)
@@ -175,6 +177,10 @@ namespace UnityEngine
 			g_invokes.Clear();
 			g_watched.Clear();
 			g_tasks.Clear();
+			lock (g_nextFrame)
+			{
+				g_nextFrame.Clear();
+			}
 			Exceptions.Clear();
 			Time.frameCount = 0;
 			Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0.0f;
@@ -408,6 +414,48 @@ namespace UnityEngine
 					g_invokes.Remove(entry);
 				}
 				Messages.Invoke(entry.target, entry.method, null);
+			}
+		}
+		#endregion
+
+		#region Next frame
+		/// <summary>
+		/// Runs the action on the engine's thread in the next frame, before Update: how the
+		/// plug-ins' stand-ins answer a call a frame later, as their native side would. Any thread
+		/// may ask.
+		/// </summary>
+		public static void NextFrame(Action action)
+		{
+			lock (g_nextFrame)
+			{
+				g_nextFrame.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+			}
+		}
+
+		private static void RunNextFrameCalls()
+		{
+			List<Action> due = new List<Action>();
+			lock (g_nextFrame)
+			{
+				foreach (KeyValuePair<int, Action> call in g_nextFrame.ToArray())
+				{
+					if (call.Key < Time.frameCount)
+					{
+						g_nextFrame.Remove(call);
+						due.Add(call.Value);
+					}
+				}
+			}
+			foreach (Action action in due)
+			{
+				try
+				{
+					action();
+				}
+				catch (Exception e)
+				{
+					Report(e);
+				}
 			}
 		}
 		#endregion

@@ -27,7 +27,7 @@ namespace UnityEngine.Purchasing
 					controller.productCollection.Add(new Product(definition, new ProductMetadata()));
 			}
 
-			ServicesRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				if (controller.productCollection.all.Length == 0)
 					listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
@@ -133,17 +133,17 @@ namespace UnityEngine.Purchasing
 			Product known = productCollection.WithID(product.definition.id);
 			if (known == null || !known.availableToPurchase)
 			{
-				ServicesRunner.NextFrame(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
+				EngineLoop.NextFrame(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
 				return;
 			}
 			if (inProgress != null)
 			{
-				ServicesRunner.NextFrame(() => listener.OnPurchaseFailed(known, PurchaseFailureReason.ExistingPurchasePending));
+				EngineLoop.NextFrame(() => listener.OnPurchaseFailed(known, PurchaseFailureReason.ExistingPurchasePending));
 				return;
 			}
 
 			inProgress = known;
-			ServicesRunner.NextFrame(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				inProgress = null;
 				if (!StandInStore.TakeSuccess(known.definition))
@@ -173,7 +173,7 @@ namespace UnityEngine.Purchasing
 					productCollection.Add(new Product(definition, new ProductMetadata()));
 			}
 			if (successCallback != null)
-				ServicesRunner.NextFrame(successCallback);
+				EngineLoop.NextFrame(successCallback);
 		}
 
 		/// <summary>
@@ -203,7 +203,7 @@ namespace UnityEngine.Purchasing
 		public void RestoreTransactions(Action<bool> callback)
 		{
 			if (callback != null)
-				ServicesRunner.NextFrame(() => callback(true));
+				EngineLoop.NextFrame(() => callback(true));
 		}
 
 		#endregion

@@ -196,7 +196,7 @@ namespace UnityEngine
 		{
 			if (delegateMethod == null)
 				return false;
-			ServicesRunner.NextFrame(() => delegateMethod(string.Empty, false, "Advertising identifier is not available on this device"));
+			EngineLoop.NextFrame(() => delegateMethod(string.Empty, false, "Advertising identifier is not available on this device"));
 			return true;
 		}
 
