@@ -96,7 +96,7 @@ namespace UnityEngine
 				}
 				catch (Exception e)
 				{
-					Debug.LogException(e);
+					EngineLoop.Report(e);
 					Finish();
 					return;
 				}
