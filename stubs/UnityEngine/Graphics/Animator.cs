@@ -27,11 +27,6 @@ namespace UnityEngine
 		/// </summary>
 		public float speed { get; set; } = 1f;
 
-		/// <summary>
-		/// The state last started with Play (not an engine member: nothing else tells it here).
-		/// </summary>
-		public string playingStateName { get; private set; }
-
 		#endregion
 
 		#region Methods
@@ -39,21 +34,17 @@ namespace UnityEngine
 		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
 
+		/// <summary>
+		/// Nothing animates here: there is no controller art to play a state of.
+		/// </summary>
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
-			playingStateName = stateName;
 		}
 
 		/// <summary>
 		/// Sets the trigger; it stays set until reset (no state machine consumes it here).
 		/// </summary>
 		public void SetTrigger(string name) { m_Triggers.Add(name); }
-		public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-
-		/// <summary>
-		/// Whether the trigger is set (not an engine member: nothing else tells it here).
-		/// </summary>
-		public bool IsTriggerSet(string name) { return m_Triggers.Contains(name); }
 
 		public void SetBool(string name, bool value) { m_Bools[name] = value; }
 
