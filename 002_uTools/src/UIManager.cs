@@ -158,8 +158,9 @@ public class UIManager : SingletoneObject<UIManager>
 	private void Update()
 	{
 		// The device's back key closes the top screen (or the open map UI); with nothing open it
-		// asks to quit.
-		if (Input.GetKeyDown(KeyCode.Escape) && !IsBlockEvent && !IsShowLoading && !m_goFade.activeSelf)
+		// asks to quit. It waits while a fade runs, not while a finished fade stays black (the
+		// scene change's, under which a new user's prologue plays).
+		if (Input.GetKeyDown(KeyCode.Escape) && !IsBlockEvent && !IsShowLoading && null == m_ieFade)
 		{
 			if (null != OpenCurrUI)
 			{

@@ -154,6 +154,12 @@ namespace Player
 				{
 					return true;
 				}
+				// Faded out all the way (a screen's hide animation), the device draws nothing.
+				CanvasGroup group;
+				if (t.TryGetComponent(out group) && group.alpha <= 0f)
+				{
+					return true;
+				}
 			}
 			return false;
 		}

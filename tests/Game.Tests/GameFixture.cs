@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -34,7 +35,42 @@ namespace Game.Tests
 			TapWhen(IsOpen<UIServerSelection>, "serverselectionitem(Clone)[1]/OnButtonServer");
 			TapWhen(IsOpen<UIBundleDownloadConfirm>, "UIBundleDownloadConfirm/OnButtonOK");
 			TapWhen(IsOpen<UserLogin>, "OnButtonGuest");
-			EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "03.Game" && TouchManager.IsGameStartState, 6000);
+			TapWhen(IsOpen<UIPrologue>, "UIPrologue/OnButtonSkip");
+			PlayTutorial();
+		}
+
+		/// <summary>
+		/// The player's part of each tutorial step that a tap on the speech box doesn't move on
+		/// (by step number); a talk step is tapped on.
+		/// </summary>
+		private static readonly Dictionary<int, string> TutorialActions = new Dictionary<int, string>
+		{
+		};
+
+		/// <summary>
+		/// Plays the new user's tutorial to its end as the player does: waits for each step, taps
+		/// the box on a talk step, does the step's action on the others.
+		/// </summary>
+		private static void PlayTutorial()
+		{
+			Func<bool> done = () => TouchManager.IsGameStartState && !TutorialManager.IsPlaying && SingletoneObject<TutorialManager>.Instance.IsCompletedTutorial(10000);
+			Assert.True(EngineLoop.RunUntil(() => done() || TutorialManager.IsPlaying, 6000), "no tutorial started");
+			for (int n = 0; !done(); n++)
+			{
+				Assert.True(n < 400, "the tutorial doesn't end");
+				int seq = TutorialManager.TutorialSequence;
+				UIDialog dialog = UnityEngine.Object.FindObjectOfType<UIDialog>();
+				string action;
+				if (TutorialActions.TryGetValue(seq, out action))
+				{
+					Player.Device.Execute(action);
+				}
+				else if (null != dialog && dialog.IsTapToNext)
+				{
+					Player.Device.Execute("tap UIDialog/OnButtonNext");
+				}
+				Assert.True(EngineLoop.RunUntil(() => done() || TutorialManager.TutorialSequence != seq || (null != dialog && dialog.IsTapToNext && !TutorialActions.ContainsKey(seq)), 3000), "the tutorial stays at step " + seq);
+			}
 		}
 
 		private static int FreePort()
