@@ -64,8 +64,8 @@ namespace Player
 		#region Screen
 		/// <summary>
 		/// The scene, then the open screens: the scene's own canvas, then each open screen
-		/// (UIBehaviour) and map UI (MapUIBehaviour), with their shown texts and the buttons that take
-		/// a tap.
+		/// (UIBehaviour), map UI (MapUIBehaviour), the main HUD (UserManager) and the toasts that
+		/// are up, with their shown texts and the buttons that take a tap.
 		/// </summary>
 		public static string ShowScreen()
 		{
@@ -128,7 +128,17 @@ namespace Player
 
 		private static bool IsScreen(Component c)
 		{
-			return c is global::UIBehaviour || c is MapUIBehaviour;
+			return c is global::UIBehaviour || c is MapUIBehaviour || c is ToastUIMessage || c is ToastUITop || IsHudUp(c);
+		}
+
+		/// <summary>
+		/// The main HUD is up once the user's (or a visited friend's) part of it is shown:
+		/// UserManager.Init hides both before a login.
+		/// </summary>
+		private static bool IsHudUp(Component c)
+		{
+			UserManager hud = c as UserManager;
+			return null != hud && ((null != hud.goUser && hud.goUser.activeSelf) || (null != hud.goOtherUser && hud.goOtherUser.activeSelf));
 		}
 
 		private static bool HasScreenAbove(Transform t)

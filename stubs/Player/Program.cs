@@ -1,6 +1,7 @@
 // Stand-in for the Unity player (the engine can't be had here): starts the engine stand-in with the
-// build's scenes, loads the first one and runs frames at the engine's pace, taking the device's
-// part from typed commands on standard input. Logs go to standard output (Debug writes there).
+// build's scenes, loads the first one (or the scene named as the argument, as pressing play in a
+// scene opened in the editor) and runs frames at the engine's pace, taking the device's part from
+// typed commands on standard input. Logs go to standard output (Debug writes there).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -11,8 +12,9 @@ using UnityEngine.SceneManagement;
 namespace Player
 {
 	/// <summary>
-	/// The player: 00.Splash, then one frame every EngineLoop.FrameStep of real time while idle,
-	/// until the game (or the quit command) asks to quit.
+	/// The player: 00.Splash (or the build scene named by the first argument, e.g. -MapEditor), then
+	/// one frame every EngineLoop.FrameStep of real time while idle, until the game (or the quit
+	/// command) asks to quit.
 	/// </summary>
 	public static class Program
 	{
@@ -23,12 +25,28 @@ namespace Player
 		#region Main
 		public static int Main(string[] args)
 		{
+			Scenes.Register();
+			int first = 0;
+			if (args.Length > 0)
+			{
+				first = SceneManager.GetSceneByName(args[0]).buildIndex;
+				if (first < 0)
+				{
+					Console.Write("no scene " + args[0] + " in the build:");
+					for (int i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
+					{
+						Console.Write(" " + SceneManager.GetSceneByBuildIndex(i).name);
+					}
+					Console.WriteLine();
+					return 1;
+				}
+			}
+
 			Thread reader = new Thread(ReadCommands);
 			reader.IsBackground = true;
 			reader.Start();
 
-			Scenes.Register();
-			SceneManager.LoadScene(0);
+			SceneManager.LoadScene(first);
 
 			Stopwatch clock = Stopwatch.StartNew();
 			double nextFrame = 0.0;
