@@ -213,7 +213,15 @@ namespace UnityEngine
 				{
 					return child.transform;
 				}
-				return child.AttachComponent(fieldType);
+				Component part = child.AttachComponent(fieldType);
+				// A prefab's collider is sized to its art, which is missing: a blank one covers
+				// nothing until the game sizes it.
+				BoxCollider2D box = part as BoxCollider2D;
+				if (box != null)
+				{
+					box.size = Vector2.zero;
+				}
+				return part;
 			}
 			return Blank(fieldType, name);
 		}
