@@ -1,6 +1,6 @@
 // Stand-in for the device under the Unity player (there is none here): the typed commands that
-// advance time, show what the screen shows, tap a button, touch the map and press the back key,
-// each done through the engine stand-in's input and event calls.
+// advance time, show what the screen shows, tap a button, touch, drag and pinch, and press the back
+// key, each done through the engine stand-in's input and event calls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,12 +13,16 @@ using UnityEngine.UI;
 namespace Player
 {
 	/// <summary>
-	/// The device's part, a command a line: wait, screen, tap, touch, back, quit.
+	/// The device's part, a command a line: wait, screen, tap, touch, drag, pinch, back, quit.
 	/// </summary>
 	public static class Device
 	{
 		#region Define
-		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | back | quit";
+		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | pinch <pixels> | back | quit";
+		/// <summary> Pixels a finger moves in a frame at most. </summary>
+		private const float STEP_PIXELS = 16f;
+		/// <summary> Pixels between the two fingers when a pinch starts. </summary>
+		private const float PINCH_PIXELS = 200f;
 		#endregion
 
 		#region Command
@@ -36,6 +40,8 @@ namespace Player
 				case "screen":	Console.Write(ShowScreen());				break;
 				case "tap":		Tap(arg);									break;
 				case "touch":	Touch(arg);									break;
+				case "drag":	Drag(arg);									break;
+				case "pinch":	Pinch(arg);									break;
 				case "back":	Input.PressKey(KeyCode.Escape);				break;
 				case "quit":	Application.Quit();							break;
 				default:		Console.WriteLine(HELP);					break;
@@ -281,36 +287,200 @@ namespace Player
 
 		#region Touch
 		/// <summary>
-		/// Presses and releases the pointer at the screen point of the map's tile (x, y), off the UI:
-		/// a frame with the press, a frame with the release.
+		/// Puts a finger down and lifts it at the screen point of the map's tile (x, y): a frame with
+		/// the press, a frame with the release. A tile off the screen can't be touched.
 		/// </summary>
 		private static void Touch(string arg)
 		{
+			Vector2 point = Vector2.zero;
 			string[] xy = arg.Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries);
+			string error = 2 == xy.Length ? TilePoint(xy[0] + "," + xy[1], out point) : "touch <x> <y>";
+			if (null != error)
+			{
+				Console.WriteLine(error);
+				return;
+			}
+			SetFinger(0, point, TouchPhase.Began);
+			SetFinger(0, point, TouchPhase.Ended);
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "touched tile {0} {1} at screen ({2:0.#}, {3:0.#})", xy[0], xy[1], point.x, point.y));
+		}
+
+		/// <summary>
+		/// A finger put down on a shown element (name or path) or a tile ("x,y"), moved through the
+		/// next tiles and lifted on the last one; the points are where they are on the screen when
+		/// the finger goes down.
+		/// </summary>
+		private static void Drag(string arg)
+		{
+			string[] words = arg.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+			List<Vector2> points = new List<Vector2>();
+			GameObject element = null;
+			Vector2 point;
+			for (int i = 0; i < words.Length; i++)
+			{
+				string error = TilePoint(words[i], out point);
+				if (null == error)
+				{
+					points.Add(point);
+				}
+				else if (0 == i && null != (element = Element(words[i])))
+				{
+					points.Add(ScreenPoint(element));
+				}
+				else
+				{
+					Console.WriteLine(error);
+					return;
+				}
+			}
+			if (points.Count < 2)
+			{
+				Console.WriteLine("drag <shown element or x,y> <x,y> [<x,y> ...]");
+				return;
+			}
+
+			StandaloneInputModule.pressTarget = element;
+			SetFinger(0, points[0], TouchPhase.Began);
+			for (int i = 1; i < points.Count; i++)
+			{
+				int steps = Math.Max(1, (int)Math.Ceiling(Vector2.Distance(points[i - 1], points[i]) / STEP_PIXELS));
+				for (int n = 1; n <= steps; n++)
+				{
+					SetFinger(0, Vector2.Lerp(points[i - 1], points[i], (float)n / steps), TouchPhase.Moved);
+				}
+			}
+			SetFinger(0, points[points.Count - 1], TouchPhase.Ended);
+			Console.WriteLine("dragged from " + (null != element ? Path(element) : words[0]) + " to " + words[words.Length - 1] + "; " + MapCameraState());
+		}
+
+		/// <summary>
+		/// Two fingers on the middle of the screen, spread apart by that many pixels (closed for a
+		/// negative number), then lifted.
+		/// </summary>
+		private static void Pinch(string arg)
+		{
+			float pixels;
+			if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out pixels))
+			{
+				Console.WriteLine("pinch <pixels> (fingers spread apart; negative closes them)");
+				return;
+			}
+			Vector2 centre = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+			float from = PINCH_PIXELS, to = Math.Max(1f, PINCH_PIXELS + pixels);
+			int steps = Math.Max(1, (int)Math.Ceiling(Math.Abs(to - from) / STEP_PIXELS));
+			for (int n = 0; n <= steps + 1; n++)
+			{
+				float half = (n > steps ? to : from + (to - from) * n / steps) * 0.5f;
+				TouchPhase phase = 0 == n ? TouchPhase.Began : (n > steps ? TouchPhase.Ended : TouchPhase.Moved);
+				Input.SetTouches(Finger(0, centre - new Vector2(half, 0f), phase), Finger(1, centre + new Vector2(half, 0f), phase));
+				Program.RunFrame();
+			}
+			Program.RunFrame();
+			Console.WriteLine("pinched " + arg + " pixels; " + MapCameraState());
+		}
+
+		/// <summary> One frame with one finger at the point. </summary>
+		private static void SetFinger(int fingerId, Vector2 point, TouchPhase phase)
+		{
+			Input.SetTouches(Finger(fingerId, point, phase));
+			Program.RunFrame();
+		}
+
+		private static Touch Finger(int fingerId, Vector2 point, TouchPhase phase)
+		{
+			Touch touch = new Touch();
+			touch.fingerId = fingerId;
+			touch.position = point;
+			touch.rawPosition = point;
+			touch.phase = phase;
+			touch.tapCount = 1;
+			touch.deltaTime = EngineLoop.FrameStep;
+			return touch;
+		}
+
+		/// <summary>
+		/// The screen point of the map's tile "x,y"; null when it is on the screen, else why not.
+		/// </summary>
+		private static string TilePoint(string word, out Vector2 point)
+		{
+			point = Vector2.zero;
+			string[] xy = word.Split(',');
 			int x, y;
 			if (2 != xy.Length || !int.TryParse(xy[0], out x) || !int.TryParse(xy[1], out y))
 			{
-				Console.WriteLine("touch <x> <y>");
-				return;
+				return "no shown element is " + word;
 			}
 			MapManager map = UnityEngine.Object.FindObjectOfType<MapManager>();
 			MapTile tile = null == map ? null : map.GetTile(x, y);
 			if (null == tile || null == map.baseCamera)
 			{
-				Console.WriteLine("no map tile at " + x + " " + y);
-				return;
+				return "no map tile at " + word;
 			}
-
-			Vector3 point = map.baseCamera.WorldToScreenPoint(tile.transform.position);
-			if (null != EventSystem.current)
+			point = map.baseCamera.WorldToScreenPoint(tile.transform.position);
+			if (point.x >= 0f && point.y >= 0f && point.x < Screen.width && point.y < Screen.height)
 			{
-				EventSystem.current.pointerOverGameObject = false;
+				return null;
 			}
-			Input.SetMouse(point, true);
-			Program.RunFrame();
-			Input.SetMouse(point, false);
-			Program.RunFrame();
-			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "touched tile {0} {1} at screen ({2:0.#}, {3:0.#})", x, y, point.x, point.y));
+			return string.Format(CultureInfo.InvariantCulture, "tile {0} is off the screen, at ({1:0.#}, {2:0.#}): drag the map there first", word, point.x, point.y);
+		}
+
+		/// <summary> The shown object with that name, path or end of path (the first one found). </summary>
+		private static GameObject Element(string arg)
+		{
+			foreach (GameObject root in ScreenRoots())
+			{
+				GameObject found = FindShown(root, arg);
+				if (null != found)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		private static GameObject FindShown(GameObject go, string arg)
+		{
+			if (!go.activeInHierarchy || HideFlags.None != go.hideFlags)
+			{
+				return null;
+			}
+			string path = Path(go);
+			if (go.name == arg || path == arg || path.EndsWith("/" + arg))
+			{
+				return go;
+			}
+			for (int i = 0; i < go.transform.childCount; i++)
+			{
+				GameObject found = FindShown(go.transform.GetChild(i).gameObject, arg);
+				if (null != found)
+				{
+					return found;
+				}
+			}
+			return null;
+		}
+
+		/// <summary> Where an element is on the screen, through its canvas's camera. </summary>
+		private static Vector2 ScreenPoint(GameObject go)
+		{
+			Canvas canvas = go.GetComponentInParent<Canvas>();
+			Camera cam = null;
+			if (null != canvas && RenderMode.ScreenSpaceOverlay != canvas.renderMode)
+			{
+				cam = null != canvas.worldCamera ? canvas.worldCamera : Camera.main;
+			}
+			return RectTransformUtility.WorldToScreenPoint(cam, go.transform.position);
+		}
+
+		private static string MapCameraState()
+		{
+			MapManager map = UnityEngine.Object.FindObjectOfType<MapManager>();
+			if (null == map || null == map.baseCamera)
+			{
+				return "no map camera";
+			}
+			Vector3 position = map.baseCamera.transform.position;
+			return string.Format(CultureInfo.InvariantCulture, "map camera at ({0:0.##}, {1:0.##}) size {2:0.##}", position.x, position.y, map.baseCamera.orthographicSize);
 		}
 		#endregion
 	}

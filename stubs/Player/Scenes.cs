@@ -11,7 +11,7 @@ namespace Player
 {
 	/// <summary>
 	/// The scenes of the build, in build order, as ESceneName names them. Each scene has an
-	/// EventSystem, a "SCENE" object carrying the scene's script (made from the blank prefab, so its
+	/// EventSystem with its input module, a "SCENE" object carrying the scene's script (made from the blank prefab, so its
 	/// serialized parts are blank objects) and a "Canvas" holding those parts.
 	/// </summary>
 	public static class Scenes
@@ -40,7 +40,9 @@ namespace Player
 		/// </summary>
 		private static void Build<T>(string sceneName, Action<T> wire) where T : BaseScene
 		{
-			new GameObject("EventSystem").AddComponent<EventSystem>();
+			GameObject goEventSystem = new GameObject("EventSystem");
+			goEventSystem.AddComponent<EventSystem>();
+			goEventSystem.AddComponent<StandaloneInputModule>();
 
 			T prefab = Resources.Load<T>("Scenes/" + sceneName + "/SCENE");
 			prefab.gameObject.SetActive(false);

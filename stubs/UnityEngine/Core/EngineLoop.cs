@@ -240,11 +240,14 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Every script of the loaded scenes, in tree order, taken before any is called.
+		/// Every script of the loaded scenes, in tree order, taken before any is called; the event
+		/// systems first, as a project's script execution order sets them (-1000), so the pointer
+		/// events of a frame come before the scripts that read them.
 		/// </summary>
 		private static List<MonoBehaviour> LiveBehaviours()
 		{
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
+			int first = 0;
 			foreach (GameObject go in AllSceneObjects())
 			{
 				foreach (Component c in go.m_components)
@@ -252,7 +255,14 @@ namespace UnityEngine
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb != null && !mb.m_destroyed)
 					{
-						list.Add(mb);
+						if (mb is EventSystems.EventSystem)
+						{
+							list.Insert(first++, mb);
+						}
+						else
+						{
+							list.Add(mb);
+						}
 					}
 				}
 			}

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's UnityEngine.EventSystems.EventSystem (the engine can't be had here):
-// keeps the selection, asks the raycasters, and reports whether the pointer is over UI as the host says.
+// keeps the selection, asks the raycasters, and has its input module send the pointer events each frame.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -99,21 +99,41 @@ namespace UnityEngine.EventSystems
 		#endregion
 
 		#region Pointer
-		/// <summary>
-		/// Stand-in flag, set by the host: true when the pointer's last press hit a UI element.
-		/// </summary>
-		public bool pointerOverGameObject { get; set; }
-
-		/// <summary> True when the pointer's last press hit a UI element (the host's flag). </summary>
-		public bool IsPointerOverGameObject()
+		/// <summary> The module that reads the input: the first enabled one on this object. </summary>
+		public BaseInputModule currentInputModule
 		{
-			return pointerOverGameObject;
+			get
+			{
+				foreach (BaseInputModule module in GetComponents<BaseInputModule>())
+				{
+					if (module.IsActive())
+						return module;
+				}
+				return null;
+			}
 		}
 
-		/// <summary> Same as IsPointerOverGameObject(): the host tracks one pointer. </summary>
+		/// <summary> The module reads the input and sends the UI its pointer events. </summary>
+		protected virtual void Update()
+		{
+			if (current != this)
+				return;
+			BaseInputModule module = currentInputModule;
+			if (module != null)
+				module.Process();
+		}
+
+		/// <summary> True when the mouse pointer is over a UI object. </summary>
+		public bool IsPointerOverGameObject()
+		{
+			return IsPointerOverGameObject(-1);
+		}
+
+		/// <summary> True when that pointer (a finger id, -1 for the mouse) is over a UI object. </summary>
 		public bool IsPointerOverGameObject(int pointerId)
 		{
-			return pointerOverGameObject;
+			BaseInputModule module = currentInputModule;
+			return module != null && module.IsPointerOverGameObject(pointerId);
 		}
 
 		/// <summary> Asks every enabled raycaster and sorts the hits front to back. </summary>

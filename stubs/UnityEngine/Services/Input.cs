@@ -45,14 +45,17 @@ namespace UnityEngine
 
 		#region Touch
 
-		/// <summary>When false only the first touch is reported.</summary>
+		/// <summary>
+		/// Kept as set; every finger is reported still, as the Android player (the game's stores
+		/// are Android ones) reports them.
+		/// </summary>
 		public static bool multiTouchEnabled { get; set; } = true;
 
 		/// <summary>Whether the device has a touch screen (the host may send touches).</summary>
 		public static bool touchSupported { get { return true; } }
 
 		/// <summary>Number of touches this frame.</summary>
-		public static int touchCount { get { return multiTouchEnabled ? m_touches.Count : Math.Min(1, m_touches.Count); } }
+		public static int touchCount { get { return m_touches.Count; } }
 
 		/// <summary>The touches of this frame.</summary>
 		public static Touch[] touches
