@@ -48,7 +48,12 @@ namespace UnityEngine
 			{
 				return;
 			}
-			m_gameObject.m_components.Remove(this);
+			// The Transform stays the object's first component, so a destroyed object (and a script's
+			// OnDestroy while its object goes) still reads its transform.
+			if (!(this is Transform))
+			{
+				m_gameObject.m_components.Remove(this);
+			}
 			base.OnEngineDestroy();
 		}
 	}
