@@ -16,10 +16,9 @@ public class ReuseableScroller : MonoBehaviour
 {
 	#region Variable
 	/// <summary>
-	/// Prefab every element is made from. Its root carries the IReuseableScrollerElement. The
-	/// screens load it and set it in code when it is still empty.
+	/// Prefab every element is made from. Its root carries the IReuseableScrollerElement. Set in
+	/// the list's prefab, or loaded and set by the screen when the prefab leaves it empty.
 	/// </summary>
-	[System.NonSerialized]
 	public GameObject itemPreset;
 
 	/// <summary>

@@ -169,10 +169,10 @@ namespace UnityEngine
 			{
 				return;
 			}
-			foreach (KeyValuePair<Object, string> call in from.m_PersistentCalls)
+			foreach (Events.UnityEventBase.PersistentCall call in from.m_PersistentCalls)
 			{
 				Object target;
-				to.AddPersistentCall(call.Key != null && map.TryGetValue(call.Key, out target) ? target : call.Key, call.Value);
+				to.AddPersistentCall(call.target != null && map.TryGetValue(call.target, out target) ? target : call.target, call.methodName, call.argument);
 			}
 		}
 

@@ -142,7 +142,7 @@ namespace UnityEngine
 			return c;
 		}
 
-		private Component GetComponentExisting(Type type)
+		internal Component GetComponentExisting(Type type)
 		{
 			foreach (Component c in m_components)
 			{

@@ -8,6 +8,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -24,6 +26,8 @@ namespace UnityEngine
 		private const int BLANK_ARRAY_LENGTH = 4;
 		private static readonly List<Type> g_filling = new List<Type>();
 		private static readonly Dictionary<string, Type> g_scripts = new Dictionary<string, Type>();
+		private static readonly Dictionary<Type, Type> g_rowInterfaces = new Dictionary<Type, Type>();
+		private static Type[] g_gameTypes;
 
 		public static bool CanMake(Type type)
 		{
@@ -77,13 +81,25 @@ namespace UnityEngine
 			Type found;
 			if (!g_scripts.TryGetValue(prefabName, out found))
 			{
-				found = AppDomain.CurrentDomain.GetAssemblies()
-					.Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
-					.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
-					.FirstOrDefault(t => string.Equals(t.Name, prefabName, StringComparison.OrdinalIgnoreCase) && t.Namespace == null && typeof(MonoBehaviour).IsAssignableFrom(t) && CanMake(t));
+				found = GameTypes().FirstOrDefault(t => string.Equals(t.Name, prefabName, StringComparison.OrdinalIgnoreCase) && t.Namespace == null && typeof(MonoBehaviour).IsAssignableFrom(t) && CanMake(t));
 				g_scripts[prefabName] = found;
 			}
 			return found;
+		}
+
+		/// <summary>
+		/// The types of the game's scripts and of the plug-ins (every loaded assembly but the engine's).
+		/// </summary>
+		private static Type[] GameTypes()
+		{
+			if (g_gameTypes == null)
+			{
+				g_gameTypes = AppDomain.CurrentDomain.GetAssemblies()
+					.Where(a => a != typeof(Object).Assembly && !a.IsDynamic)
+					.SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
+					.ToArray();
+			}
+			return g_gameTypes;
 		}
 
 		/// <summary>
@@ -105,7 +121,17 @@ namespace UnityEngine
 				{
 					foreach (FieldInfo f in t.GetFields(FLAGS))
 					{
-						if (f.IsInitOnly || f.IsLiteral || !Cloner.IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false) || f.GetValue(component) != null)
+						if (f.IsInitOnly || f.IsLiteral || !Cloner.IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)
+							|| (f.FieldType == typeof(GameObject) && RowInterface(type) != null))
+						{
+							continue;
+						}
+						object value = f.GetValue(component);
+						if (value is Array)
+						{
+							FillEntries((Array)value, f.Name, component.gameObject);
+						}
+						if (value != null)
 						{
 							continue;
 						}
@@ -157,22 +183,76 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A game script's button handlers (its public OnButton... methods without parameters) get
-		/// a blank button each, named as the handler, whose click calls it, as the prefab's buttons
-		/// did.
+		/// A game script's button handlers (its public OnButton... methods) get a blank button each,
+		/// named as the handler, whose click calls it, as the prefab's buttons did. A handler that
+		/// takes an index gets a button for each index a blank array of parts holds, named with its
+		/// index ("OnButtonBuy(0)"), passing it as the prefab's buttons passed theirs.
 		/// </summary>
 		private static void AddHandlerButtons(Component component)
 		{
 			foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
 			{
-				if (!m.Name.StartsWith("OnButton") || m.GetParameters().Length != 0 || m.IsSpecialName
-					|| component.transform.m_children.Exists(t => t.name == m.Name))
+				ParameterInfo[] parameters = m.GetParameters();
+				if (!m.Name.StartsWith("OnButton") || m.IsSpecialName)
 				{
 					continue;
 				}
-				UI.Button button = (UI.Button)AddBlankChild(component.gameObject, m.Name).AttachComponent(typeof(UI.Button));
-				button.onClick.AddPersistentCall(component, m.Name);
+				if (parameters.Length == 0)
+				{
+					AddHandlerButton(component, m.Name, null);
+				}
+				else if (parameters.Length == 1 && parameters[0].ParameterType == typeof(int))
+				{
+					for (int i = 0; i < BLANK_ARRAY_LENGTH; i++)
+					{
+						AddHandlerButton(component, m.Name, i);
+					}
+				}
 			}
+		}
+
+		private static void AddHandlerButton(Component component, string handler, object argument)
+		{
+			string name = argument == null ? handler : handler + "(" + argument + ")";
+			if (component.transform.m_children.Exists(t => t.name == name))
+			{
+				return;
+			}
+			UI.Button button = (UI.Button)AddBlankChild(component.gameObject, name).AttachComponent(typeof(UI.Button));
+			button.onClick.AddPersistentCall(component, handler, argument);
+		}
+
+		/// <summary>
+		/// The null entries of an array that the script made itself (new T[3]) get blank parts, as
+		/// the prefab's array held parts in every slot.
+		/// </summary>
+		private static void FillEntries(Array array, string name, GameObject owner)
+		{
+			Type elementType = array.GetType().GetElementType();
+			for (int i = 0; i < array.Length && typeof(Object).IsAssignableFrom(elementType); i++)
+			{
+				if (array.GetValue(i) == null)
+				{
+					array.SetValue(BlankFor(elementType, name + "[" + i + "]", owner), i);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The component of that type that a part's owners carry (a part's field pointing back at the
+		/// screen that holds it, as the prefab set it), or null.
+		/// </summary>
+		private static Component OwnerOfType(Type type, GameObject owner)
+		{
+			for (Transform t = owner.transform; t != null; t = t.m_parent)
+			{
+				Component c = t.gameObject.GetComponentExisting(type);
+				if (c != null)
+				{
+					return c;
+				}
+			}
+			return null;
 		}
 
 		private static object BlankFor(Type fieldType, string name, GameObject owner)
@@ -204,7 +284,14 @@ namespace UnityEngine
 				{
 					return null;
 				}
-				GameObject child = AddBlankChild(owner, name);
+				Component ownerPart = g_filling.Contains(fieldType) ? OwnerOfType(fieldType, owner) : null;
+				if (ownerPart != null)
+				{
+					return ownerPart;
+				}
+				// A holder of its own between the part and its owner, so code that hides a part's
+				// parent hides the part only.
+				GameObject child = AddBlankChild(AddBlankChild(owner, name), name);
 				if (fieldType == typeof(GameObject))
 				{
 					return child;
@@ -213,9 +300,154 @@ namespace UnityEngine
 				{
 					return child.transform;
 				}
-				return child.AttachComponent(fieldType);
+				Component part = child.AttachComponent(fieldType);
+				FillRowTemplates(part, g_filling[g_filling.Count - 1], name);
+				return part;
 			}
 			return Blank(fieldType, name);
 		}
+		#region Row templates
+		/// <summary>
+		/// The interface a list script asks its rows for (a GetComponent&lt;I&gt; of an interface in
+		/// its code, as ReuseableScroller asks for IReuseableScrollerElement), or null. Such a list's
+		/// GameObject fields are its row templates.
+		/// </summary>
+		private static Type RowInterface(Type listType)
+		{
+			Type found;
+			if (!g_rowInterfaces.TryGetValue(listType, out found))
+			{
+				found = CodeScan.Scan(listType)
+					.Select(i => i.Value as MethodInfo)
+					.Where(m => m != null && m.IsGenericMethod && m.Name == "GetComponent" && m.GetGenericArguments()[0].IsInterface)
+					.Select(m => m.GetGenericArguments()[0])
+					.FirstOrDefault();
+				g_rowInterfaces[listType] = found;
+			}
+			return found;
+		}
+
+		/// <summary>
+		/// A blank list made as a part of a screen gets its row templates as the screen's prefab set
+		/// them: a blank prefab carrying the row script that the screen's rows use. A template that
+		/// the screen's code sets itself stays empty, for the screen loads its own.
+		/// </summary>
+		private static void FillRowTemplates(Component list, Type screenType, string fieldName)
+		{
+			Type rowInterface = RowInterface(list.GetType());
+			if (rowInterface == null)
+			{
+				return;
+			}
+			List<KeyValuePair<OpCode, object>> code = CodeScan.Scan(screenType);
+			for (Type t = list.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(FLAGS))
+				{
+					if (f.FieldType != typeof(GameObject) || !Cloner.IsSerialized(f) || f.GetValue(list) != null
+						|| SetsItself(code, list.GetType(), fieldName, f))
+					{
+						continue;
+					}
+					Type row = RowScript(rowInterface, screenType, fieldName);
+					if (row != null)
+					{
+						f.SetValue(list, Blank(typeof(GameObject), row.Name));
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// True when the screen's code sets the template of its list field itself: a store to the
+		/// template whose nearest list field read before it is that field.
+		/// </summary>
+		private static bool SetsItself(List<KeyValuePair<OpCode, object>> code, Type listType, string fieldName, FieldInfo template)
+		{
+			FieldInfo list = null;
+			foreach (KeyValuePair<OpCode, object> i in code)
+			{
+				FieldInfo f = i.Value as FieldInfo;
+				if (f != null && i.Key == OpCodes.Ldfld && f.FieldType == listType)
+				{
+					list = f;
+				}
+				else if (i.Key == OpCodes.Stfld && template.Equals(f) && list != null && list.Name == fieldName)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// The row script of a screen's list, found from the screen's code: of the scripts with the
+		/// row interface, those that the screen's code names or whose row type (what their rows are
+		/// cast to) it names; of these the one whose name the list's field name shares most of, then
+		/// one whose row type the screen reads its rows back as, one whose row type it names, one it
+		/// names itself.
+		/// </summary>
+		private static Type RowScript(Type rowInterface, Type screenType, string fieldName)
+		{
+			List<KeyValuePair<OpCode, object>> code = CodeScan.Scan(screenType);
+			HashSet<Type> named = CodeScan.NamedTypes(code);
+			HashSet<Type> readBack = new HashSet<Type>(code.Where(i => i.Key == OpCodes.Castclass || i.Key == OpCodes.Unbox_Any).Select(i => i.Value as Type));
+			List<string> fieldWords = Words(fieldName);
+			Type best = null;
+			double bestScore = 0;
+			foreach (Type row in GameTypes().Where(t => rowInterface.IsAssignableFrom(t) && CanMake(t)))
+			{
+				bool direct = named.Contains(row);
+				HashSet<Type> rowTypes = RowTypes(row, rowInterface);
+				bool linked = rowTypes.Overlaps(named);
+				if (!direct && !linked)
+				{
+					continue;
+				}
+				// A plain value (a boxed int) as the row tells less than a row class does.
+				bool plain = rowTypes.All(t => t.IsPrimitive || t.IsEnum || t == typeof(string));
+				List<string> rowWords = Words(row.Name);
+				double score = 100.0 * rowWords.Count(w => fieldWords.Contains(w)) / rowWords.Count
+					+ (rowTypes.Overlaps(readBack) && !plain ? 4 : 0) + (linked ? (plain ? 1 : 2) : 0) + (direct ? 1 : 0);
+				if (score > bestScore)
+				{
+					best = row;
+					bestScore = score;
+				}
+			}
+			return best;
+		}
+
+		/// <summary>
+		/// The types a row script's interface methods cast their row to (each method's first cast).
+		/// </summary>
+		private static HashSet<Type> RowTypes(Type row, Type rowInterface)
+		{
+			HashSet<Type> types = new HashSet<Type>();
+			foreach (MethodInfo m in row.GetInterfaceMap(rowInterface).TargetMethods)
+			{
+				List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
+				CodeScan.ScanMethod(m, code);
+				Type cast = code
+					.Where(i => i.Key == OpCodes.Castclass || i.Key == OpCodes.Isinst || i.Key == OpCodes.Unbox_Any || i.Key == OpCodes.Unbox)
+					.Select(i => i.Value as Type)
+					.FirstOrDefault();
+				if (cast != null && cast != typeof(object))
+				{
+					types.Add(cast);
+				}
+			}
+			return types;
+		}
+
+		/// <summary>
+		/// A name's words, lower case: "skinReuseScroll" gives skin, reuse, scroll; "UIDragonSkin"
+		/// gives ui, dragon, skin.
+		/// </summary>
+		private static List<string> Words(string name)
+		{
+			return Regex.Matches(name, "[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+").Cast<Match>().Select(m => m.Value.ToLowerInvariant()).ToList();
+		}
+		#endregion
 	}
 }

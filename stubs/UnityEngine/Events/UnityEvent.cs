@@ -14,21 +14,29 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		private readonly List<Delegate> m_Calls = new List<Delegate>();
-		internal readonly List<KeyValuePair<Object, string>> m_PersistentCalls = new List<KeyValuePair<Object, string>>();
+		internal readonly List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
-		/// <summary> Adds a persistent call: the method of that name on target, with no argument. </summary>
-		internal void AddPersistentCall(Object target, string methodName)
+		/// <summary> A persistent call: a method on a target, with the argument the inspector set (or none). </summary>
+		internal class PersistentCall
 		{
-			m_PersistentCalls.Add(new KeyValuePair<Object, string>(target, methodName));
+			public Object target;
+			public string methodName;
+			public object argument;
+		}
+
+		/// <summary> Adds a persistent call: the method of that name on target, with the argument (null: none). </summary>
+		internal void AddPersistentCall(Object target, string methodName, object argument = null)
+		{
+			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 		}
 
 		/// <summary> Calls the persistent calls whose target still lives. </summary>
 		protected void InvokePersistent()
 		{
-			foreach (KeyValuePair<Object, string> call in m_PersistentCalls.ToArray())
+			foreach (PersistentCall call in m_PersistentCalls.ToArray())
 			{
-				if (call.Key != null)
-					Messages.Invoke(call.Key, call.Value, null);
+				if (call.target != null)
+					Messages.Invoke(call.target, call.methodName, call.argument);
 			}
 		}
 

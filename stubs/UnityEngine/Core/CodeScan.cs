@@ -1,0 +1,143 @@
+// Part of the Unity engine stand-in: reads a script's compiled code (its IL) for what the blank
+// prefabs can learn from it, as a prefab's author knew it: the types a script's code names (casts,
+// generic arguments, the objects it makes), the fields it sets, the components it asks for.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
+
+namespace UnityEngine
+{
+	internal static class CodeScan
+	{
+		private const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		private static readonly Dictionary<short, OpCode> g_opCodes = new Dictionary<short, OpCode>();
+		private static readonly Dictionary<Type, List<KeyValuePair<OpCode, object>>> g_scanned = new Dictionary<Type, List<KeyValuePair<OpCode, object>>>();
+
+		static CodeScan()
+		{
+			foreach (FieldInfo f in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+			{
+				OpCode op = (OpCode)f.GetValue(null);
+				g_opCodes[op.Value] = op;
+			}
+		}
+
+		/// <summary>
+		/// Each instruction of the type's methods (its nested types' too: lambdas, iterators) that
+		/// names a type, a method or a field, with what it names.
+		/// </summary>
+		public static List<KeyValuePair<OpCode, object>> Scan(Type type)
+		{
+			List<KeyValuePair<OpCode, object>> found;
+			if (!g_scanned.TryGetValue(type, out found))
+			{
+				found = new List<KeyValuePair<OpCode, object>>();
+				foreach (MethodBase m in type.GetMethods(FLAGS))
+				{
+					ScanMethod(m, found);
+				}
+				foreach (MethodBase m in type.GetConstructors(FLAGS))
+				{
+					ScanMethod(m, found);
+				}
+				foreach (Type nested in type.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					found.AddRange(Scan(nested));
+				}
+				g_scanned[type] = found;
+			}
+			return found;
+		}
+
+		/// <summary>
+		/// The instructions of one method that name a type, a method or a field.
+		/// </summary>
+		public static void ScanMethod(MethodBase method, List<KeyValuePair<OpCode, object>> found)
+		{
+			MethodBody body = method.GetMethodBody();
+			byte[] il = body == null ? null : body.GetILAsByteArray();
+			if (il == null)
+			{
+				return;
+			}
+			Type[] typeArgs = method.DeclaringType != null && method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null;
+			Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
+			int i = 0;
+			while (i < il.Length)
+			{
+				short value = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[++i]) : il[i];
+				i++;
+				OpCode op;
+				if (!g_opCodes.TryGetValue(value, out op))
+				{
+					return;
+				}
+				switch (op.OperandType)
+				{
+					case OperandType.InlineNone:
+						break;
+					case OperandType.ShortInlineBrTarget:
+					case OperandType.ShortInlineI:
+					case OperandType.ShortInlineVar:
+						i += 1;
+						break;
+					case OperandType.InlineVar:
+						i += 2;
+						break;
+					case OperandType.InlineI8:
+					case OperandType.InlineR:
+						i += 8;
+						break;
+					case OperandType.InlineSwitch:
+						i += 4 + 4 * BitConverter.ToInt32(il, i);
+						break;
+					case OperandType.InlineType:
+					case OperandType.InlineTok:
+					case OperandType.InlineMethod:
+					case OperandType.InlineField:
+						try
+						{
+							found.Add(new KeyValuePair<OpCode, object>(op, method.Module.ResolveMember(BitConverter.ToInt32(il, i), typeArgs, methodArgs)));
+						}
+						catch (ArgumentException)
+						{
+						}
+						i += 4;
+						break;
+					default:
+						i += 4;
+						break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The types the code names: the types it casts to, boxes, makes or asks for, the generic
+		/// arguments of the methods it calls and of their types.
+		/// </summary>
+		public static HashSet<Type> NamedTypes(List<KeyValuePair<OpCode, object>> code)
+		{
+			HashSet<Type> types = new HashSet<Type>();
+			foreach (KeyValuePair<OpCode, object> instruction in code)
+			{
+				Type type = instruction.Value as Type;
+				MethodBase method = instruction.Value as MethodBase;
+				if (type != null)
+				{
+					types.Add(type);
+				}
+				else if (method != null)
+				{
+					types.Add(method.DeclaringType);
+					types.UnionWith(method.DeclaringType.GetGenericArguments());
+					if (method.IsGenericMethod)
+					{
+						types.UnionWith(method.GetGenericArguments());
+					}
+				}
+			}
+			return types;
+		}
+	}
+}
