@@ -83,11 +83,12 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Runs frames until the screen is shown, then taps the button as the player's tap does.
+		/// Runs frames until the screen is shown and takes touches, then taps the button as the
+		/// player's tap does.
 		/// </summary>
 		public static void TapWhen(Func<bool> shown, string button)
 		{
-			Assert.True(EngineLoop.RunUntil(shown, 3000), "not shown before tapping " + button);
+			Assert.True(EngineLoop.RunUntil(() => shown() && !SingletoneObject<UIManager>.Instance.IsBlockEvent, 3000), "not shown before tapping " + button);
 			Player.Device.Execute("tap " + button);
 		}
 
