@@ -1,0 +1,93 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The production jobs of the new island as the player does them: fields, the farm, the factory
+	/// and the mine, and the storage.
+	/// </summary>
+	[Collection("game")]
+	public class ProductionTests
+	{
+		public ProductionTests(GameFixture game)
+		{
+			// Whatever screen another test left open closes, as the back key would.
+			SingletoneObject<UIManager>.Instance.HideAll();
+			Do("wait 1");
+			if (GameFixture.IsOpen<UIAttendance>())
+			{
+				Do("tap UIAttendance/OnButtonOK");
+			}
+		}
+
+		private static void Do(string command)
+		{
+			Player.Device.Execute(command);
+			EngineLoop.RunFrames(30);
+		}
+
+		private static T Shown<T>() where T : MonoBehaviour
+		{
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<T>, 300), typeof(T).Name + " not shown");
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>
+		/// Presses the item in the screen's list (its button's press event, UIItem.OnPointerDown)
+		/// and drags it through the tiles or onto the named element.
+		/// </summary>
+		private static void DragItem(Component screen, int itemNo, string to)
+		{
+			UIItem item = screen.GetComponentsInChildren<UIItem>().First(i => i.ItemNo == itemNo);
+			item.OnPointerDown();
+			Do("drag " + item.name + "[" + item.transform.GetSiblingIndex() + "] " + to);
+		}
+
+		private static int Count(int itemNo)
+		{
+			return SingletoneObject<UserManager>.Instance.GetItemCount(itemNo);
+		}
+
+		/// <summary> Waits the real seconds a production takes (the server's clock). </summary>
+		private static void WaitUntil(System.Func<bool> done)
+		{
+			Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(20); return done(); }, 400), "not done in time");
+		}
+
+		[Fact]
+		public void TwoCropsArePlantedByDragAndHarvestedWhenGrownAndADearOneAsksForCoins()
+		{
+			// The fields at (46, 46) and (48, 46) come into view when the map is dragged left.
+			Do("drag 42,44 38,44");
+			MapField first = (MapField)BuildingController.Instance.GetMapBuilding(10L);
+			MapField second = (MapField)BuildingController.Instance.GetMapBuilding(11L);
+			int coins = UserManager.USER.coin, wheat = Count(101);
+			System.Func<int> sown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101 && b.qu[0].rt > 2);
+
+			Do("touch 46 46");
+			DragItem(Shown<UIField>(), 101, "46,46 48,46");
+			// Every empty field the crop passes over is sown, at its price.
+			Assert.Equal(101, first.Product.pNo);
+			Assert.Equal(101, second.Product.pNo);
+			Assert.Equal(coins - 5 * sown(), UserManager.USER.coin);
+			coins = UserManager.USER.coin;
+
+			WaitUntil(() => first.GrowComplete && second.GrowComplete);
+			Do("touch 46 46");
+			System.Func<int> grown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101);
+			int before = grown();
+			// The sickle's press (its button's press event), then a drag from the screen over both.
+			Shown<UIField>().OnButtonDownHarvest();
+			Do("drag UIField 46,46 48,46");
+			Assert.True(first.EmptyField && second.EmptyField);
+			Assert.Equal(wheat + 2 * (before - grown()), Count(101));
+
+			Do("touch 46 46");
+			DragItem(Shown<UIField>(), 103, "46,46");
+			Shown<UILackOfCoin>();
+			Assert.Equal(coins, UserManager.USER.coin);
+		}
+	}
+}
