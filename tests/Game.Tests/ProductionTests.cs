@@ -13,7 +13,14 @@ namespace Game.Tests
 	{
 		public ProductionTests(GameFixture game)
 		{
-			// Whatever screen another test left open closes, as the back key would.
+			CloseScreens();
+		}
+
+		/// <summary>
+		/// Whatever screen is open closes, and the day's attendance that then shows is taken.
+		/// </summary>
+		private static void CloseScreens()
+		{
 			SingletoneObject<UIManager>.Instance.HideAll();
 			Do("wait 1");
 			if (GameFixture.IsOpen<UIAttendance>())
@@ -45,6 +52,23 @@ namespace Game.Tests
 			Do("drag " + item.name + "[" + item.transform.GetSiblingIndex() + "] " + to);
 		}
 
+		/// <summary>
+		/// Presses the item in the list and drops it on the slot, as a finger's move over the slot
+		/// does (the stand-in's UI raycast doesn't find the blank slots yet): the screen's selected
+		/// slot is set and its production runs.
+		/// </summary>
+		private static void DropItem(Component screen, int itemNo, Component slot, string field, System.Type owner)
+		{
+			UIItem item = screen.GetComponentsInChildren<UIItem>().First(i => i.ItemNo == itemNo);
+			item.OnPointerDown();
+			screen.GetType().GetMethod("OnButtonProduct").Invoke(screen, new object[] { item });
+			owner.GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(screen, slot);
+			screen.GetType().GetMethod("Production").Invoke(screen, null);
+			EngineLoop.RunFrames(30);
+			SingletoneObject<TouchManager>.Instance.SetCursorMode(ECursorMode.NORMAL);
+			SingletoneObject<TouchManager>.Instance.CursorFollowGameObjectClear();
+		}
+
 		private static int Count(int itemNo)
 		{
 			return SingletoneObject<UserManager>.Instance.GetItemCount(itemNo);
@@ -60,6 +84,8 @@ namespace Game.Tests
 		public void TwoCropsArePlantedByDragAndHarvestedWhenGrownAndADearOneAsksForCoins()
 		{
 			// The fields at (46, 46) and (48, 46) come into view when the map is dragged left.
+			Transform camera = MapManager.Instance.baseCamera.transform;
+			Vector3 view = camera.position;
 			Do("drag 42,44 38,44");
 			MapField first = (MapField)BuildingController.Instance.GetMapBuilding(10L);
 			MapField second = (MapField)BuildingController.Instance.GetMapBuilding(11L);
@@ -88,6 +114,44 @@ namespace Game.Tests
 			DragItem(Shown<UIField>(), 103, "46,46");
 			Shown<UILackOfCoin>();
 			Assert.Equal(coins, UserManager.USER.coin);
+			camera.position = view;
+		}
+
+		[Fact]
+		public void AFarmIsFedAndAFactoryAndAMineProduceByDragAndAreCollected()
+		{
+			int feed = Count(201), milk = Count(202), wheat = Count(101), bread = Count(301), stone = Count(401), coins = UserManager.USER.coin;
+
+			Do("touch 36 45");
+			UIFarm farm = Shown<UIFarm>();
+			DropItem(farm, 201, farm.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
+			Assert.Equal(feed - 1, Count(201));
+			WaitUntil(() => farm.ltSlot[0].IsProductionComplete);
+			Do("tap uifarmslot(Clone)[0]/OnButtonSlot");
+			Assert.Equal(milk + 1, Count(202));
+
+			CloseScreens();
+			Do("touch 41 46");
+			UIFactory factory = Shown<UIFactory>();
+			UIFactoryBox box = factory.GetComponentsInChildren<UIFactoryBox>().First(b => b.SlotIndex == 0);
+			DropItem(factory, 302, box, "uiSelectedBox", typeof(UIFactory));
+			Shown<UILackOfItem>();
+			Do("tap UILackOfItem/OnButtonClose");
+			Assert.Empty(BuildingController.Instance.GetMapBuilding(201L).BuildingInfo.qu);
+			DropItem(factory, 301, box, "uiSelectedBox", typeof(UIFactory));
+			Assert.Equal(wheat - 2, Count(101));
+			WaitUntil(() => box.PosibleAcquisition);
+			box.Acquisition();
+			Assert.Equal(bread + 1, Count(301));
+
+			CloseScreens();
+			Do("touch 35 47");
+			UIMine mine = Shown<UIMine>();
+			DropItem(mine, 401, mine.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
+			Assert.Equal(coins - 20, UserManager.USER.coin);
+			WaitUntil(() => mine.ltSlot[0].IsProductionComplete);
+			Do("tap uimineslot(Clone)[0]/OnButtonSlot");
+			Assert.Equal(stone + 1, Count(401));
 		}
 	}
 }
