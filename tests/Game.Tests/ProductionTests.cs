@@ -153,5 +153,41 @@ namespace Game.Tests
 			Do("tap uimineslot(Clone)[0]/OnButtonSlot");
 			Assert.Equal(stone + 1, Count(401));
 		}
+	
+		[Fact]
+		public void StorageShowsItsTabsSellsUpgradesAndSaysWhenItIsFull()
+		{
+			Do("touch 32 47");
+			UIStorage storage = Shown<UIStorage>();
+			Do("tap UIStorage/OnButtonCrops");
+			Assert.Contains(storage.GetComponentsInChildren<UIStorageItem>(), row => row.item.no == 101);
+			Do("tap UIStorage/OnButtonProducts");
+			UIStorageItem milk = storage.GetComponentsInChildren<UIStorageItem>().First(row => row.item.no == 202);
+
+			int coins = UserManager.USER.coin, count = Count(202);
+			milk.OnButtonItem();
+			Shown<UIStorageItemSell>();
+			Do("tap UIStorageItemSell/OnButtonSell");
+			int sold = count - Count(202);
+			Assert.True(sold > 0);
+			Assert.Equal(coins + 12 * sold, UserManager.USER.coin);
+
+			int max = SingletoneObject<UserManager>.Instance.StorageMaxCount;
+			Do("tap UIStorage/OnButtonUpgrade");
+			Do("tap UIUpgrade/OnButtonOK");
+			Assert.True(SingletoneObject<UserManager>.Instance.StorageMaxCount > max);
+
+			// Full (a few stones more than the room), a finished milk doesn't fit.
+			CloseScreens();
+			Do("touch 36 45");
+			UIFarm farm = Shown<UIFarm>();
+			DropItem(farm, 201, farm.ltSlot[1], "uiSelectedSlot", typeof(UIProductionFacility));
+			WaitUntil(() => farm.ltSlot[1].IsProductionComplete);
+			int room = SingletoneObject<UserManager>.Instance.StorageMaxCount - SingletoneObject<UserManager>.Instance.StorageCount;
+			SingletoneObject<UserManager>.Instance.AddItem(401, room, true);
+			Do("tap uifarmslot(Clone)[1]/OnButtonSlot");
+			Shown<UIStorageFull>();
+			SingletoneObject<UserManager>.Instance.RemoveItem(401, room);
+		}
 	}
 }
