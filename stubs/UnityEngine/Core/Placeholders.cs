@@ -2,7 +2,8 @@
 // A path that holds nothing gives a blank object of the asked type; a blank prefab's GetComponent<T>
 // gives a T whose serialized engine-object fields hold blank objects, so a screen opens with empty
 // art, and it carries the game's script named as the prefab; a game script's button handlers get
-// blank buttons that call them. An array of parts holds a few blank parts; lists stay empty.
+// blank buttons that call them. An array of parts holds a few blank parts; lists stay empty; a list's
+// row template carries the row script found from the screen's code (CodeScan).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,6 +28,7 @@ namespace UnityEngine
 		private static readonly List<Type> g_filling = new List<Type>();
 		private static readonly Dictionary<string, Type> g_scripts = new Dictionary<string, Type>();
 		private static readonly Dictionary<Type, Type> g_rowInterfaces = new Dictionary<Type, Type>();
+		private static readonly Dictionary<string, Type> g_rowScripts = new Dictionary<string, Type>();
 		private static Type[] g_gameTypes;
 
 		public static bool CanMake(Type type)
@@ -388,6 +390,17 @@ namespace UnityEngine
 		/// names itself.
 		/// </summary>
 		private static Type RowScript(Type rowInterface, Type screenType, string fieldName)
+		{
+			string key = screenType.FullName + "." + fieldName;
+			Type found;
+			if (!g_rowScripts.TryGetValue(key, out found))
+			{
+				found = g_rowScripts[key] = FindRowScript(rowInterface, screenType, fieldName);
+			}
+			return found;
+		}
+
+		private static Type FindRowScript(Type rowInterface, Type screenType, string fieldName)
 		{
 			List<KeyValuePair<OpCode, object>> code = CodeScan.Scan(screenType);
 			HashSet<Type> named = CodeScan.NamedTypes(code);
