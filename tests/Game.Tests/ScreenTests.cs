@@ -37,7 +37,7 @@ namespace Game.Tests
 			product.et = WebManager.ServerTime - 1;
 			building.BuildingInfo.qu.Add(product);
 
-			UIProductionFacilitySlot slot = new GameObject("slot").AddComponent<UIProductionFacilitySlot>();
+			UIProductionFacilitySlot slot = UIProductionFacilitySlot.Create(new GameObject("slots").AddComponent<RectTransform>(), EBuildingType.FARM);
 			slot.SetData(building, 0, false);
 
 			Assert.True(slot.IsProductionComplete);
