@@ -284,6 +284,22 @@ public class MainScene : BaseScene
 						break;
 				}
 				break;
+			case EOpCode.Market:
+				switch (api.SubKey)
+				{
+					case 1:
+						ResMarket(api.Data);
+						break;
+				}
+				break;
+			case EOpCode.Delivery:
+				switch (api.SubKey)
+				{
+					case 1:
+						ResDelivery(api.Data);
+						break;
+				}
+				break;
 		}
 	}
 	#endregion
@@ -775,6 +791,12 @@ public class MainScene : BaseScene
 		//Bank 정보를 가지고 온다.
 		Operation.Bank();
 		ReqUserDataCheckCount();
+		// The market's boxes, which UIMarket reads when it opens.
+		Operation.Market();
+		ReqUserDataCheckCount();
+		// The delivery orders, which UIDelivery lists.
+		Operation.Delivery();
+		ReqUserDataCheckCount();
 		//event
 		ReqEventData();
 		// Releases the UserInfo count only after every request above has been counted, so the
@@ -876,6 +898,18 @@ public class MainScene : BaseScene
 	private void ResBank(Dictionary<string, object> data)
 	{
 		UserManager.USER.SetBank(data);
+		ResUserDataCheckCount();
+	}
+
+	private void ResMarket(Dictionary<string, object> data)
+	{
+		UserManager.USER.SetMarketInfo(data);
+		ResUserDataCheckCount();
+	}
+
+	private void ResDelivery(Dictionary<string, object> data)
+	{
+		UserManager.USER.SetDelivery(data);
 		ResUserDataCheckCount();
 	}
 

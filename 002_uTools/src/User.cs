@@ -401,6 +401,14 @@ public class User : UserBase
 	}
 
 	/// <summary>
+	/// Delivery 1: "delivery", the orders on the board.
+	/// </summary>
+	public void SetDelivery(Dictionary<string, object> data)
+	{
+		Deliverys = CommonHelper.ObjectToGenericType<List<DeliveryInfo>>(data["delivery"]);
+	}
+
+	/// <summary>
 	/// Market 1 and 2: "r_et", "sCnt", "fCnt" and "BoxInfo".
 	/// </summary>
 	public void SetMarketInfo(Dictionary<string, object> data)

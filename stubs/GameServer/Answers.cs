@@ -20,7 +20,7 @@ namespace GameServer
 	/// - {{user.path}}: the kept state of the user asked (the body's uNo when it names a known user,
 	///   else the sender);
 	/// - {{next.name}}: a new number from the sender's counter "name" (new indexes);
-	/// - {{now}}: the server time in Unix seconds;
+	/// - {{now}}: the server time in Unix seconds; {{now+seconds}} that many seconds later;
 	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
 	///   table the body names;
 	/// - {{bundles}}: the asset bundle list.
@@ -262,6 +262,10 @@ namespace GameServer
 			if (expr == "now")
 			{
 				return JsonValue.Create(ctx.now);
+			}
+			if (expr.StartsWith("now+", StringComparison.Ordinal))
+			{
+				return JsonValue.Create(ctx.now + int.Parse(expr.Substring(4)));
 			}
 			if (expr == "cfg.list")
 			{
