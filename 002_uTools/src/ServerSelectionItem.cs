@@ -27,6 +27,8 @@ public class ServerSelectionItem : MonoBehaviour, IReuseableScrollerElement
 	{
 		SingletoneObject<UIManager>.Instance.Hide<UIServerSelection>();
 		SingletoneObject<WebManager>.Instance.ChagneServer(info.ServerSelectionInfo);
+		// The daily reset time too, as MainScene does for a server already chosen.
+		SingletoneObject<GameManager>.Instance.ChagneServer(info.ServerSelectionInfo);
 	}
 	#endregion
 }

@@ -1,0 +1,180 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The village's trades, each from its building as the player opens it: delivery orders, the
+	/// dock, the market, the bank and the egg merchant.
+	/// </summary>
+	[Collection("game")]
+	public class TradeJobTests
+	{
+		public TradeJobTests(GameFixture game)
+		{
+		}
+
+		private static UserManager Users { get { return UserManager.Instance; } }
+
+		/// <summary>
+		/// Opens a building's screen as a tap on it does and waits until it shows.
+		/// </summary>
+		private static T Open<T>(MapBuilding building) where T : MonoBehaviour
+		{
+			UIManager.Instance.HideAll();
+			building.ShowUI();
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<T>, 300), typeof(T).Name + " isn't open");
+			return Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>
+		/// Taps a button of a screen once the screen is up and takes touches.
+		/// </summary>
+		private static void Tap<T>(string button) where T : MonoBehaviour
+		{
+			Assert.True(EngineLoop.RunUntil(() => GameFixture.IsOpen<T>() && !UIManager.Instance.IsBlockEvent, 300), typeof(T).Name + " takes no tap");
+			Player.Device.Execute("tap " + typeof(T).Name + "/" + button);
+		}
+
+		private static void Close<T>(string button) where T : MonoBehaviour
+		{
+			Tap<T>(button);
+			Assert.True(EngineLoop.RunUntil(() => !GameFixture.IsOpen<T>(), 300), typeof(T).Name + " stays open");
+		}
+
+		private static DragonInfo FreeDragon()
+		{
+			return UserManager.USER.dragons.First(dragon => !dragon.IsUse);
+		}
+
+		[Fact]
+		public void DeliveryBoardFulfilsAnOrderSendsAShortOneToTheItemShopAndRefusesIt()
+		{
+			UIDelivery board = Open<UIDelivery>(BuildingController.Instance.mapDelivery);
+			Assert.Equal(2, board.DeliveryItems.Count(row => row.gameObject.activeSelf));
+			MapBuilding office = BuildingController.Instance.mapDelivery;
+
+			// The order short of items: its dragon is placed, start asks for the missing items.
+			board.OnButtonDeliveryItem(1);
+			DragonController.Instance.RegistDragon(FreeDragon(), office, 1, false);
+			board.UpdateUI();
+			int errors = EngineLoop.Exceptions.Count;
+			Tap<UIDelivery>("OnButtonStart");
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UILackOfItem>, 60), "no lack of items");
+			Assert.Equal(errors, EngineLoop.Exceptions.Count);
+			Close<UILackOfItem>("OnButtonClose");
+			Tap<UIDelivery>("OnButtonDelete");
+			Assert.True(UserManager.USER.Deliverys[1].IsCancel);
+
+			// The order in stock: its items go, its coins and exp come.
+			int coin = UserManager.USER.coin, exp = UserManager.USER.exp, items = Users.GetItemCount(101);
+			board.OnButtonDeliveryItem(0);
+			DragonController.Instance.RegistDragon(FreeDragon(), office, 0, false);
+			board.UpdateUI();
+			Tap<UIDelivery>("OnButtonStart");
+			EngineLoop.RunUntil(() => UserManager.USER.coin > coin, 300);
+			Assert.Equal(items - 2, Users.GetItemCount(101));
+			Assert.True(UserManager.USER.coin > coin && UserManager.USER.exp > exp);
+			Assert.True(UserManager.USER.Deliverys[0].IsSended);
+			Assert.False(GameFixture.IsOpen<UIDelivery>());
+		}
+
+		[Fact]
+		public void DockShipsSailWithTheirCratesAndComeBackWithTreasure()
+		{
+			UIDock dock = Open<UIDock>(BuildingController.Instance.mapAirport);
+			// The tabs' slot numbers (1 to 3, one a ship) are the prefab's, which a blank prefab lacks.
+			for (int i = 0; i < dock.TabBtns.Length; i++)
+			{
+				dock.TabBtns[i].SlotIndex = System.Math.Min(i + 1, 3);
+			}
+			int errors = EngineLoop.Exceptions.Count;
+			AirfieldShipInfo ship = UserManager.USER.airfieldInfo[0];
+			int wheat = Users.GetItemCount(101), carrots = Users.GetItemCount(102);
+
+			DragonController.Instance.RegistDragon(FreeDragon(), BuildingController.Instance.mapAirport, 0, false);
+			dock.RefreshDock();
+			Tap<UIDock>("OnButtonSail");
+			Assert.Equal(1, ship.stat);
+			Assert.True(ship.et > WebManager.ServerTime);
+			Assert.Equal(wheat - 1, Users.GetItemCount(101));
+
+			// Back at once for cash, then the treasure is unloaded.
+			dock.CashComplete();
+			EngineLoop.RunFrames(2);
+			dock.GetTitem();
+			Assert.Equal(0, ship.stat);
+			Assert.Equal(carrots - 1 + 2, Users.GetItemCount(102));
+			Assert.DoesNotContain(EngineLoop.Exceptions.Skip(errors), e => e.StackTrace.Contains("UIDock"));
+			Close<UIDock>("OnButtonClose");
+		}
+
+		[Fact]
+		public void MarketSellsABoxForCoinsAndSendsATooDearOneToTheCoinShop()
+		{
+			UIMarket market = Open<UIMarket>(BuildingController.Instance.GetMapBuilding(1003));
+			MarketInfo info = UserManager.USER.ResMarketInfo;
+			Assert.Equal(2, info.BoxInfo.Count(box => box.item.Count > 0));
+			int coin = UserManager.USER.coin, items = Users.GetItemCount(101);
+
+			GameFixture.TapWhen(GameFixture.IsOpen<UIMarket>, "uimarketitem(Clone)[0]/OnButtonItem");
+			Tap<UIMarketBuyPopup>("OnButtonOK");
+			EngineLoop.RunUntil(() => info.BoxInfo[0].item.Count == 0, 300);
+			Assert.Equal(coin - 20, UserManager.USER.coin);
+			Assert.Equal(items + 2, Users.GetItemCount(101));
+
+			GameFixture.TapWhen(() => !GameFixture.IsOpen<UIMarketBuyPopup>(), "uimarketitem(Clone)[1]/OnButtonItem");
+			EngineLoop.RunFrames(30);
+			Tap<UIMarketBuyPopup>("OnButtonOK");
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UILackOfCoin>, 60), "no lack of coins");
+			Assert.Equal(coin - 20, UserManager.USER.coin);
+			Close<UILackOfCoin>("OnButtonClose");
+			Close<UIMarketBuyPopup>("OnButtonClose");
+			Close<UIMarket>("OnButtonClose");
+		}
+
+		[Fact]
+		public void BankFillsFromAPublicBuildingIsCollectedTwiceAndUpgraded()
+		{
+			MapPublicBuilding pub = (MapPublicBuilding)BuildingController.Instance.GetMapBuilding(1300);
+			MapDragon dragon = DragonController.Instance.GetMapDragon(UserManager.USER.dragons[0].dIdx);
+			BankInfo bank = UserManager.USER.bankInfo;
+			int collects = bank.g_cnt;
+			Open<MapUIBank>(BuildingController.Instance.GetMapBuilding(1008));
+
+			for (int n = 0; n < 2; n++)
+			{
+				int coin = UserManager.USER.coin;
+				pub.EnterDragon(dragon);
+				Assert.True(EngineLoop.RunUntil(() => bank.bCoin > 0, 300), "the bank doesn't fill");
+				int filled = bank.bCoin;
+				int cost = bank.g_cnt == 0 ? 0 : CfgBankGetCost.Get(bank.g_cnt).money_cnt;
+				Tap<MapUIBank>("OnButtonCollect");
+				Assert.Equal(coin + filled - cost, UserManager.USER.coin);
+				Assert.Equal(0, bank.bCoin);
+			}
+			Assert.Equal(collects + 2, bank.g_cnt);
+
+			int lv = bank.bLv;
+			Tap<MapUIBank>("OnButtonUpgrade");
+			Tap<UIUpgradeBuilding>("OnButtonOK");
+			Assert.Equal(lv + 1, bank.bLv);
+		}
+
+		[Fact]
+		public void EggMerchantTakesTheItemsOfHisOfferAndGivesHisEgg()
+		{
+			MerchantInfo merchant = NpcController.Instance.GetReadyEggMerchantInfo();
+			Assert.NotEmpty(merchant.need);
+			int eggs = UserManager.USER.eggs.Count, wheat = Users.GetItemCount(101);
+
+			UIManager.Instance.HideAll();
+			Tap<MapUIEggMerchant>("OnButtonUI");
+			Tap<UIEggDeal>("OnButtonTrade");
+			Assert.True(EngineLoop.RunUntil(() => UserManager.USER.eggs.Count > eggs, 300), "no egg");
+			Assert.Equal(wheat - 1, Users.GetItemCount(101));
+			Close<UIEggDeal>("OnButtonClose");
+		}
+	}
+}
