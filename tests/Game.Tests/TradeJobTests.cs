@@ -83,13 +83,14 @@ namespace Game.Tests
 		[Fact]
 		public void DockShipsSailWithTheirCratesAndComeBackWithTreasure()
 		{
-			UIDock dock = Open<UIDock>(BuildingController.Instance.mapAirport);
 			// The tabs' slot numbers (1 to 3, one a ship) are the prefab's, which a blank prefab lacks.
-			for (int i = 0; i < dock.TabBtns.Length; i++)
+			UIDockTabBtn[] tabs = ResourceManager.Instance.Load<GameObject>("Base/UI/Depth2/UIDock/UIDock").GetComponent<UIDock>().TabBtns;
+			for (int i = 0; i < tabs.Length; i++)
 			{
-				dock.TabBtns[i].SlotIndex = System.Math.Min(i + 1, 3);
+				tabs[i].SlotIndex = System.Math.Min(i + 1, 3);
 			}
 			int errors = EngineLoop.Exceptions.Count;
+			UIDock dock = Open<UIDock>(BuildingController.Instance.mapAirport);
 			AirfieldShipInfo ship = UserManager.USER.airfieldInfo[0];
 			int wheat = Users.GetItemCount(101), carrots = Users.GetItemCount(102);
 
@@ -100,13 +101,13 @@ namespace Game.Tests
 			Assert.True(ship.et > WebManager.ServerTime);
 			Assert.Equal(wheat - 1, Users.GetItemCount(101));
 
-			// Back at once for cash, then the treasure is unloaded.
-			dock.CashComplete();
+			// Back when the voyage is over, then the treasure is unloaded.
+			Assert.True(EngineLoop.RunUntil(() => ship.et <= WebManager.ServerTime, 3000), "the ship isn't back");
 			EngineLoop.RunFrames(2);
 			dock.GetTitem();
 			Assert.Equal(0, ship.stat);
 			Assert.Equal(carrots - 1 + 2, Users.GetItemCount(102));
-			Assert.DoesNotContain(EngineLoop.Exceptions.Skip(errors), e => e.StackTrace.Contains("UIDock"));
+			Assert.Equal(errors, EngineLoop.Exceptions.Count);
 			Close<UIDock>("OnButtonClose");
 		}
 
