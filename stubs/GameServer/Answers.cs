@@ -23,10 +23,14 @@ namespace GameServer
 	/// - {{now}}: the server time in Unix seconds;
 	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
 	///   table the body names;
-	/// - {{bundles}}: the asset bundle list.
-	/// A file &lt;op name&gt;_&lt;sub-key&gt;.save.json beside it (state path to value, "path[]" appends)
-	/// writes the sender's state. Account 1 makes a user, Account 2 gives a new token, Account 3
-	/// looks the account up (an empty rd, read as null, when there is none).
+	/// - {{bundles}}: the asset bundle list;
+	/// - an array ["{{each:users}}", template] gives the template once for each other kept user, and
+	///   ["{{each:user.path}}", template] once for each user number in that array of the asked
+	///   user's state; {{item.path}} in the template reads that user.
+	/// A file &lt;op name&gt;_&lt;sub-key&gt;.save.json beside it (state path to value, "path[]" appends,
+	/// "path[-]" removes that value from the array) writes the sender's state, or the asked user's
+	/// for a path that starts with "asked:". Account 1 makes a user, Account 2 gives a new token,
+	/// Account 3 looks the account up (an empty rd, read as null, when there is none).
 	/// </summary>
 	public class Answers
 	{
@@ -70,6 +74,10 @@ namespace GameServer
 			/// The user whose state the answer carries.
 			/// </summary>
 			public JsonObject asked;
+			/// <summary>
+			/// The user that {{item.path}} reads, inside an "each" template.
+			/// </summary>
+			public JsonObject item;
 		}
 
 		public Answers(string dataFolder, Bundles bundles, UserStore users, ILogger logger)
@@ -185,9 +193,11 @@ namespace GameServer
 				JsonObject save = JsonNode.Parse(File.ReadAllText(savePath)).AsObject();
 				foreach (KeyValuePair<string, JsonNode> item in save)
 				{
-					Write(ctx.sender, item.Key, Fill(item.Value, ctx));
+					bool asked = item.Key.StartsWith("asked:", StringComparison.Ordinal);
+					Write(asked ? ctx.asked : ctx.sender, asked ? item.Key.Substring(6) : item.Key, Fill(item.Value, ctx));
 				}
 				g_users.Save(ctx.sender);
+				g_users.Save(ctx.asked);
 			}
 
 			string path = Path.Combine(g_strApiFolder, name + ".json");
@@ -221,6 +231,18 @@ namespace GameServer
 				{
 					result[item.Key] = Fill(item.Value, ctx);
 				}
+				return result;
+			}
+			if (template is JsonArray && template.AsArray().Count == 2 && EachOf(template.AsArray()[0]) != null)
+			{
+				JsonArray result = new JsonArray();
+				JsonObject outer = ctx.item;
+				foreach (JsonObject user in Users(EachOf(template.AsArray()[0]), ctx))
+				{
+					ctx.item = user;
+					result.Add(Fill(template.AsArray()[1], ctx));
+				}
+				ctx.item = outer;
 				return result;
 			}
 			if (template is JsonArray)
@@ -284,6 +306,11 @@ namespace GameServer
 				JsonNode node = Read(ctx.asked, expr.Substring(5));
 				return node == null ? null : node.DeepClone();
 			}
+			if (expr.StartsWith("item.", StringComparison.Ordinal))
+			{
+				JsonNode node = ctx.item == null ? null : Read(ctx.item, expr.Substring(5));
+				return node == null ? null : node.DeepClone();
+			}
 			if (expr.StartsWith("next.", StringComparison.Ordinal))
 			{
 				return NextNumber(ctx.sender, expr.Substring(5));
@@ -305,6 +332,56 @@ namespace GameServer
 				return number >= int.MinValue && number <= int.MaxValue ? JsonValue.Create((int)number) : JsonValue.Create(number);
 			}
 			return JsonValue.Create(text);
+		}
+
+		/// <summary>
+		/// What an "each" array's first entry names ("users" or "user.path"), or null.
+		/// </summary>
+		private static string EachOf(JsonNode node)
+		{
+			string text;
+			if (!(node is JsonValue) || !node.AsValue().TryGetValue(out text))
+			{
+				return null;
+			}
+			Match match = WHOLE_PLACEHOLDER.Match(text);
+			return match.Success && match.Groups[1].Value.StartsWith("each:", StringComparison.Ordinal) ? match.Groups[1].Value.Substring(5) : null;
+		}
+
+		/// <summary>
+		/// The users an "each" names: every kept user but the sender, or the known users whose
+		/// numbers the asked user's array at the path holds.
+		/// </summary>
+		private List<JsonObject> Users(string each, Context ctx)
+		{
+			List<JsonObject> users = new List<JsonObject>();
+			if (each == "users")
+			{
+				foreach (JsonObject user in g_users.All())
+				{
+					if (user != ctx.sender)
+					{
+						users.Add(user);
+					}
+				}
+				return users;
+			}
+
+			JsonArray numbers = each.StartsWith("user.", StringComparison.Ordinal) ? Read(ctx.asked, each.Substring(5)) as JsonArray : null;
+			if (numbers == null)
+			{
+				return users;
+			}
+			foreach (JsonNode number in numbers)
+			{
+				int uNo;
+				JsonObject user = number != null && int.TryParse(number.ToString(), out uNo) ? g_users.Get(uNo) : null;
+				if (user != null)
+				{
+					users.Add(user);
+				}
+			}
+			return users;
 		}
 
 		/// <summary>
@@ -348,12 +425,13 @@ namespace GameServer
 
 		/// <summary>
 		/// Sets the node at a dotted path, making the objects on the way; "path[]" appends to the
-		/// array there.
+		/// array there and "path[-]" removes the entries equal to the value.
 		/// </summary>
 		private static void Write(JsonObject user, string path, JsonNode value)
 		{
+			bool remove = path.EndsWith("[-]", StringComparison.Ordinal);
 			bool append = path.EndsWith("[]", StringComparison.Ordinal);
-			string[] parts = (append ? path.Substring(0, path.Length - 2) : path).Split('.');
+			string[] parts = (remove ? path.Substring(0, path.Length - 3) : append ? path.Substring(0, path.Length - 2) : path).Split('.');
 			JsonObject parent = user;
 			for (int i = 0; i < parts.Length - 1; i++)
 			{
@@ -366,7 +444,18 @@ namespace GameServer
 			}
 
 			string last = parts[parts.Length - 1];
-			if (append)
+			if (remove)
+			{
+				JsonArray array = parent[last] as JsonArray;
+				for (int i = array == null ? -1 : array.Count - 1; i >= 0; i--)
+				{
+					if (JsonNode.DeepEquals(array[i], value))
+					{
+						array.RemoveAt(i);
+					}
+				}
+			}
+			else if (append)
 			{
 				JsonArray array = parent[last] as JsonArray;
 				if (array == null)

@@ -67,6 +67,19 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// Every kept user, in the order they were made.
+		/// </summary>
+		public List<JsonObject> All()
+		{
+			List<JsonObject> users = new List<JsonObject>();
+			foreach (int uNo in new SortedSet<int>(g_dtUser.Keys))
+			{
+				users.Add(g_dtUser[uNo]);
+			}
+			return users;
+		}
+
+		/// <summary>
 		/// The user linked to the account (at, aid), or null.
 		/// </summary>
 		public JsonObject Find(string at, string aid)

@@ -192,7 +192,14 @@ namespace UnityEngine
 			}
 			if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				return Activator.CreateInstance(fieldType);
+				// A serialized list of parts is a prefab's array too: as many blank parts.
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(fieldType);
+				Array parts = (Array)BlankFor(fieldType.GetGenericArguments()[0].MakeArrayType(), name, owner);
+				foreach (object part in parts)
+				{
+					list.Add(part);
+				}
+				return list;
 			}
 			if (!typeof(Object).IsAssignableFrom(fieldType))
 			{
