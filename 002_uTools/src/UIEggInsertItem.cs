@@ -186,6 +186,7 @@ public class UIEggInsertItem : UIBehaviour
                         break;
                     }
                     case EInsertType.Help:
+                        Operation.SocialGiveHelp(UserManager.OTHER_USER.uNo, (int)EHelpType.EggDeal, TargetIndex, BoxIndex);
                         break;
                 }
             }
@@ -246,7 +247,8 @@ public class UIEggInsertItem : UIBehaviour
         }
         else
         {
-            SetInsert(EInsertType.Item);
+            // In a friend's village the player's own items go to the friend's slot as help.
+            SetInsert(UserManager.IsVisitingFriendVillage ? EInsertType.Help : EInsertType.Item);
         }
             
 

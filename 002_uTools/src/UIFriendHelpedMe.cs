@@ -24,9 +24,8 @@ public class UIFriendHelpedMe : UIBehaviour
 				Debug.LogErrorFormat("UIFriend is Null : {0}", resourcePath);
 			}
 
-			prefabObj = (GameObject)Instantiate(prefabObj);
+			prefabObj = (GameObject)Instantiate(prefabObj, rtFriendParent);
 
-			// The new instance is not parented under rtFriendParent here.
 			uiFriend = prefabObj.GetComponent<UIFriend>();
 		}
 
