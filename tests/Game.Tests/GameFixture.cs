@@ -97,6 +97,14 @@ namespace Game.Tests
 			return ui != null && ui.isActiveAndEnabled;
 		}
 
+		/// <summary>
+		/// Taps the button once the screens take touches again (after a screen's opening).
+		/// </summary>
+		public static void Tap(string button)
+		{
+			TapWhen(() => !UIManager.Instance.IsBlockEvent, button);
+		}
+
 		public void Dispose()
 		{
 			EngineLoop.Reset();

@@ -1,0 +1,35 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The HUD's event list: each event opens its own screen.
+	/// </summary>
+	[Collection("game")]
+	public class EventTests
+	{
+		public EventTests(GameFixture game)
+		{
+		}
+
+		[Fact]
+		public void EachEventOfTheListOpensItsScreen()
+		{
+			ReuseableScroller list = UserManager.Instance.m_EventReuseableScroller;
+			Assert.Equal(UserManager.USER.m_Event.event_data.Count + 1, list.Count);
+
+			// The list's first row is the package shop; each event row opens its own screen.
+			for (int i = 1; i < list.Count; i++)
+			{
+				list.FocusIndex(i);
+				list.GetObject<EventItem>(i).OnButtonClick();
+			}
+			EngineLoop.RunFrames(5);
+			Assert.True(GameFixture.IsOpen<UIEventFive>());
+			Assert.True(GameFixture.IsOpen<UIEventEight>());
+			UIManager.Instance.HideAll();
+			EngineLoop.RunFrames(30);
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The mailbox: gifts taken, a letter read, an expired mail refused.
+	/// </summary>
+	[Collection("game")]
+	public class MailTests
+	{
+		private readonly GameFixture game;
+
+		public MailTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		private static UIPostCell Cell(string title)
+		{
+			return Object.FindObjectsOfType<UIPostCell>().FirstOrDefault(cell => cell.isActiveAndEnabled && cell.txtPostTitle.text == title);
+		}
+
+		[Fact]
+		public void GiftsAreTakenALetterReadAndAnExpiredMailRefused()
+		{
+			GameFixture.Tap("OnButtonPost");
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIPost>, 300), "no mailbox");
+			ReuseableScroller rows = UIManager.Instance.GetUI<UIPost>().m_ReuseableScroller;
+			if (rows.itemPreset == null || rows.itemPreset.GetComponent<UIPostCell>() == null)
+			{
+				// The row template as the prefab holds it, until the blank prefabs carry it (issue 13).
+				rows.itemPreset = ResourceManager.Instance.Load<GameObject>("Base/UI/Depth2/UIPost/UIPostCell");
+			}
+			Assert.True(EngineLoop.RunUntil(() => Cell("Welcome gift") != null, 300), "no mail rows");
+
+			int coin = UserManager.USER.coin;
+			int cash = UserManager.USER.cash;
+			Cell("Welcome gift").OnButtonGet();
+			Cell("Cash gift").OnButtonGet();
+			EngineLoop.RunFrames(60);
+			Assert.Equal(coin + 100, UserManager.USER.coin);
+			Assert.Equal(cash + 5, UserManager.USER.cash);
+			Assert.Contains("Post_2", game.Server.Answered);
+
+			Cell("Hello").OnButtonGet();
+			EngineLoop.RunFrames(5);
+			Assert.Equal("Welcome to the village!", UIManager.Instance.GetUI<UIPostMsgPopup>().txtMsg.text);
+			GameFixture.Tap("UIPostMsgPopup/OnButtonDelete");
+			EngineLoop.RunFrames(30);
+
+			coin = UserManager.USER.coin;
+			Cell("Old gift").OnButtonGet();
+			EngineLoop.RunFrames(5);
+			Assert.True(GameFixture.IsOpen<UIAlert>());
+			Assert.Equal(coin, UserManager.USER.coin);
+			GameFixture.Tap("UIAlert/OnButtonOK");
+			UIManager.Instance.HideAll();
+			EngineLoop.RunFrames(30);
+		}
+	}
+}
