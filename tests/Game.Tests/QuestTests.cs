@@ -1,0 +1,93 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Quests and levels: the daily attendance, the quest bar, a quest's reward, the level info, a
+	/// level-up and an achievement, as the HUD opens them.
+	/// </summary>
+	[Collection("game")]
+	public class QuestTests
+	{
+		private readonly GameFixture game;
+
+		public QuestTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		/// <summary>
+		/// The quest bar's row of a finished or unfinished quest, scrolled into view.
+		/// </summary>
+		private static UIQuestItem Row(ReuseableScroller list, bool finished)
+		{
+			int i = Enumerable.Range(0, list.Count).First(n => ((UIQuestItemInfo)list[n]).QuestInfo.complete_state == finished);
+			list.FocusIndex(i);
+			return list.GetObject<UIQuestItem>(i);
+		}
+
+		[Fact]
+		public void TheAttendanceAFinishedQuestAndALevelUpPayTheirRewards()
+		{
+			// The day's attendance comes first: it is up after the tutorial and after any popup closes.
+			Assert.True(UserManager.USER.IsDailyReward);
+			if (!GameFixture.IsOpen<UIAttendance>())
+			{
+				UIManager.Instance.Show<UIAttendance>().SetData(null);
+			}
+			int cash = UserManager.USER.cash;
+			GameFixture.Tap("UIAttendance/OnButtonOK");
+			EngineLoop.RunFrames(30);
+			Assert.False(UserManager.USER.IsDailyReward);
+			Assert.True(UserManager.USER.cash > cash);
+			Assert.Contains("Daily_2", game.Server.Answered);
+
+			ReuseableScroller list = UserManager.Instance.m_QuestReuseableScroller;
+			Assert.True(EngineLoop.RunUntil(() => list.Count == 2, 300), "the quest bar holds " + list.Count);
+
+			// The unfinished quest shows its goals only: its reward view stays hidden.
+			Row(list, false).OnButtonClick();
+			UIQuest quest = UIManager.Instance.GetUI<UIQuest>();
+			Assert.False(quest.m_rtCompleteMainBG.gameObject.activeSelf);
+			GameFixture.Tap("UIQuest/OnButtonClose");
+			Assert.True(EngineLoop.RunUntil(() => !GameFixture.IsOpen<UIQuest>(), 300));
+
+			int coin = UserManager.USER.coin;
+			UIQuestItem done = Row(list, true);
+			int reward = done.QuestItemInfo.CfgQuest.reward1_cnt;
+			done.OnButtonClick();
+			Assert.True(quest.m_rtCompleteMainBG.gameObject.activeSelf);
+			EngineLoop.RunFrames(10);
+			GameFixture.Tap("UIQuest/OnButtonGetReward");
+			EngineLoop.RunFrames(30);
+			Assert.Equal(coin + reward, UserManager.USER.coin);
+			Assert.Contains("Quest_3", game.Server.Answered);
+			Assert.Equal(1, list.Count);
+
+			int lv = UserManager.USER.lv;
+			int before = UserManager.USER.coin;
+			UserManager.Instance.IncreaseExp(UserManager.Instance.NextLevelRequireExp - 1);
+			GameFixture.Tap("OnButtonLevelInfo");
+			EngineLoop.RunFrames(5);
+			Assert.Equal((UserManager.USER.exp) + "/" + UserManager.Instance.NextLevelUpTotalExp, UIManager.Instance.GetUI<UILevel>().expBar.txtValue.text);
+			GameFixture.Tap("UILevel/OnButtonClose");
+			EngineLoop.RunFrames(30);
+			UserManager.Instance.IncreaseExp(1);
+			EngineLoop.RunFrames(30);
+			Assert.Equal(lv + 1, UserManager.USER.lv);
+			Assert.Equal((lv + 1).ToString(), UIManager.Instance.GetUI<UILevel>().txtLevel.text);
+			Assert.Equal(before + CfgLv.Get(lv).reward_cnt, UserManager.USER.coin);
+			GameFixture.Tap("UILevel/OnButtonOK");
+			EngineLoop.RunFrames(30);
+
+			UIManager.Instance.Show<UIDragonHall>().SetData(BuildingController.Instance.mapDragonHall);
+			GameFixture.Tap("UIDragonHall/OnButtonAchieve");
+			EngineLoop.RunFrames(5);
+			Assert.Contains(Object.FindObjectsOfType<UIDragonHallAchieveItem>(), item => item.isActiveAndEnabled);
+			UIManager.Instance.HideAll();
+			EngineLoop.RunFrames(30);
+		}
+	}
+}
