@@ -56,7 +56,8 @@ namespace Game.Tests
 			FriendInfo friend = (FriendInfo)screen.reuseScroller[0];
 			Assert.NotEqual(UserManager.USER.uNo, friend.uNo);
 
-			Row(friend, EUIFriendManagementTab.SEARCH_FRIEND).OnButtonRequest();
+			screen.reuseScroller.FocusIndex(0);
+			screen.reuseScroller.GetObject<UIFriend>(0).OnButtonRequest();
 			EngineLoop.RunFrames(30);
 			Assert.Contains("Social_11", game.Server.Answered);
 

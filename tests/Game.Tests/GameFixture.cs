@@ -103,7 +103,7 @@ namespace Game.Tests
 		/// </summary>
 		public static void Tap(string button)
 		{
-			TapWhen(() => !UIManager.Instance.IsBlockEvent, button);
+			TapWhen(() => true, button);
 		}
 
 		public void Dispose()

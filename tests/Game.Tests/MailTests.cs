@@ -27,12 +27,6 @@ namespace Game.Tests
 		{
 			GameFixture.Tap("OnButtonPost");
 			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIPost>, 300), "no mailbox");
-			ReuseableScroller rows = UIManager.Instance.GetUI<UIPost>().m_ReuseableScroller;
-			if (rows.itemPreset == null || rows.itemPreset.GetComponent<UIPostCell>() == null)
-			{
-				// The row template as the prefab holds it, until the blank prefabs carry it (issue 13).
-				rows.itemPreset = ResourceManager.Instance.Load<GameObject>("Base/UI/Depth2/UIPost/UIPostCell");
-			}
 			Assert.True(EngineLoop.RunUntil(() => Cell("Welcome gift") != null, 300), "no mail rows");
 
 			int coin = UserManager.USER.coin;
