@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Friends: a second guest on the same server is found, asked and visited, and shows as a
-	/// helper.
+	/// Friends: a second guest on the same server is found, asked (the request taken back), visited,
+	/// and shows as a helper.
 	/// </summary>
 	[Collection("game")]
 	public class FriendTests
@@ -46,7 +46,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ASecondGuestIsFoundAskedVisitedAndLeft()
+		public void ASecondGuestIsFoundAskedTakenBackVisitedAndLeft()
 		{
 			StartSecondGuest();
 			// The HUD's friend button opens the screen on the search tab.
@@ -60,6 +60,17 @@ namespace Game.Tests
 			screen.reuseScroller.GetObject<UIFriend>(0).OnButtonRequest();
 			EngineLoop.RunFrames(30);
 			Assert.Contains("Social_11", game.Server.Answered);
+
+			// The sent request is listed until it is taken back (the blank prefab has tab buttons 0-3).
+			screen.OnButtonTab((int)EUIFriendManagementTab.REQUEST_FRIEND);
+			Assert.True(EngineLoop.RunUntil(() => game.Server.Answered.Contains("Social_5"), 300), "no sent list");
+			EngineLoop.RunFrames(5);
+			Assert.Equal(friend.uNo, ((FriendInfo)screen.reuseScroller[0]).uNo);
+			screen.reuseScroller.FocusIndex(0);
+			screen.reuseScroller.GetObject<UIFriend>(0).OnButtonCancel();
+			Assert.True(EngineLoop.RunUntil(() => game.Server.Answered.Contains("Social_13"), 300), "not taken back");
+			EngineLoop.RunFrames(5);
+			Assert.Equal(0, screen.reuseScroller.Count);
 
 			Row(friend, EUIFriendManagementTab.FRIENDS).OnButtonVisit();
 			Assert.True(EngineLoop.RunUntil(() => UserManager.IsVisitingFriendVillage && UserManager.OTHER_USER.uNo == friend.uNo, 600), "no visit");
