@@ -98,6 +98,14 @@ namespace Game.Tests
 			return ui != null && ui.isActiveAndEnabled;
 		}
 
+		/// <summary>
+		/// Taps the button once the screens take touches again (after a screen's opening).
+		/// </summary>
+		public static void Tap(string button)
+		{
+			TapWhen(() => true, button);
+		}
+
 		public void Dispose()
 		{
 			EngineLoop.Reset();
