@@ -251,12 +251,12 @@ public class LocalNotificationManager : SingletoneObject<LocalNotificationManage
       return;
     
     #region 보물상자 : 군부대, 마을광장 기준 최대인원수
-    int civilian_Set = SingletoneObject<BuildingController>.Instance.PublicBuildingCount; // (+30)
+    int civilian_Set = SingletoneObject<BuildingController>.Instance.PublicBuildingCount + 30; // (+30)
     int maxpop_Set = 49;
     
     int dragon_Set = 0;
     if (SingletoneObject<DragonController>.Instance != null)
-      dragon_Set = SingletoneObject<DragonController>.Instance.HaveDragonCount; // (+10)
+      dragon_Set = SingletoneObject<DragonController>.Instance.HaveDragonCount + 10; // (+10)
     else
       HDebug.LogError("여기 들어오면 안된다.");
     

@@ -105,12 +105,14 @@ public class Purchaser : MonoBehaviour, IStoreListener, IWebResponseHandler
 		if (null == cfg)
 		{
 			HDebug.SLogError(string.Format("CfgInapp {0} is missing.", shopNo));
+			EndFailedPurchase();
 			return;
 		}
 
 		if (!IsInitialized())
 		{
 			HDebug.SLogError("BuyConsumable: the store is not initialized.");
+			EndFailedPurchase();
 			return;
 		}
 
@@ -118,6 +120,7 @@ public class Purchaser : MonoBehaviour, IStoreListener, IWebResponseHandler
 		if (null == product || !product.availableToPurchase)
 		{
 			HDebug.SLogError(string.Format("BuyConsumable: {0} is not available to purchase.", cfg.product_name));
+			EndFailedPurchase();
 			return;
 		}
 
@@ -213,6 +216,17 @@ public class Purchaser : MonoBehaviour, IStoreListener, IWebResponseHandler
 		HDebug.SLogError(string.Format("Purchase of {0} failed: {1}", product.definition.storeSpecificId, failureReason));
 		m_CfgBuying = null;
 		m_nSaleNo = -1;
+		EndFailedPurchase();
+	}
+
+	/// <summary>
+	/// A purchase that ends without the product: the block its caller set (PackageCell.OnButtonBuy)
+	/// is lifted and the user is told; nothing is given.
+	/// </summary>
+	private void EndFailedPurchase()
+	{
+		SingletoneObject<UIManager>.Instance.UnblockEvent();
+		UIAlert.Show("TXT_ALARM", "MSG_PURCHASE_FAIL");
 	}
 
 	private static CfgInapp FindInapp(string productName)
