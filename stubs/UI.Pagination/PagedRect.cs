@@ -28,8 +28,25 @@ namespace UI.Pagination
 		#endregion
 
 		#region Properties
-		/// <summary>The pages below this object, in hierarchy order.</summary>
-		public List<Page> Pages { get { return new List<Page>(GetComponentsInChildren<Page>(true)); } }
+		/// <summary>
+		/// The pages below this object, in hierarchy order. A blank view (a blank prefab's, with no
+		/// page below it) gets one blank page, as a prefab's paged view holds at least one.
+		/// </summary>
+		public List<Page> Pages
+		{
+			get
+			{
+				List<Page> pages = new List<Page>(GetComponentsInChildren<Page>(true));
+				if (pages.Count == 0)
+				{
+					Page blank = new GameObject("Page").AddComponent<Page>();
+					blank.PageTitle = string.Empty;
+					blank.transform.SetParent(transform, false);
+					pages.Add(blank);
+				}
+				return pages;
+			}
+		}
 		public int NumberOfPages { get { return Pages.Count; } }
 		#endregion
 
