@@ -61,7 +61,7 @@ public class UIOptionHelp : UIBehaviour
 
         for (int i = 0; i < ltPageObject.Count; ++i)
         {
-            ltPageObject[i].SetActive(i < count ? false : true);
+            ltPageObject[i].SetActive(i < count);
         }
 
         Image imgSprite = null;

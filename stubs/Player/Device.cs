@@ -13,12 +13,12 @@ using UnityEngine.UI;
 namespace Player
 {
 	/// <summary>
-	/// The device's part, a command a line: wait, screen, tap, touch, back, quit.
+	/// The device's part, a command a line: wait, screen, tap, touch, back, pause, resume, quit.
 	/// </summary>
 	public static class Device
 	{
 		#region Define
-		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | back | quit";
+		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | back | pause | resume | quit";
 		#endregion
 
 		#region Command
@@ -37,6 +37,8 @@ namespace Player
 				case "tap":		Tap(arg);									break;
 				case "touch":	Touch(arg);									break;
 				case "back":	Input.PressKey(KeyCode.Escape);				break;
+				case "pause":	Pause(true);								break;
+				case "resume":	Pause(false);								break;
 				case "quit":	Application.Quit();							break;
 				default:		Console.WriteLine(HELP);					break;
 			}
@@ -317,6 +319,23 @@ namespace Player
 			Input.SetMouse(point, false);
 			Program.RunFrame();
 			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "touched tile {0} {1} at screen ({2:0.#}, {3:0.#})", x, y, point.x, point.y));
+		}
+		#endregion
+
+		#region Pause
+		/// <summary>
+		/// The game goes to the background (pause) or comes back (resume), as the device's home key
+		/// and its return do: OnApplicationPause to every script, then the local notifications the
+		/// device holds for the game, one a line.
+		/// </summary>
+		private static void Pause(bool paused)
+		{
+			EngineLoop.Pause(paused);
+			Console.WriteLine((paused ? "in the background" : "back") + ", " + LocalNotification.Scheduled.Count + " notification(s) scheduled");
+			foreach (LocalNotification.ScheduledNotification n in LocalNotification.Scheduled)
+			{
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  notification {0} at {1:yyyy-MM-dd HH:mm:ss} UTC (in {2:0}s): {3}: \"{4}\"", n.Id, n.FireTime, (n.FireTime - DateTime.UtcNow).TotalSeconds, n.Title, n.Message));
+			}
 		}
 		#endregion
 	}

@@ -1,0 +1,68 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The shops as the player opens them from the HUD: the cash and coin pages, a purchase that the
+	/// store refuses, the packages and their popups, and the lucky shop.
+	/// </summary>
+	[Collection("game")]
+	public class ShopTests
+	{
+		public ShopTests(GameFixture game)
+		{
+		}
+
+		[Fact]
+		public void TheShopsListTheirGoodsARefusedPurchaseGivesNothingAndTheLuckyBoxTakesClovers()
+		{
+			int cash = UserManager.USER.cash;
+			GameFixture.TapWhen(() => !UIManager.Instance.IsBlockEvent, "OnButtonShop");
+			EngineLoop.RunFrames(30);
+			Player.Device.Execute("tap UIConstruction/OnButtonDecoration");
+			UIConstructionItem row = Object.Instantiate(Resources.Load<UIConstructionItem>("row"));
+			ConstructionItemInfo info = new ConstructionItemInfo();
+			info.m_CfgBuild = CfgBuild.Get(7002);
+			row.OnSetting(info);
+			row.OnButton();
+			MapManager.Instance.SelectBuilding.Move(MapManager.Instance.GetTile(40, 33));
+			GameFixture.TapWhen(GameFixture.IsOpen<UIEditBuilding>, "UIEditBuilding/OnButtonOK");
+			GameFixture.TapWhen(GameFixture.IsOpen<UILackOfCash>, "UILackOfCash/OnButtonOK");
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIShop>, 60));
+			UIShop shop = UIManager.Instance.GetUI<UIShop>();
+			Assert.Equal("100", shop.cashShop.Items[1].txtItemCount.text);
+
+			shop.cashShop.OnButtonBuy(1);
+			GameFixture.TapWhen(GameFixture.IsOpen<UIAlert>, "UIAlert/OnButtonOK");
+			Assert.False(UIManager.Instance.IsBlockEvent);
+			Assert.Equal(cash, UserManager.USER.cash);
+
+			Player.Device.Execute("tap UIShop/OnButtonCoin");
+			Assert.Equal("3000", shop.coinShop.Items[1].txtItemCount.text);
+
+			Player.Device.Execute("tap UIShop/OnButtonPackage");
+			Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.IsBlockEvent, 300));
+			Assert.Equal(2, shop.packageShop.m_ReuseableScroller.Count);
+			UIManager.Instance.Show<UIPackageInfoPopup>().SetInfo((PackageCellInfo)shop.packageShop.m_ReuseableScroller[0]);
+			Player.Device.Execute("tap UIPackageInfoPopup/OnButtonDragonInfo");
+			Assert.True(GameFixture.IsOpen<UIPackageDragonInfoPopup>());
+			UIManager.Instance.HideAll();
+
+			// The lucky box, the day's free draw spent: a draw for the clovers the user has (a
+			// friend's gift), then none without clovers.
+			BuildingController.Instance.GetMapBuilding(1150).ShowUI();
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UILuckyShop>, 60));
+			int coin = UserManager.USER.coin;
+			UserManager.USER.firstLucky = (int)LuckyShopGacha.Normal;
+			UserManager.USER.clover = CfgSettingValue.GetInt32("CloverGacha");
+			Player.Device.Execute("tap UILuckyShop/OnButtonOpen");
+			GameFixture.TapWhen(() => GameFixture.IsOpen<UIGachaResult>() && !UIManager.Instance.IsBlockEvent, "UIGachaResult/OnButtonOK");
+			Assert.Equal(coin + 100, UserManager.USER.coin);
+			Assert.Equal(0, UserManager.USER.clover);
+			GameFixture.TapWhen(() => !GameFixture.IsOpen<UIGachaResult>(), "UILuckyShop/OnButtonOpen");
+			Assert.True(GameFixture.IsOpen<UIAlert>());
+			UIManager.Instance.HideAll();
+		}
+	}
+}
