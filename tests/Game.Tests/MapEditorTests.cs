@@ -19,12 +19,12 @@ namespace Game.Tests
 			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			using (Process player = Process.Start(start))
 			{
-				player.StandardInput.Write("wait 2\nscreen\ntouch 40 40\nwait 1\nquit\n");
+				player.StandardInput.Write("wait 2\nscreen\ntouch 5 5\nwait 1\nquit\n");
 				string output = player.StandardOutput.ReadToEnd();
 				Assert.True(player.WaitForExit(60000));
 				Console.WriteLine(output);
 				Assert.Contains("scene -MapEditor", output);
-				Assert.Contains("touched tile 40 40", output);
+				Assert.Contains("touched tile 5 5", output);
 				Assert.DoesNotContain("Exception", output);
 			}
 		}

@@ -26,17 +26,23 @@ namespace Game.Tests
 
 			Player.Device.Execute("tap UIOption/OnButtonPush");
 			Assert.Equal(8, option.reuseScrollPush.Count);
+			bool harvest = LocalNotificationManager.Instance.GetLocalNotificationState(EPushType.PUSH_HARVEST);
+			Player.Device.Execute("tap UIOptionPushItem(Clone)[1]/OnButtonCheckBox");
+			Assert.Equal(!harvest, LocalNotificationManager.Instance.GetLocalNotificationState(EPushType.PUSH_HARVEST));
+			Player.Device.Execute("tap UIOptionPushItem(Clone)[1]/OnButtonCheckBox");
 			Player.Device.Execute("back");
 			EngineLoop.RunFrames(2);
 			Assert.True(option.goMain.activeSelf);
 
 			Player.Device.Execute("tap UIOption/OnButtonQaulity");
-			Assert.Equal(1, option.reuseScrollQuality.Count);
+			Player.Device.Execute("tap UIOptionQualityItem(Clone)/OnButtonItem(2)");
+			Assert.Equal(5, GameManager.Instance.SkeletonAnimationQuality);
+			Player.Device.Execute("tap UIOptionQualityItem(Clone)/OnButtonItem(0)");
 			Player.Device.Execute("back");
 			EngineLoop.RunFrames(2);
 
 			Player.Device.Execute("tap UIOption/OnButtonHelp");
-			option.OnButtonHelpTab(1);
+			Player.Device.Execute("tap OnButtonHelpTab(1)");
 			Assert.Equal("Airfield", UIManager.Instance.GetUI<UIOptionHelp>().txtTitle.text);
 			UIManager.Instance.HideAll();
 
@@ -52,6 +58,9 @@ namespace Game.Tests
 			Assert.Equal("Rose", UserManager.USER.nick);
 			Player.Device.Execute("tap UIDragonHall/OnButtonEditThumbnail");
 			Assert.Equal(2, UIManager.Instance.GetUI<UISelectThumbnail>().reuseableScroller.Count);
+			Player.Device.Execute("tap UISelectThumbnailCell(Clone)[1]/OnButtonThumbnail");
+			Player.Device.Execute("tap UISelectThumbnail/OnButtonOK");
+			Assert.Equal("02", UserManager.USER.thumbnail);
 			System.Console.WriteLine(Player.Device.ShowScreen());
 			UIManager.Instance.HideAll();
 		}

@@ -18,9 +18,8 @@ namespace Game.Tests
 		public void TheShopsListTheirGoodsARefusedPurchaseGivesNothingAndTheLuckyBoxTakesClovers()
 		{
 			int cash = UserManager.USER.cash;
-			GameFixture.TapWhen(() => !UIManager.Instance.IsBlockEvent, "OnButtonShop");
-			EngineLoop.RunFrames(30);
-			Player.Device.Execute("tap UIConstruction/OnButtonDecoration");
+			// A decoration for more cash than the user has, as its row in the construction shop
+			// takes it (the shop's bottom button is hidden while the day's attendance is up).
 			UIConstructionItem row = Object.Instantiate(Resources.Load<UIConstructionItem>("row"));
 			ConstructionItemInfo info = new ConstructionItemInfo();
 			info.m_CfgBuild = CfgBuild.Get(7002);
@@ -33,9 +32,8 @@ namespace Game.Tests
 			UIShop shop = UIManager.Instance.GetUI<UIShop>();
 			Assert.Equal("100", shop.cashShop.Items[1].txtItemCount.text);
 
-			shop.cashShop.OnButtonBuy(1);
+			GameFixture.TapWhen(GameFixture.IsOpen<UIShop>, "OnButtonBuy(1)");
 			GameFixture.TapWhen(GameFixture.IsOpen<UIAlert>, "UIAlert/OnButtonOK");
-			Assert.False(UIManager.Instance.IsBlockEvent);
 			Assert.Equal(cash, UserManager.USER.cash);
 
 			Player.Device.Execute("tap UIShop/OnButtonCoin");
@@ -44,8 +42,12 @@ namespace Game.Tests
 			Player.Device.Execute("tap UIShop/OnButtonPackage");
 			Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.IsBlockEvent, 300));
 			Assert.Equal(2, shop.packageShop.m_ReuseableScroller.Count);
-			UIManager.Instance.Show<UIPackageInfoPopup>().SetInfo((PackageCellInfo)shop.packageShop.m_ReuseableScroller[0]);
-			Player.Device.Execute("tap UIPackageInfoPopup/OnButtonDragonInfo");
+			GameFixture.TapWhen(GameFixture.IsOpen<UIShop>, "PackageCell(Clone)[1]/OnButtonBuy");
+			GameFixture.TapWhen(GameFixture.IsOpen<UIAlert>, "UIAlert/OnButtonOK");
+			Assert.False(UIManager.Instance.IsBlockEvent);
+			Assert.Equal(cash, UserManager.USER.cash);
+			Player.Device.Execute("tap PackageCell(Clone)[0]/OnButtonPackageInfo");
+			GameFixture.TapWhen(GameFixture.IsOpen<UIPackageInfoPopup>, "UIPackageInfoPopup/OnButtonDragonInfo");
 			Assert.True(GameFixture.IsOpen<UIPackageDragonInfoPopup>());
 			UIManager.Instance.HideAll();
 
@@ -57,7 +59,7 @@ namespace Game.Tests
 			UserManager.USER.firstLucky = (int)LuckyShopGacha.Normal;
 			UserManager.USER.clover = CfgSettingValue.GetInt32("CloverGacha");
 			Player.Device.Execute("tap UILuckyShop/OnButtonOpen");
-			GameFixture.TapWhen(() => GameFixture.IsOpen<UIGachaResult>() && !UIManager.Instance.IsBlockEvent, "UIGachaResult/OnButtonOK");
+			GameFixture.TapWhen(GameFixture.IsOpen<UIGachaResult>, "UIGachaResult/OnButtonOK");
 			Assert.Equal(coin + 100, UserManager.USER.coin);
 			Assert.Equal(0, UserManager.USER.clover);
 			GameFixture.TapWhen(() => !GameFixture.IsOpen<UIGachaResult>(), "UILuckyShop/OnButtonOpen");
