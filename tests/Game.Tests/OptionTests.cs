@@ -52,10 +52,14 @@ namespace Game.Tests
 
 			BuildingController.Instance.GetMapBuilding(1001).ShowUI();
 			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIDragonHall>, 60));
+			string nick = UserManager.USER.nick;
 			Player.Device.Execute("tap UIDragonHall/OnButtonEditName");
 			UIManager.Instance.GetUI<UIEditName>().inputName.text = "Rose";
 			Player.Device.Execute("tap UIEditName/OnButtonOK");
 			Assert.Equal("Rose", UserManager.USER.nick);
+			// The shared user's name back, as the screen sends it.
+			Operation.UserInfoChangeName(nick);
+			UserManager.USER.nick = nick;
 			Player.Device.Execute("tap UIDragonHall/OnButtonEditThumbnail");
 			Assert.Equal(2, UIManager.Instance.GetUI<UISelectThumbnail>().reuseableScroller.Count);
 			Player.Device.Execute("tap UISelectThumbnailCell(Clone)[1]/OnButtonThumbnail");
@@ -63,6 +67,7 @@ namespace Game.Tests
 			Assert.Equal("02", UserManager.USER.thumbnail);
 			System.Console.WriteLine(Player.Device.ShowScreen());
 			UIManager.Instance.HideAll();
+			EngineLoop.RunFrames(120);
 		}
 	}
 }

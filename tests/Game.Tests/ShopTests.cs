@@ -63,8 +63,9 @@ namespace Game.Tests
 			Assert.Equal(coin + 100, UserManager.USER.coin);
 			Assert.Equal(0, UserManager.USER.clover);
 			GameFixture.TapWhen(() => !GameFixture.IsOpen<UIGachaResult>(), "UILuckyShop/OnButtonOpen");
-			Assert.True(GameFixture.IsOpen<UIAlert>());
+			GameFixture.TapWhen(GameFixture.IsOpen<UIAlert>, "UIAlert/OnButtonOK");
 			UIManager.Instance.HideAll();
+			EngineLoop.RunFrames(120);
 		}
 	}
 }
