@@ -63,7 +63,7 @@ namespace Game.Tests
 			Assert.Equal(coin + 100, UserManager.USER.coin);
 			Assert.Equal(0, UserManager.USER.clover);
 			GameFixture.TapWhen(() => !GameFixture.IsOpen<UIGachaResult>(), "UILuckyShop/OnButtonOpen");
-			GameFixture.TapWhen(GameFixture.IsOpen<UIAlert>, "UIAlert/OnButtonOK");
+			Assert.True(GameFixture.IsOpen<UIAlert>());
 			UIManager.Instance.HideAll();
 			EngineLoop.RunFrames(120);
 		}
