@@ -13,12 +13,13 @@ using UnityEngine.UI;
 namespace Player
 {
 	/// <summary>
-	/// The device's part, a command a line: wait, screen, tap, touch, drag, pinch, back, quit.
+	/// The device's part, a command a line: wait, screen, tap, touch, drag, pinch, back, pause, resume,
+	/// quit.
 	/// </summary>
 	public static class Device
 	{
 		#region Define
-		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | pinch <pixels> | back | quit";
+		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | pinch <pixels> | back | pause | resume | quit";
 		/// <summary> Pixels a finger moves in a frame at most. </summary>
 		private const float STEP_PIXELS = 16f;
 		/// <summary> Pixels between the two fingers when a pinch starts. </summary>
@@ -43,6 +44,8 @@ namespace Player
 				case "drag":	Drag(arg);									break;
 				case "pinch":	Pinch(arg);									break;
 				case "back":	Input.PressKey(KeyCode.Escape);				break;
+				case "pause":	Pause(true);								break;
+				case "resume":	Pause(false);								break;
 				case "quit":	Application.Quit();							break;
 				default:		Console.WriteLine(HELP);					break;
 			}
@@ -487,6 +490,23 @@ namespace Player
 			}
 			Vector3 position = map.baseCamera.transform.position;
 			return string.Format(CultureInfo.InvariantCulture, "map camera at ({0:0.##}, {1:0.##}) size {2:0.##}", position.x, position.y, map.baseCamera.orthographicSize);
+		}
+		#endregion
+
+		#region Pause
+		/// <summary>
+		/// The game goes to the background (pause) or comes back (resume), as the device's home key
+		/// and its return do: OnApplicationPause to every script, then the local notifications the
+		/// device holds for the game, one a line.
+		/// </summary>
+		private static void Pause(bool paused)
+		{
+			EngineLoop.Pause(paused);
+			Console.WriteLine((paused ? "in the background" : "back") + ", " + LocalNotification.Scheduled.Count + " notification(s) scheduled");
+			foreach (LocalNotification.ScheduledNotification n in LocalNotification.Scheduled)
+			{
+				Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  notification {0} at {1:yyyy-MM-dd HH:mm:ss} UTC (in {2:0}s): {3}: \"{4}\"", n.Id, n.FireTime, (n.FireTime - DateTime.UtcNow).TotalSeconds, n.Title, n.Message));
+			}
 		}
 		#endregion
 	}
