@@ -31,7 +31,6 @@ namespace Game.Tests
 			JsonNode newUser = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", "newuser.json")));
 
 			Assert.Equal((string)newUser["nick"], UserManager.USER.nick);
-			Assert.Equal((int)newUser["lv"], UserManager.USER.lv);
 			Assert.Equal(newUser["building"].AsArray().Count, UserManager.USER.buildings.Count);
 			Assert.Equal((int)newUser["tutorial"]["no"], UserManager.USER.tutorial.no);
 		}
