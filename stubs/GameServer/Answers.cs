@@ -18,7 +18,8 @@ namespace GameServer
 	/// - {{field}}: the body's own field (or a header field such as _un), a number when it reads as
 	///   one; {{str:field}} keeps it text;
 	/// - {{user.path}}: the kept state of the user asked (the body's uNo when it names a known user,
-	///   else the sender);
+	///   else the sender); a part $field of the path is the body's field ({{user.hatch.$eIdx.no}});
+	/// - {{a|b}}: a, or b when a gives nothing; a number stands for itself ({{user.x|1}});
 	/// - {{next.name}}: a new number from the sender's counter "name" (new indexes);
 	/// - {{now}}: the server time in Unix seconds;
 	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
@@ -259,6 +260,17 @@ namespace GameServer
 		/// </summary>
 		private JsonNode Resolve(string expr, Context ctx)
 		{
+			int bar = expr.IndexOf('|');
+			if (bar >= 0)
+			{
+				JsonNode first = Resolve(expr.Substring(0, bar), ctx);
+				return first ?? Resolve(expr.Substring(bar + 1), ctx);
+			}
+			long literal;
+			if (long.TryParse(expr, out literal))
+			{
+				return JsonValue.Create((int)literal);
+			}
 			if (expr == "now")
 			{
 				return JsonValue.Create(ctx.now);
@@ -281,7 +293,8 @@ namespace GameServer
 			}
 			if (expr.StartsWith("user.", StringComparison.Ordinal))
 			{
-				JsonNode node = Read(ctx.asked, expr.Substring(5));
+				string path = Regex.Replace(expr.Substring(5), @"\$(\w+)", match => Field(ctx.body, match.Groups[1].Value) ?? string.Empty);
+				JsonNode node = Read(ctx.asked, path);
 				return node == null ? null : node.DeepClone();
 			}
 			if (expr.StartsWith("next.", StringComparison.Ordinal))
