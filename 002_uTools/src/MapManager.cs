@@ -18,6 +18,8 @@ public class MapManager : SingletoneObject<MapManager>, ITouchEvent
 	/// <summary> The lock-area layout (one entry a lock area, keyed "x_y"), as BuildingController reads it. </summary>
 	private const string LOCK_DATA_BUNDLE = "base/map";
 	private const string LOCK_DATA_PATH = "Assets/_bundle/Base/Map/LockData.txt";
+	/// <summary> The battle-area layout beside it: the tiles ("x_y") where monsters come and dragons fight them. </summary>
+	private const string BATTLE_DATA_PATH = "Assets/_bundle/Base/Map/BattleData.txt";
 
 	/// <summary> Bytes of one tile in the user's map data: X, Y, terrain, road, pavement (MapTile.Data). </summary>
 	private const int TILE_DATA_SIZE = 5;
@@ -258,6 +260,7 @@ public class MapManager : SingletoneObject<MapManager>, ITouchEvent
 
 		IsLoaded = true;
 
+		SetBattleArea();
 		m_ltBattleTile.Clear();
 		for (int i = 0; i < m_ltTile.Count; i++)
 		{
@@ -368,6 +371,26 @@ public class MapManager : SingletoneObject<MapManager>, ITouchEvent
 			if (0 < ltChanged[i].Road || 0 < ltChanged[i].Pavement)
 			{
 				ltChanged[i].Refresh();
+			}
+		}
+	}
+
+	/// <summary> The layout's battle-area tiles become BLOCK_BATTLE, which a clear of the tile keeps. </summary>
+	private void SetBattleArea()
+	{
+		AssetBundle bundle = SingletoneObject<ResourceManager>.Instance.GetBundle(LOCK_DATA_BUNDLE);
+		TextAsset textAsset = null != bundle ? bundle.LoadAsset<TextAsset>(BATTLE_DATA_PATH) : null;
+		if (null == textAsset || string.IsNullOrEmpty(textAsset.text))
+			return;
+
+		List<string> ltTileKey = JsonHelper.Deserialize<List<string>>(textAsset.text);
+		for (int i = 0; null != ltTileKey && i < ltTileKey.Count; i++)
+		{
+			string[] pos = ltTileKey[i].Split('_');
+			MapTile tile = GetTile(int.Parse(pos[0], CultureInfo.InvariantCulture), int.Parse(pos[1], CultureInfo.InvariantCulture));
+			if (null != tile)
+			{
+				tile.SetState(ETileState.BLOCK_BATTLE, false);
 			}
 		}
 	}
@@ -817,6 +840,22 @@ public class MapManager : SingletoneObject<MapManager>, ITouchEvent
 			SelectBuilding = (MapBuilding)mapObject;
 		}
 		mapObject.ShowUI();
+
+		// A tapped monster is fought by the first dragon free for a command that can reach it, as
+		// the tutorial's dragon is sent to its monster.
+		MapMonster mapMonster = mapObject as MapMonster;
+		List<MapDragon> ltMapDragon = SingletoneObject<DragonController>.Instance.GetNoneActionWithBattleDragon();
+		if (null != mapMonster && !UserManager.IsVisitingFriendVillage && null != ltMapDragon)
+		{
+			for (int i = 0; i < ltMapDragon.Count; i++)
+			{
+				if (MapDragon.DRAGON_STATE.DRAGON_NORMAL == ltMapDragon[i].DRAGONSTATE && ltMapDragon[i].FindBattleMonster(mapMonster))
+				{
+					ltMapDragon[i].BattleStartState();
+					break;
+				}
+			}
+		}
 	}
 
 	public void OnPinchUpdated(float offset, float zoomSpeed, bool isFirstTouchedUI)

@@ -27,6 +27,7 @@ public class ServerSelectionItem : MonoBehaviour, IReuseableScrollerElement
 	{
 		SingletoneObject<UIManager>.Instance.Hide<UIServerSelection>();
 		SingletoneObject<WebManager>.Instance.ChagneServer(info.ServerSelectionInfo);
+		SingletoneObject<GameManager>.Instance.ChagneServer(info.ServerSelectionInfo);
 	}
 	#endregion
 }
