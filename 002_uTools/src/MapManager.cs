@@ -257,10 +257,10 @@ public class MapManager : SingletoneObject<MapManager>, ITouchEvent
 		}
 
 		SetTileData(user.map);
+		SetBattleArea();
 
 		IsLoaded = true;
 
-		SetBattleArea();
 		m_ltBattleTile.Clear();
 		for (int i = 0; i < m_ltTile.Count; i++)
 		{
@@ -375,7 +375,10 @@ public class MapManager : SingletoneObject<MapManager>, ITouchEvent
 		}
 	}
 
-	/// <summary> The layout's battle-area tiles become BLOCK_BATTLE, which a clear of the tile keeps. </summary>
+	/// <summary>
+	/// The layout's battle-area tiles become BLOCK_BATTLE (a state the tile takes only while the map is
+	/// not loaded, and keeps through a clear).
+	/// </summary>
 	private void SetBattleArea()
 	{
 		AssetBundle bundle = SingletoneObject<ResourceManager>.Instance.GetBundle(LOCK_DATA_BUNDLE);
