@@ -843,22 +843,6 @@ public class MapManager : SingletoneObject<MapManager>, ITouchEvent
 			SelectBuilding = (MapBuilding)mapObject;
 		}
 		mapObject.ShowUI();
-
-		// A tapped monster is fought by the first dragon free for a command that can reach it, as
-		// the tutorial's dragon is sent to its monster.
-		MapMonster mapMonster = mapObject as MapMonster;
-		List<MapDragon> ltMapDragon = SingletoneObject<DragonController>.Instance.GetNoneActionWithBattleDragon();
-		if (null != mapMonster && !UserManager.IsVisitingFriendVillage && null != ltMapDragon)
-		{
-			for (int i = 0; i < ltMapDragon.Count; i++)
-			{
-				if (MapDragon.DRAGON_STATE.DRAGON_NORMAL == ltMapDragon[i].DRAGONSTATE && ltMapDragon[i].FindBattleMonster(mapMonster))
-				{
-					ltMapDragon[i].BattleStartState();
-					break;
-				}
-			}
-		}
 	}
 
 	public void OnPinchUpdated(float offset, float zoomSpeed, bool isFirstTouchedUI)
