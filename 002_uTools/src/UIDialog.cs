@@ -7,8 +7,8 @@ using UnityEngine.UI;
 /// the left or right, the line, an optional background and a pointing cursor.
 /// Tutorial: TutorialManager shows it, calls StartTutorial, then StartSequence at every step it
 /// stays on, and EndTutorial at the end. The step's line comes from the tutorial dialog tables; a
-/// talk step moves on (TutorialManager.EndSequence) when the box is tapped, unless
-/// blockNextSequence holds it; an action step waits for the game to move on.
+/// talk step moves on (TutorialManager.EndSequence) when the box is tapped; an action step waits
+/// for the game to move on.
 /// Episode: ShowEpisode plays an episode's lines one a tap and, after the last one, closes and runs
 /// the given callback.
 /// </summary>
@@ -61,8 +61,9 @@ public class UIDialog : UIBehaviour
 
 	#region Variable
 	/// <summary>
-	/// While true, a tap on a talk step does not move the tutorial on. TutorialManager sets and
-	/// clears it for the steps that wait on something else.
+	/// TutorialManager sets it at the main tutorial's step 20 and clears it at step 22. The box
+	/// has no timed move-on for it to hold, and nothing else moves those steps on, so a tap on a
+	/// talk step still does.
 	/// </summary>
 	[HideInInspector]
 	public bool blockNextSequence = false;
@@ -90,7 +91,7 @@ public class UIDialog : UIBehaviour
 			switch (m_eMode)
 			{
 				case EDialogMode.TUTORIAL:
-					return null != m_CfgTutorialDialog && m_CfgTutorialDialog.type == TYPE_TALK && false == blockNextSequence;
+					return null != m_CfgTutorialDialog && m_CfgTutorialDialog.type == TYPE_TALK;
 				case EDialogMode.EPISODE:
 					return true;
 			}

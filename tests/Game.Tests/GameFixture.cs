@@ -40,37 +40,60 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The player's part of each tutorial step that a tap on the speech box doesn't move on
-		/// (by step number); a talk step is tapped on.
+		/// The player's part of each tutorial step that a tap on the speech box doesn't move on, by
+		/// step number: the next command, from what the screen shows now.
 		/// </summary>
-		private static readonly Dictionary<int, string> TutorialActions = new Dictionary<int, string>
+		private static readonly Dictionary<int, Func<string>> TutorialActions = new Dictionary<int, Func<string>>
 		{
+			{ 13, () => Touch(SingletoneObject<NpcController>.Instance.GetMapNpc(201)) },
+			{ 14, () => "tap MapUIEggMerchant/OnButtonUI" },
+			{ 18, () => IsOpen<UIGetEggPopup>() ? "tap UIGetEggPopup/OnButtonOK" : "tap UIEggDeal/OnButtonTrade" },
+			{ 42, () => Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding<MapField>(3001)) },
+			{ 53, () => Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding<MapField>(3001)) },
 		};
 
 		/// <summary>
-		/// Plays the new user's tutorial to its end as the player does: waits for each step, taps
-		/// the box on a talk step, does the step's action on the others.
+		/// Plays the new user's tutorial to its end as the player does: taps the box on a talk
+		/// step, does the step's action on the others, and waits for the game to move on.
 		/// </summary>
 		private static void PlayTutorial()
 		{
 			Func<bool> done = () => TouchManager.IsGameStartState && !TutorialManager.IsPlaying && SingletoneObject<TutorialManager>.Instance.IsCompletedTutorial(10000);
 			Assert.True(EngineLoop.RunUntil(() => done() || TutorialManager.IsPlaying, 6000), "no tutorial started");
-			for (int n = 0; !done(); n++)
+			int last = -1, tries = 0;
+			while (!done())
 			{
-				Assert.True(n < 400, "the tutorial doesn't end");
 				int seq = TutorialManager.TutorialSequence;
+				tries = seq == last ? tries + 1 : 0;
+				last = seq;
+				Assert.True(tries < 10, "the tutorial stays at step " + seq + ": " + string.Join("\n", EngineLoop.Exceptions));
 				UIDialog dialog = UnityEngine.Object.FindObjectOfType<UIDialog>();
-				string action;
+				Func<string> action;
+				string command = null;
 				if (TutorialActions.TryGetValue(seq, out action))
 				{
-					Player.Device.Execute(action);
+					Player.Device.Execute(command = action());
 				}
 				else if (null != dialog && dialog.IsTapToNext)
 				{
 					Player.Device.Execute("tap UIDialog/OnButtonNext");
 				}
-				Assert.True(EngineLoop.RunUntil(() => done() || TutorialManager.TutorialSequence != seq || (null != dialog && dialog.IsTapToNext && !TutorialActions.ContainsKey(seq)), 3000), "the tutorial stays at step " + seq);
+				EngineLoop.RunUntil(() => done() || TutorialManager.TutorialSequence != seq || (null != command && action() != command), 300);
 			}
+		}
+
+		/// <summary>
+		/// The player's touch on the map object's tile.
+		/// </summary>
+		public static string Touch(MapObject mapObject)
+		{
+			// A dimmed screen on top keeps the map from touches: the back key closes it first.
+			UIBehaviour top = SingletoneObject<UIManager>.Instance.OpenCurrUI;
+			if (null != top && top.Attribute.UseDim)
+			{
+				return "back";
+			}
+			return "touch " + mapObject.StandardTile.X + " " + mapObject.StandardTile.Y;
 		}
 
 		private static int FreePort()

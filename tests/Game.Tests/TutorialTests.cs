@@ -1,0 +1,56 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The tutorial: the fixture's new guest skipped the prologue and played every step to the
+	/// end (GameFixture.PlayTutorial); a second new guest leaves the prologue with the back key.
+	/// </summary>
+	[Collection("game")]
+	public class TutorialTests
+	{
+		private readonly GameFixture game;
+
+		public TutorialTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		[Fact]
+		public void TheEndIsSavedAndASecondNewGuestLeavesThePrologueWithBack()
+		{
+			string[] users = Directory.GetFiles(Path.Combine(game.DataPath, "server", "users"), "*.json");
+			Assert.True(EngineLoop.RunUntil(() => Regex.IsMatch(File.ReadAllText(users[0]), "\"complete\":\\s*\\[\\s*\"?10000"), 300), "the end isn't saved");
+			Assert.False(TutorialManager.IsPlaying);
+
+			string device = Path.Combine(game.DataPath, "second-guest");
+			string output = RunPlayer(device, "wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 40\nscreen\nback\nwait 5\nscreen\nquit\n");
+
+			int back = output.IndexOf("> back", StringComparison.Ordinal);
+			Assert.Contains("[UIManager/Canvas_BACK/UIPrologue]", output.Substring(0, back));
+			Assert.DoesNotContain("UIPrologue]", output.Substring(back));
+			Assert.Contains("[UIManager/Canvas_MIDDLE/UIDialog]", output.Substring(back));
+		}
+
+		private string RunPlayer(string device, string commands)
+		{
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+			start.RedirectStandardInput = true;
+			start.RedirectStandardOutput = true;
+			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = device;
+			start.Environment["http_proxy"] = game.Proxy;
+			using (Process player = Process.Start(start))
+			{
+				player.StandardInput.Write(commands);
+				string output = player.StandardOutput.ReadToEnd();
+				Assert.True(player.WaitForExit(180000));
+				return output;
+			}
+		}
+	}
+}
