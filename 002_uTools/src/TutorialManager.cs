@@ -430,6 +430,9 @@ public class TutorialManager : SingletoneObject<TutorialManager>, IWebResponseHa
         }
         else
         {
+            // EndTutorial's ShowBottomButtons came while the tutorial still counted as playing,
+            // which it refuses; the bottom buttons come back here, once it no longer does.
+            SingletoneObject<UserManager>.Instance.ShowBottomButtons();
             GLink.sharedInstance().executeHome();
             MessageManager.NotifyObservers("TUTORIAL_NO_PROCEED");
         }

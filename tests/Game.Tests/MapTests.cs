@@ -1,0 +1,48 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The map: a touch on a building opens its screen, a drag pans the camera and a pinch zooms it.
+	/// </summary>
+	[Collection("game")]
+	public class MapTests
+	{
+		public MapTests(GameFixture game)
+		{
+		}
+
+		[Fact]
+		public void TouchesOpenBuildingsScreensADragPansAndAPinchZooms()
+		{
+			BuildingController buildings = SingletoneObject<BuildingController>.Instance;
+			TouchUntil(buildings.GetMapBuilding<MapField>(3001), GameFixture.IsOpen<UIField>);
+			TouchUntil(buildings.GetMapBuilding(1005), GameFixture.IsOpen<UIStorage>);
+
+			MapManager map = SingletoneObject<MapManager>.Instance;
+			Vector3 position = map.baseCamera.transform.position;
+			Player.Device.Execute("drag 30,40 34,44 38,48");
+			Assert.NotEqual(position, map.baseCamera.transform.position);
+
+			float size = map.baseCamera.orthographicSize;
+			Player.Device.Execute("pinch 200");
+			EngineLoop.RunUntil(() => map.baseCamera.orthographicSize != size, 60);
+			Assert.NotEqual(size, map.baseCamera.orthographicSize);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		/// <summary>
+		/// Touches the building (after the back key closes a dimmed screen) until its screen shows.
+		/// </summary>
+		private static void TouchUntil(MapObject building, System.Func<bool> shown)
+		{
+			for (int i = 0; i < 3 && !shown(); i++)
+			{
+				Player.Device.Execute(GameFixture.Touch(building));
+				EngineLoop.RunUntil(shown, 60);
+			}
+			Assert.True(shown(), "no screen for " + building.name);
+		}
+	}
+}
