@@ -21,18 +21,55 @@ namespace Game.Tests
 		{
 			int coin = UserManager.USER.coin;
 			int built = UserManager.USER.buildings.Count;
-			Tap("OnButtonShop", GameFixture.IsOpen<UIConstruction>);
+			Tap("OnButtonShop", () => Shows("UIConstruction"));
 			Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
 			Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
 			Tap("UIEditBuilding/OnButtonOK", () => UserManager.USER.buildings.Count == built + 1);
 			Assert.Equal(coin - 100, UserManager.USER.coin);
 
-			Tap("OnButtonShop", GameFixture.IsOpen<UIConstruction>);
+			// The edit mode: rotated, stored, taken out from the shop, sold.
+			BuildingInfo info = UserManager.USER.buildings[built];
+			Tap("OnButtonEditor", () => Shows("UIEditMap"));
+			Edit(info, "UIEditBuilding/OnButtonRotate", () => true);
+			int rtt = info.rtt;
+			Tap("UIEditBuilding/OnButtonOK", () => !GameFixture.IsOpen<UIEditBuilding>());
+			Assert.NotEqual(rtt, info.rtt);
+			Edit(info, "UIEditBuilding/OnButtonStore", () => 1 == info.store);
+			Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
+			Tap("OnButtonShop", () => Shows("UIConstruction"));
+			Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
+			Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
+			Tap("UIEditBuilding/OnButtonOK", () => 0 == info.store);
+			Tap("OnButtonEditor", () => Shows("UIEditMap"));
+			Edit(info, "UIEditBuilding/OnButtonSell", GameFixture.IsOpen<UIBuildingSell>);
+			Tap("UIBuildingSell/OnButtonOK", () => !UserManager.USER.buildings.Contains(info));
+			Assert.Equal(coin - 50, UserManager.USER.coin);
+			Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
+
+			Tap("OnButtonShop", () => Shows("UIConstruction"));
 			Tap("UIConstruction/OnButtonPublic", () => null != Row("Grand Library"));
 			Tap(Button(Row("Grand Library")), GameFixture.IsOpen<UIEditBuilding>);
 			Tap("UIEditBuilding/OnButtonOK", GameFixture.IsOpen<UILackOfCoin>);
-			Assert.Equal(coin - 100, UserManager.USER.coin);
+			Assert.Equal(coin - 50, UserManager.USER.coin);
+			Tap("UILackOfCoin/OnButtonClose", () => !GameFixture.IsOpen<UILackOfCoin>());
+			Tap("UIEditBuilding/OnButtonCancel", () => !GameFixture.IsOpen<UIEditBuilding>());
 			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		/// <summary>
+		/// In the edit mode, touches the building and taps the edit panel's button.
+		/// </summary>
+		private static void Edit(BuildingInfo info, string button, Func<bool> then)
+		{
+			Player.Device.Execute(GameFixture.Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding(info.bIdx)));
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIEditBuilding>, 60), "no edit panel");
+			Tap(button, then);
+		}
+
+		private static bool Shows(string screen)
+		{
+			UIBehaviour top = SingletoneObject<UIManager>.Instance.OpenCurrUI;
+			return null != top && top.GetType().Name == screen;
 		}
 
 		private static void Tap(string button, Func<bool> then)

@@ -37,6 +37,8 @@ namespace Game.Tests
 			TapWhen(IsOpen<UserLogin>, "OnButtonGuest");
 			TapWhen(IsOpen<UIPrologue>, "UIPrologue/OnButtonSkip");
 			PlayTutorial();
+			// The game sends its requests while frames run: its last ones (the end saved) first.
+			Assert.True(EngineLoop.RunUntil(() => Server.Answered.Contains("Tutorial_2"), 600), "the tutorial's end isn't sent");
 		}
 
 		/// <summary>

@@ -17,8 +17,8 @@ namespace Game.Tests
 		public void TouchesOpenBuildingsScreensADragPansAndAPinchZooms()
 		{
 			BuildingController buildings = SingletoneObject<BuildingController>.Instance;
-			TouchUntil(buildings.GetMapBuilding<MapField>(3001), GameFixture.IsOpen<UIField>);
 			TouchUntil(buildings.GetMapBuilding(1005), GameFixture.IsOpen<UIStorage>);
+			TouchUntil(buildings.GetMapBuilding<MapField>(3001), GameFixture.IsOpen<UIField>);
 
 			MapManager map = SingletoneObject<MapManager>.Instance;
 			Vector3 position = map.baseCamera.transform.position;
