@@ -19,6 +19,7 @@ namespace Game.Tests
 		[Fact]
 		public void ABuildingFromTheShopTakesItsCoinsAndOneTooDearAsksForCoins()
 		{
+			GameFixture.CloseScreens();
 			int coin = UserManager.USER.coin;
 			int built = UserManager.USER.buildings.Count;
 			Tap("OnButtonShop", () => Shows("UIConstruction"));
@@ -61,6 +62,7 @@ namespace Game.Tests
 		/// </summary>
 		private static void Edit(BuildingInfo info, string button, Func<bool> then)
 		{
+			EngineLoop.RunUntil(() => !SingletoneObject<UIManager>.Instance.IsBlockEvent, 300);
 			Player.Device.Execute(GameFixture.Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding(info.bIdx)));
 			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIEditBuilding>, 60), "no edit panel");
 			Tap(button, then);
@@ -74,6 +76,7 @@ namespace Game.Tests
 
 		private static void Tap(string button, Func<bool> then)
 		{
+			EngineLoop.RunUntil(() => !SingletoneObject<UIManager>.Instance.IsBlockEvent, 300);
 			Player.Device.Execute("tap " + button);
 			Assert.True(EngineLoop.RunUntil(then, 300), "nothing came of tapping " + button);
 		}

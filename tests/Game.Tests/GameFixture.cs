@@ -123,6 +123,22 @@ namespace Game.Tests
 			return ui != null && ui.isActiveAndEnabled;
 		}
 
+		/// <summary>
+		/// Closes the open screens with the back key, as the player does before going on (the
+		/// day's attendance pops up once a screen closes after the tutorial).
+		/// </summary>
+		public static void CloseScreens()
+		{
+			UIManager ui = SingletoneObject<UIManager>.Instance;
+			for (int i = 0; i < 5 && null != ui.OpenCurrUI; i++)
+			{
+				UIBehaviour top = ui.OpenCurrUI;
+				EngineLoop.RunUntil(() => !ui.IsBlockEvent, 300);
+				Player.Device.Execute("back");
+				EngineLoop.RunUntil(() => ui.OpenCurrUI != top, 30);
+			}
+		}
+
 		public void Dispose()
 		{
 			EngineLoop.Reset();

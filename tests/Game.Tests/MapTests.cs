@@ -16,6 +16,7 @@ namespace Game.Tests
 		[Fact]
 		public void TouchesOpenBuildingsScreensADragPansAndAPinchZooms()
 		{
+			GameFixture.CloseScreens();
 			BuildingController buildings = SingletoneObject<BuildingController>.Instance;
 			TouchUntil(buildings.GetMapBuilding(1005), GameFixture.IsOpen<UIStorage>);
 			TouchUntil(buildings.GetMapBuilding<MapField>(3001), GameFixture.IsOpen<UIField>);
@@ -39,6 +40,7 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < 3 && !shown(); i++)
 			{
+				EngineLoop.RunUntil(() => !SingletoneObject<UIManager>.Instance.IsBlockEvent, 300);
 				Player.Device.Execute(GameFixture.Touch(building));
 				EngineLoop.RunUntil(shown, 60);
 			}

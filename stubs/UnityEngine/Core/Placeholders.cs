@@ -274,7 +274,17 @@ namespace UnityEngine
 			}
 			if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				return Activator.CreateInstance(fieldType);
+				// A prefab's list of engine objects (a sprite a quest type) is filled as an array is.
+				System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(fieldType);
+				Type itemType = fieldType.GetGenericArguments()[0];
+				if (typeof(Object).IsAssignableFrom(itemType))
+				{
+					foreach (object item in (Array)BlankFor(itemType.MakeArrayType(), name, owner))
+					{
+						list.Add(item);
+					}
+				}
+				return list;
 			}
 			if (!typeof(Object).IsAssignableFrom(fieldType))
 			{
