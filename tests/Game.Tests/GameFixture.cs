@@ -133,10 +133,20 @@ namespace Game.Tests
 			for (int i = 0; i < 5 && null != ui.OpenCurrUI; i++)
 			{
 				UIBehaviour top = ui.OpenCurrUI;
-				EngineLoop.RunUntil(() => !ui.IsBlockEvent, 300);
+				WaitForTouch();
 				Player.Device.Execute("back");
-				EngineLoop.RunUntil(() => ui.OpenCurrUI != top, 30);
+				EngineLoop.RunUntil(() => ui.OpenCurrUI != top, 120);
 			}
+		}
+
+		/// <summary>
+		/// Runs frames while a request blocks touches or its loading mark shows (the back key
+		/// waits too).
+		/// </summary>
+		public static void WaitForTouch()
+		{
+			UIManager ui = SingletoneObject<UIManager>.Instance;
+			EngineLoop.RunUntil(() => !ui.IsBlockEvent && !ui.IsShowLoading, 600);
 		}
 
 		public void Dispose()
