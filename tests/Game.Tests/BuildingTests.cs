@@ -16,7 +16,7 @@ namespace Game.Tests
 		{
 		}
 
-		[Fact(Skip = "the day's attendance that pops up after the tutorial opens again as it closes (its day stays untaken) and hides the HUD's buttons")]
+		[Fact]
 		public void ABuildingFromTheShopTakesItsCoinsAndOneTooDearAsksForCoins()
 		{
 			GameFixture.CloseScreens();

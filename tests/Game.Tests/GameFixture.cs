@@ -39,7 +39,15 @@ namespace Game.Tests
 			PlayTutorial();
 			// The game sends its requests while frames run: its last ones (the end saved) first.
 			Assert.True(EngineLoop.RunUntil(() => Server.Answered.Contains("Tutorial_2"), 600), "the tutorial's end isn't sent");
+			// Then the day's attendance, which stands over the HUD until it is taken.
+			CashBeforeAttendance = UserManager.USER.cash;
+			TapWhen(IsOpen<UIAttendance>, "UIAttendance/OnButtonOK");
+			Assert.True(EngineLoop.RunUntil(() => Server.Answered.Contains("Daily_2"), 600), "the attendance isn't sent");
+			CashAfterAttendance = UserManager.USER.cash;
 		}
+
+		public readonly int CashBeforeAttendance;
+		public readonly int CashAfterAttendance;
 
 		/// <summary>
 		/// The player's part of each tutorial step that a tap on the speech box doesn't move on, by

@@ -13,7 +13,7 @@ namespace Game.Tests
 		{
 		}
 
-		[Fact(Skip = "the day's attendance that pops up after the tutorial opens again as it closes (its day stays untaken), so no touch reaches the map")]
+		[Fact]
 		public void TouchesOpenBuildingsScreensADragPansAndAPinchZooms()
 		{
 			GameFixture.CloseScreens();

@@ -31,18 +31,9 @@ namespace Game.Tests
 		[Fact]
 		public void TheAttendanceAFinishedQuestAndALevelUpPayTheirRewards()
 		{
-			// The day's attendance comes first: it is up after the tutorial and after any popup closes.
-			Assert.True(UserManager.USER.IsDailyReward);
-			if (!GameFixture.IsOpen<UIAttendance>())
-			{
-				UIManager.Instance.Show<UIAttendance>().SetData(null);
-			}
-			int cash = UserManager.USER.cash;
-			GameFixture.Tap("UIAttendance/OnButtonOK");
-			EngineLoop.RunFrames(30);
+			// The day's attendance, taken by the fixture's player after the tutorial, paid its cash.
 			Assert.False(UserManager.USER.IsDailyReward);
-			Assert.True(UserManager.USER.cash > cash);
-			Assert.Contains("Daily_2", game.Server.Answered);
+			Assert.True(game.CashAfterAttendance > game.CashBeforeAttendance);
 
 			ReuseableScroller list = UserManager.Instance.m_QuestReuseableScroller;
 			Assert.True(EngineLoop.RunUntil(() => list.Count == 2, 300), "the quest bar holds " + list.Count);

@@ -310,13 +310,6 @@ namespace UnityEngine
 					return child.transform;
 				}
 				Component part = child.AttachComponent(fieldType);
-				// A prefab's collider is sized to its art, which is missing: a blank one covers
-				// nothing until the game sizes it.
-				BoxCollider2D box = part as BoxCollider2D;
-				if (box != null)
-				{
-					box.size = Vector2.zero;
-				}
 				FillRowTemplates(part, g_filling[g_filling.Count - 1], name);
 				return part;
 			}
