@@ -171,6 +171,29 @@ namespace Game.Tests
 			Server.Dispose();
 			Directory.Delete(DataPath, true);
 		}
+
+		/// <summary>
+		/// Drags the map as the player does, from where it is now, until the tile is near the
+		/// middle of the screen.
+		/// </summary>
+		public static void Pan(int x, int y)
+		{
+			MapManager map = SingletoneObject<MapManager>.Instance;
+			Vector2 middle = new Vector2(Screen.width / 2, Screen.height / 2);
+			for (int i = 0; i < 10; i++)
+			{
+				Vector2 move = middle - (Vector2)map.baseCamera.WorldToScreenPoint(map.GetTile(x, y).transform.position);
+				if (move.magnitude < Screen.height / 5)
+				{
+					return;
+				}
+				move = Vector2.ClampMagnitude(move, Screen.height / 3);
+				MapTile from = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle - move / 2));
+				MapTile to = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle + move / 2));
+				Player.Device.Execute("drag " + from.X + "," + from.Y + " " + to.X + "," + to.Y);
+				EngineLoop.RunFrames(30);
+			}
+		}
 	}
 
 	[CollectionDefinition("game")]

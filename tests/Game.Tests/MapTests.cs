@@ -41,6 +41,7 @@ namespace Game.Tests
 			for (int i = 0; i < 3 && !shown(); i++)
 			{
 				GameFixture.WaitForTouch();
+				GameFixture.Pan(building.StandardTile.X, building.StandardTile.Y);
 				Player.Device.Execute(GameFixture.Touch(building));
 				EngineLoop.RunUntil(shown, 60);
 			}

@@ -29,6 +29,13 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary> The player's touch on the tile, once the map is dragged to show it. </summary>
+		private static void Touch(int x, int y)
+		{
+			GameFixture.Pan(x, y);
+			Do("touch " + x + " " + y);
+		}
+
 		private static void Do(string command)
 		{
 			Player.Device.Execute(command);
@@ -83,10 +90,10 @@ namespace Game.Tests
 		[Fact]
 		public void TwoCropsArePlantedByDragAndHarvestedWhenGrownAndADearOneAsksForCoins()
 		{
-			// The fields at (46, 46) and (48, 46) come into view when the map is dragged left.
+			// The fields at (46, 46) and (48, 46) come into view when the map is dragged there.
 			Transform camera = MapManager.Instance.baseCamera.transform;
 			Vector3 view = camera.position;
-			Do("drag 42,44 38,44");
+			GameFixture.Pan(46, 46);
 			MapField first = (MapField)BuildingController.Instance.GetMapBuilding(10L);
 			MapField second = (MapField)BuildingController.Instance.GetMapBuilding(11L);
 			int coins = UserManager.USER.coin, wheat = Count(101);
@@ -122,7 +129,7 @@ namespace Game.Tests
 		{
 			int feed = Count(201), milk = Count(202), wheat = Count(101), bread = Count(301), stone = Count(401), coins = UserManager.USER.coin;
 
-			Do("touch 36 45");
+			Touch(36, 45);
 			UIFarm farm = Shown<UIFarm>();
 			DropItem(farm, 201, farm.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
 			Assert.Equal(feed - 1, Count(201));
@@ -131,7 +138,7 @@ namespace Game.Tests
 			Assert.Equal(milk + 1, Count(202));
 
 			CloseScreens();
-			Do("touch 41 46");
+			Touch(41, 46);
 			UIFactory factory = Shown<UIFactory>();
 			UIFactoryBox box = factory.GetComponentsInChildren<UIFactoryBox>().First(b => b.SlotIndex == 0);
 			DropItem(factory, 302, box, "uiSelectedBox", typeof(UIFactory));
@@ -145,7 +152,7 @@ namespace Game.Tests
 			Assert.Equal(bread + 1, Count(301));
 
 			CloseScreens();
-			Do("touch 35 47");
+			Touch(35, 47);
 			UIMine mine = Shown<UIMine>();
 			DropItem(mine, 401, mine.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
 			Assert.Equal(coins - 20, UserManager.USER.coin);
@@ -157,7 +164,7 @@ namespace Game.Tests
 		[Fact]
 		public void StorageShowsItsTabsSellsUpgradesAndSaysWhenItIsFull()
 		{
-			Do("touch 32 47");
+			Touch(32, 47);
 			UIStorage storage = Shown<UIStorage>();
 			Do("tap UIStorage/OnButtonCrops");
 			Assert.Contains(storage.GetComponentsInChildren<UIStorageItem>(), row => row.item.no == 101);
@@ -179,7 +186,7 @@ namespace Game.Tests
 
 			// Full (a few stones more than the room), a finished milk doesn't fit.
 			CloseScreens();
-			Do("touch 36 45");
+			Touch(36, 45);
 			UIFarm farm = Shown<UIFarm>();
 			DropItem(farm, 201, farm.ltSlot[1], "uiSelectedSlot", typeof(UIProductionFacility));
 			WaitUntil(() => farm.ltSlot[1].IsProductionComplete);
