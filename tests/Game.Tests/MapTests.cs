@@ -23,7 +23,7 @@ namespace Game.Tests
 
 			MapManager map = SingletoneObject<MapManager>.Instance;
 			Vector3 position = map.baseCamera.transform.position;
-			Player.Device.Execute("drag 30,40 34,44 38,48");
+			Player.Device.Execute("drag 44,46 43,45 42,44");
 			Assert.NotEqual(position, map.baseCamera.transform.position);
 
 			float size = map.baseCamera.orthographicSize;

@@ -36,6 +36,24 @@ namespace Game.Tests
 			Do("touch " + x + " " + y);
 		}
 
+		/// <summary>
+		/// The player's touches on the building's tiles until one picks it (a walker or a bigger
+		/// neighbour in front takes the others).
+		/// </summary>
+		private static void Touch(long bIdx)
+		{
+			MapBuilding building = BuildingController.Instance.GetMapBuilding(bIdx);
+			foreach (MapTile tile in building.Tiles)
+			{
+				Touch(tile.X, tile.Y);
+				if (MapManager.Instance.SelectObject == building)
+				{
+					return;
+				}
+				CloseScreens();
+			}
+		}
+
 		private static void Do(string command)
 		{
 			Player.Device.Execute(command);
@@ -99,7 +117,7 @@ namespace Game.Tests
 			int coins = UserManager.USER.coin, wheat = Count(101);
 			System.Func<int> sown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101 && b.qu[0].rt > 2);
 
-			Do("touch 46 46");
+			Touch(10L);
 			DragItem(Shown<UIField>(), 101, "46,46 48,46");
 			// Every empty field the crop passes over is sown, at its price.
 			Assert.Equal(101, first.Product.pNo);
@@ -108,7 +126,7 @@ namespace Game.Tests
 			coins = UserManager.USER.coin;
 
 			WaitUntil(() => first.GrowComplete && second.GrowComplete);
-			Do("touch 46 46");
+			Touch(10L);
 			System.Func<int> grown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101);
 			int before = grown();
 			// The sickle's press (its button's press event), then a drag from the screen over both.
@@ -117,7 +135,7 @@ namespace Game.Tests
 			Assert.True(first.EmptyField && second.EmptyField);
 			Assert.Equal(wheat + 2 * (before - grown()), Count(101));
 
-			Do("touch 46 46");
+			Touch(10L);
 			DragItem(Shown<UIField>(), 103, "46,46");
 			Shown<UILackOfCoin>();
 			Assert.Equal(coins, UserManager.USER.coin);
@@ -138,7 +156,7 @@ namespace Game.Tests
 			Assert.Equal(milk + 1, Count(202));
 
 			CloseScreens();
-			Touch(41, 46);
+			Touch(201L);
 			UIFactory factory = Shown<UIFactory>();
 			UIFactoryBox box = factory.GetComponentsInChildren<UIFactoryBox>().First(b => b.SlotIndex == 0);
 			DropItem(factory, 302, box, "uiSelectedBox", typeof(UIFactory));
