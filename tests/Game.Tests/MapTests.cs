@@ -34,15 +34,19 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Touches the building (after the back key closes a dimmed screen) until its screen shows.
+		/// Touches the building's tiles, each dragged into view (after the back key closes a dimmed
+		/// screen), until its screen shows.
 		/// </summary>
 		private static void TouchUntil(MapObject building, System.Func<bool> shown)
 		{
-			for (int i = 0; i < 3 && !shown(); i++)
+			for (int i = 0; i < building.Tiles.Count + 2 && !shown(); i++)
 			{
+				// A walker in front takes the touch on a tile: the next try touches the next tile.
+				MapTile tile = building.Tiles[i % building.Tiles.Count];
 				GameFixture.WaitForTouch();
-				GameFixture.Pan(building.StandardTile.X, building.StandardTile.Y);
-				Player.Device.Execute(GameFixture.Touch(building));
+				GameFixture.Pan(tile.X, tile.Y);
+				string touch = GameFixture.Touch(building);
+				Player.Device.Execute(touch.StartsWith("touch") ? "touch " + tile.X + " " + tile.Y : touch);
 				EngineLoop.RunUntil(shown, 60);
 			}
 			Assert.True(shown(), "no screen for " + building.name);
