@@ -23,7 +23,7 @@ namespace Game.Tests
 
 			MapManager map = SingletoneObject<MapManager>.Instance;
 			Vector3 position = map.baseCamera.transform.position;
-			Player.Device.Execute("drag 30,40 34,44 38,48");
+			Player.Device.Execute("drag 44,46 43,45 42,44");
 			Assert.NotEqual(position, map.baseCamera.transform.position);
 
 			float size = map.baseCamera.orthographicSize;
@@ -34,14 +34,19 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Touches the building (after the back key closes a dimmed screen) until its screen shows.
+		/// Touches the building's tiles, each dragged into view (after the back key closes a dimmed
+		/// screen), until its screen shows.
 		/// </summary>
 		private static void TouchUntil(MapObject building, System.Func<bool> shown)
 		{
-			for (int i = 0; i < 3 && !shown(); i++)
+			for (int i = 0; i < building.Tiles.Count + 2 && !shown(); i++)
 			{
+				// A walker in front takes the touch on a tile: the next try touches the next tile.
+				MapTile tile = building.Tiles[i % building.Tiles.Count];
 				GameFixture.WaitForTouch();
-				Player.Device.Execute(GameFixture.Touch(building));
+				GameFixture.Pan(tile.X, tile.Y);
+				string touch = GameFixture.Touch(building);
+				Player.Device.Execute(touch.StartsWith("touch") ? "touch " + tile.X + " " + tile.Y : touch);
 				EngineLoop.RunUntil(shown, 60);
 			}
 			Assert.True(shown(), "no screen for " + building.name);

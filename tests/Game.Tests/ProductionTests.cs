@@ -29,6 +29,31 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary> The player's touch on the tile, once the map is dragged to show it. </summary>
+		private static void Touch(int x, int y)
+		{
+			GameFixture.Pan(x, y);
+			Do("touch " + x + " " + y);
+		}
+
+		/// <summary>
+		/// The player's touches on the building's tiles until one picks it (a walker or a bigger
+		/// neighbour in front takes the others).
+		/// </summary>
+		private static void Touch(long bIdx)
+		{
+			MapBuilding building = BuildingController.Instance.GetMapBuilding(bIdx);
+			foreach (MapTile tile in building.Tiles)
+			{
+				Touch(tile.X, tile.Y);
+				if (MapManager.Instance.SelectObject == building)
+				{
+					return;
+				}
+				CloseScreens();
+			}
+		}
+
 		private static void Do(string command)
 		{
 			Player.Device.Execute(command);
@@ -83,16 +108,16 @@ namespace Game.Tests
 		[Fact]
 		public void TwoCropsArePlantedByDragAndHarvestedWhenGrownAndADearOneAsksForCoins()
 		{
-			// The fields at (46, 46) and (48, 46) come into view when the map is dragged left.
+			// The fields at (46, 46) and (48, 46) come into view when the map is dragged there.
 			Transform camera = MapManager.Instance.baseCamera.transform;
 			Vector3 view = camera.position;
-			Do("drag 42,44 38,44");
+			GameFixture.Pan(46, 46);
 			MapField first = (MapField)BuildingController.Instance.GetMapBuilding(10L);
 			MapField second = (MapField)BuildingController.Instance.GetMapBuilding(11L);
 			int coins = UserManager.USER.coin, wheat = Count(101);
 			System.Func<int> sown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101 && b.qu[0].rt > 2);
 
-			Do("touch 46 46");
+			Touch(10L);
 			DragItem(Shown<UIField>(), 101, "46,46 48,46");
 			// Every empty field the crop passes over is sown, at its price.
 			Assert.Equal(101, first.Product.pNo);
@@ -101,7 +126,7 @@ namespace Game.Tests
 			coins = UserManager.USER.coin;
 
 			WaitUntil(() => first.GrowComplete && second.GrowComplete);
-			Do("touch 46 46");
+			Touch(10L);
 			System.Func<int> grown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101);
 			int before = grown();
 			// The sickle's press (its button's press event), then a drag from the screen over both.
@@ -110,7 +135,7 @@ namespace Game.Tests
 			Assert.True(first.EmptyField && second.EmptyField);
 			Assert.Equal(wheat + 2 * (before - grown()), Count(101));
 
-			Do("touch 46 46");
+			Touch(10L);
 			DragItem(Shown<UIField>(), 103, "46,46");
 			Shown<UILackOfCoin>();
 			Assert.Equal(coins, UserManager.USER.coin);
@@ -122,7 +147,7 @@ namespace Game.Tests
 		{
 			int feed = Count(201), milk = Count(202), wheat = Count(101), bread = Count(301), stone = Count(401), coins = UserManager.USER.coin;
 
-			Do("touch 36 45");
+			Touch(36, 45);
 			UIFarm farm = Shown<UIFarm>();
 			DropItem(farm, 201, farm.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
 			Assert.Equal(feed - 1, Count(201));
@@ -131,7 +156,7 @@ namespace Game.Tests
 			Assert.Equal(milk + 1, Count(202));
 
 			CloseScreens();
-			Do("touch 41 46");
+			Touch(201L);
 			UIFactory factory = Shown<UIFactory>();
 			UIFactoryBox box = factory.GetComponentsInChildren<UIFactoryBox>().First(b => b.SlotIndex == 0);
 			DropItem(factory, 302, box, "uiSelectedBox", typeof(UIFactory));
@@ -145,7 +170,7 @@ namespace Game.Tests
 			Assert.Equal(bread + 1, Count(301));
 
 			CloseScreens();
-			Do("touch 35 47");
+			Touch(35, 47);
 			UIMine mine = Shown<UIMine>();
 			DropItem(mine, 401, mine.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
 			Assert.Equal(coins - 20, UserManager.USER.coin);
@@ -157,7 +182,7 @@ namespace Game.Tests
 		[Fact]
 		public void StorageShowsItsTabsSellsUpgradesAndSaysWhenItIsFull()
 		{
-			Do("touch 32 47");
+			Touch(32, 47);
 			UIStorage storage = Shown<UIStorage>();
 			Do("tap UIStorage/OnButtonCrops");
 			Assert.Contains(storage.GetComponentsInChildren<UIStorageItem>(), row => row.item.no == 101);
@@ -179,7 +204,7 @@ namespace Game.Tests
 
 			// Full (a few stones more than the room), a finished milk doesn't fit.
 			CloseScreens();
-			Do("touch 36 45");
+			Touch(36, 45);
 			UIFarm farm = Shown<UIFarm>();
 			DropItem(farm, 201, farm.ltSlot[1], "uiSelectedSlot", typeof(UIProductionFacility));
 			WaitUntil(() => farm.ltSlot[1].IsProductionComplete);
