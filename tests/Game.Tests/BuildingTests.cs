@@ -20,6 +20,13 @@ namespace Game.Tests
 		public void ABuildingFromTheShopTakesItsCoinsAndOneTooDearAsksForCoins()
 		{
 			GameFixture.CloseScreens();
+			// The shop places a building at the screen's centre: the player drags a free spot there.
+			for (int i = 0; i < 10 && (40 != Map.CenterTile.X || 36 != Map.CenterTile.Y); i++)
+			{
+				MapTile c = Map.CenterTile;
+				Player.Device.Execute(string.Format("drag {0},{1} {2},{3}", c.X + Math.Clamp(40 - c.X, -3, 3), c.Y + Math.Clamp(36 - c.Y, -3, 3), c.X, c.Y));
+				EngineLoop.RunFrames(30);
+			}
 			int coin = UserManager.USER.coin;
 			int built = UserManager.USER.buildings.Count;
 			Tap("OnButtonShop", () => Shows("UIConstruction"));
@@ -56,6 +63,8 @@ namespace Game.Tests
 			Tap("UIEditBuilding/OnButtonCancel", () => !GameFixture.IsOpen<UIEditBuilding>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
+
+		private static MapManager Map { get { return SingletoneObject<MapManager>.Instance; } }
 
 		/// <summary>
 		/// In the edit mode, touches the building and taps the edit panel's button.

@@ -188,7 +188,8 @@ namespace UnityEngine
 		/// A game script's button handlers (its public OnButton... methods) get a blank button each,
 		/// named as the handler, whose click calls it, as the prefab's buttons did. A handler that
 		/// takes an index gets a button for each index a blank array of parts holds, named with its
-		/// index ("OnButtonBuy(0)"), passing it as the prefab's buttons passed theirs.
+		/// index ("OnButtonBuy(0)"), passing it as the prefab's buttons passed theirs; one whose
+		/// parameter is optional (a list's focus) gets one button, passing the default.
 		/// </summary>
 		private static void AddHandlerButtons(Component component)
 		{
@@ -199,23 +200,22 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (parameters.Length == 0)
+				if (parameters.Length == 0 || parameters[0].IsOptional)
 				{
-					AddHandlerButton(component, m.Name, null);
+					AddHandlerButton(component, m.Name, m.Name, parameters.Length == 0 ? null : parameters[0].DefaultValue);
 				}
 				else if (parameters.Length == 1 && parameters[0].ParameterType == typeof(int))
 				{
 					for (int i = 0; i < BLANK_ARRAY_LENGTH; i++)
 					{
-						AddHandlerButton(component, m.Name, i);
+						AddHandlerButton(component, m.Name + "(" + i + ")", m.Name, i);
 					}
 				}
 			}
 		}
 
-		private static void AddHandlerButton(Component component, string handler, object argument)
+		private static void AddHandlerButton(Component component, string name, string handler, object argument)
 		{
-			string name = argument == null ? handler : handler + "(" + argument + ")";
 			if (component.transform.m_children.Exists(t => t.name == name))
 			{
 				return;
