@@ -166,12 +166,16 @@ namespace Game.Tests
 		[Fact]
 		public void EggMerchantTakesTheItemsOfHisOfferAndGivesHisEgg()
 		{
+			// The tutorial's trade sent the merchant to find his next egg: he flies back first.
+			Assert.True(EngineLoop.RunUntil(() => null != NpcController.Instance.GetReadyEggMerchantInfo(), 600), "the merchant isn't back");
 			MerchantInfo merchant = NpcController.Instance.GetReadyEggMerchantInfo();
 			Assert.NotEmpty(merchant.need);
 			int eggs = UserManager.USER.eggs.Count, wheat = Users.GetItemCount(101);
 
 			UIManager.Instance.HideAll();
 			Tap<MapUIEggMerchant>("OnButtonUI");
+			// The deal screen fades in from nothing: its button is seen (and tapped) once it shows.
+			EngineLoop.RunFrames(30);
 			Tap<UIEggDeal>("OnButtonTrade");
 			Assert.True(EngineLoop.RunUntil(() => UserManager.USER.eggs.Count > eggs, 300), "no egg");
 			Assert.Equal(wheat - 1, Users.GetItemCount(101));
