@@ -179,7 +179,8 @@ namespace Game.Tests
 			Tap<UIEggDeal>("OnButtonTrade");
 			Assert.True(EngineLoop.RunUntil(() => UserManager.USER.eggs.Count > eggs, 300), "no egg");
 			Assert.Equal(wheat - 1, Users.GetItemCount(101));
-			Close<UIEggDeal>("OnButtonClose");
+			// The egg's popup and the deal screen are closed as the player does before going on.
+			GameFixture.CloseScreens();
 		}
 	}
 }
