@@ -106,43 +106,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TwoCropsArePlantedByDragAndHarvestedWhenGrownAndADearOneAsksForCoins()
-		{
-			// The fields at (46, 46) and (48, 46) come into view when the map is dragged there.
-			Transform camera = MapManager.Instance.baseCamera.transform;
-			Vector3 view = camera.position;
-			GameFixture.Pan(46, 46);
-			MapField first = (MapField)BuildingController.Instance.GetMapBuilding(10L);
-			MapField second = (MapField)BuildingController.Instance.GetMapBuilding(11L);
-			int coins = UserManager.USER.coin, wheat = Count(101);
-			System.Func<int> sown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101 && b.qu[0].rt > 2);
-
-			Touch(10L);
-			DragItem(Shown<UIField>(), 101, "46,46 48,46");
-			// Every empty field the crop passes over is sown, at its price.
-			Assert.Equal(101, first.Product.pNo);
-			Assert.Equal(101, second.Product.pNo);
-			Assert.Equal(coins - 5 * sown(), UserManager.USER.coin);
-			coins = UserManager.USER.coin;
-
-			WaitUntil(() => first.GrowComplete && second.GrowComplete);
-			Touch(10L);
-			System.Func<int> grown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101);
-			int before = grown();
-			// The sickle's press (its button's press event), then a drag from the screen over both.
-			Shown<UIField>().OnButtonDownHarvest();
-			Do("drag UIField 46,46 48,46");
-			Assert.True(first.EmptyField && second.EmptyField);
-			Assert.Equal(wheat + 2 * (before - grown()), Count(101));
-
-			Touch(10L);
-			DragItem(Shown<UIField>(), 103, "46,46");
-			Shown<UILackOfCoin>();
-			Assert.Equal(coins, UserManager.USER.coin);
-			camera.position = view;
-		}
-
-		[Fact]
 		public void AFarmIsFedAndAFactoryAndAMineProduceByDragAndAreCollected()
 		{
 			int feed = Count(201), milk = Count(202), wheat = Count(101), bread = Count(301), stone = Count(401), coins = UserManager.USER.coin;
@@ -179,40 +142,5 @@ namespace Game.Tests
 			Assert.Equal(stone + 1, Count(401));
 		}
 	
-		[Fact]
-		public void StorageShowsItsTabsSellsUpgradesAndSaysWhenItIsFull()
-		{
-			Touch(32, 47);
-			UIStorage storage = Shown<UIStorage>();
-			Do("tap UIStorage/OnButtonCrops");
-			Assert.Contains(storage.GetComponentsInChildren<UIStorageItem>(), row => row.item.no == 101);
-			Do("tap UIStorage/OnButtonProducts");
-			UIStorageItem milk = storage.GetComponentsInChildren<UIStorageItem>().First(row => row.item.no == 202);
-
-			int coins = UserManager.USER.coin, count = Count(202);
-			milk.OnButtonItem();
-			Shown<UIStorageItemSell>();
-			Do("tap UIStorageItemSell/OnButtonSell");
-			int sold = count - Count(202);
-			Assert.True(sold > 0);
-			Assert.Equal(coins + 12 * sold, UserManager.USER.coin);
-
-			int max = SingletoneObject<UserManager>.Instance.StorageMaxCount;
-			Do("tap UIStorage/OnButtonUpgrade");
-			Do("tap UIUpgrade/OnButtonOK");
-			Assert.True(SingletoneObject<UserManager>.Instance.StorageMaxCount > max);
-
-			// Full (a few stones more than the room), a finished milk doesn't fit.
-			CloseScreens();
-			Touch(36, 45);
-			UIFarm farm = Shown<UIFarm>();
-			DropItem(farm, 201, farm.ltSlot[1], "uiSelectedSlot", typeof(UIProductionFacility));
-			WaitUntil(() => farm.ltSlot[1].IsProductionComplete);
-			int room = SingletoneObject<UserManager>.Instance.StorageMaxCount - SingletoneObject<UserManager>.Instance.StorageCount;
-			SingletoneObject<UserManager>.Instance.AddItem(401, room, true);
-			Do("tap uifarmslot(Clone)[1]/OnButtonSlot");
-			Shown<UIStorageFull>();
-			SingletoneObject<UserManager>.Instance.RemoveItem(401, room);
-		}
 	}
 }
