@@ -165,6 +165,26 @@ namespace Game.Tests
 			EngineLoop.RunUntil(() => !ui.IsBlockEvent && !ui.IsShowLoading, 600);
 		}
 
+		/// <summary>
+		/// A new player process on the device folder, with this game's server: the commands typed,
+		/// what it printed back.
+		/// </summary>
+		public string RunPlayer(string device, string commands)
+		{
+			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+			start.RedirectStandardInput = true;
+			start.RedirectStandardOutput = true;
+			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = device;
+			start.Environment["http_proxy"] = Proxy;
+			using (System.Diagnostics.Process player = System.Diagnostics.Process.Start(start))
+			{
+				player.StandardInput.Write(commands);
+				string output = player.StandardOutput.ReadToEnd();
+				Assert.True(player.WaitForExit(180000));
+				return output;
+			}
+		}
+
 		public void Dispose()
 		{
 			EngineLoop.Reset();

@@ -40,32 +40,13 @@ namespace Game.Tests
 		{
 			game.Server.Answered.Clear();
 
-			string output = RunPlayer("wait 40\nscreen\nquit\n");
+			string output = game.RunPlayer(game.DataPath, "wait 40\nscreen\nquit\n");
 
 			Assert.Contains("scene 03.Game", output);
 			Assert.DoesNotContain("Exception", output);
 			Assert.Contains("Account_2", game.Server.Answered);
 			Assert.DoesNotContain("Account_1", game.Server.Answered);
 			Assert.DoesNotContain("Initialize_2", game.Server.Answered);
-		}
-
-		/// <summary>
-		/// A new player process on the fixture's device: its preferences, its server.
-		/// </summary>
-		private string RunPlayer(string commands)
-		{
-			ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"));
-			start.RedirectStandardInput = true;
-			start.RedirectStandardOutput = true;
-			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = game.DataPath;
-			start.Environment["http_proxy"] = game.Proxy;
-			using (Process player = Process.Start(start))
-			{
-				player.StandardInput.Write(commands);
-				string output = player.StandardOutput.ReadToEnd();
-				Assert.True(player.WaitForExit(120000));
-				return output;
-			}
 		}
 	}
 }

@@ -29,7 +29,7 @@ namespace Game.Tests
 			Assert.False(TutorialManager.IsPlaying);
 
 			string device = Path.Combine(game.DataPath, "second-guest");
-			string output = RunPlayer(device, "wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 40\nscreen\nback\nwait 5\nscreen\nquit\n");
+			string output = game.RunPlayer(device, "wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 40\nscreen\nback\nwait 5\nscreen\nquit\n");
 
 			int back = output.IndexOf("> back", StringComparison.Ordinal);
 			Assert.Contains("[UIManager/Canvas_BACK/UIPrologue]", output.Substring(0, back));
@@ -37,20 +37,5 @@ namespace Game.Tests
 			Assert.Contains("[UIManager/Canvas_MIDDLE/UIDialog]", output.Substring(back));
 		}
 
-		private string RunPlayer(string device, string commands)
-		{
-			ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"));
-			start.RedirectStandardInput = true;
-			start.RedirectStandardOutput = true;
-			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = device;
-			start.Environment["http_proxy"] = game.Proxy;
-			using (Process player = Process.Start(start))
-			{
-				player.StandardInput.Write(commands);
-				string output = player.StandardOutput.ReadToEnd();
-				Assert.True(player.WaitForExit(180000));
-				return output;
-			}
-		}
 	}
 }
