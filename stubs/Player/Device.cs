@@ -19,7 +19,7 @@ namespace Player
 	public static class Device
 	{
 		#region Define
-		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | pinch <pixels> | back | pause | resume | quit";
+		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | pinch <pixels> | type <input field> <text> | back | pause | resume | quit";
 		/// <summary> Pixels a finger moves in a frame at most. </summary>
 		private const float STEP_PIXELS = 16f;
 		/// <summary> Pixels between the two fingers when a pinch starts. </summary>
@@ -43,6 +43,7 @@ namespace Player
 				case "touch":	Touch(arg);									break;
 				case "drag":	Drag(arg);									break;
 				case "pinch":	Pinch(arg);									break;
+				case "type":	Type(arg);									break;
 				case "back":	Input.PressKey(KeyCode.Escape);				break;
 				case "pause":	Pause(true);								break;
 				case "resume":	Pause(false);								break;
@@ -201,6 +202,13 @@ namespace Player
 					sb.AppendLine("  text " + go.name + ": \"" + value + "\"");
 				}
 			}
+			foreach (InputField field in go.GetComponents<InputField>())
+			{
+				if (field.isActiveAndEnabled)
+				{
+					sb.AppendLine("  input " + go.name + ": \"" + field.text + "\"  (" + Path(go) + ")");
+				}
+			}
 			foreach (Button button in go.GetComponents<Button>())
 			{
 				if (button.isActiveAndEnabled && button.IsInteractable())
@@ -231,6 +239,22 @@ namespace Player
 				path = (null == path) ? name : name + "/" + path;
 			}
 			return path;
+		}
+
+		/// <summary>
+		/// Whether the typed name, path or end of path names the object at the path; sibling
+		/// indices may be left out ("UIAlert/OnButtonOK" for "UIAlert[4]/OnButtonOK").
+		/// </summary>
+		private static bool Names(string path, string arg)
+		{
+			foreach (string p in new[] { path, System.Text.RegularExpressions.Regex.Replace(path, @"\[\d+\]", "") })
+			{
+				if (p == arg || p.EndsWith("/" + arg))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private static bool SharesName(Transform t)
@@ -266,7 +290,7 @@ namespace Player
 				foreach (Button button in buttons)
 				{
 					string path = Path(button.gameObject);
-					if (!found.Contains(button) && (button.gameObject.name == arg || path == arg || path.EndsWith("/" + arg)))
+					if (!found.Contains(button) && Names(path, arg))
 					{
 						found.Add(button);
 					}
@@ -291,6 +315,29 @@ namespace Player
 			data.rawPointerPress = target;
 			ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
 			Console.WriteLine("tapped " + Path(target));
+		}
+		#endregion
+
+		#region Type
+		/// <summary>
+		/// Types the text into the shown input field, as the device's keyboard does: a tap on the
+		/// field, the text, and the keyboard's done key.
+		/// </summary>
+		private static void Type(string arg)
+		{
+			string[] words = arg.Split(new[] { ' ' }, 2);
+			InputField field = Array.Find(UnityEngine.Object.FindObjectsOfType<InputField>(), f => f.isActiveAndEnabled && !IsHidden(f.gameObject) && Names(Path(f.gameObject), words[0]));
+			if (words.Length < 2 || null == field)
+			{
+				Console.WriteLine("type <shown input field> <text>");
+				return;
+			}
+			PointerEventData data = new PointerEventData(EventSystem.current);
+			data.button = PointerEventData.InputButton.Left;
+			field.OnPointerClick(data);
+			field.text = words[1];
+			field.DeactivateInputField();
+			Console.WriteLine("typed \"" + field.text + "\" into " + Path(field.gameObject));
 		}
 		#endregion
 
@@ -454,7 +501,7 @@ namespace Player
 				return null;
 			}
 			string path = Path(go);
-			if (go.name == arg || path == arg || path.EndsWith("/" + arg))
+			if (Names(path, arg))
 			{
 				return go;
 			}

@@ -122,6 +122,7 @@ namespace Game.Tests
 		public static void TapWhen(Func<bool> shown, string button)
 		{
 			Assert.True(EngineLoop.RunUntil(() => shown() && !SingletoneObject<UIManager>.Instance.IsBlockEvent, 3000), "not shown before tapping " + button);
+			WaitForTouch();
 			Player.Device.Execute("tap " + button);
 		}
 
@@ -151,7 +152,7 @@ namespace Game.Tests
 				UIBehaviour top = ui.OpenCurrUI;
 				WaitForTouch();
 				Player.Device.Execute("back");
-				EngineLoop.RunUntil(() => ui.OpenCurrUI != top, 120);
+				EngineLoop.RunUntil(() => ui.OpenCurrUI != top && !top.isActiveAndEnabled, 120);
 			}
 		}
 
@@ -162,7 +163,14 @@ namespace Game.Tests
 		public static void WaitForTouch()
 		{
 			UIManager ui = SingletoneObject<UIManager>.Instance;
-			EngineLoop.RunUntil(() => !ui.IsBlockEvent && !ui.IsShowLoading, 600);
+			EngineLoop.RunUntil(() => !ui.IsBlockEvent && !ui.IsShowLoading && (null == ui.OpenCurrUI || FadedIn(ui.OpenCurrUI)), 600);
+		}
+
+		/// <summary> The screen is drawn: its fade-in has begun (the device shows nothing at alpha 0). </summary>
+		private static bool FadedIn(Component screen)
+		{
+			CanvasGroup group = screen.GetComponent<CanvasGroup>();
+			return null == group || group.alpha > 0f;
 		}
 
 		/// <summary>
@@ -193,26 +201,62 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Drags the map as the player does, from where it is now, until the tile is near the
-		/// middle of the screen.
+		/// Drags the map as the player does, from where it is now, until the tile is in the middle
+		/// of the screen (or as near as the map's edge lets it).
 		/// </summary>
 		public static void Pan(int x, int y)
 		{
 			MapManager map = SingletoneObject<MapManager>.Instance;
 			Vector2 middle = new Vector2(Screen.width / 2, Screen.height / 2);
-			for (int i = 0; i < 10; i++)
+			for (int i = 0; i < 10 && (map.CenterTile.X != x || map.CenterTile.Y != y); i++)
 			{
 				Vector2 move = middle - (Vector2)map.baseCamera.WorldToScreenPoint(map.GetTile(x, y).transform.position);
-				if (move.magnitude < Screen.height / 5)
+				MapTile from = map.GetTile(x, y), to = map.CenterTile;
+				if (move.magnitude > Screen.height / 3)
 				{
-					return;
+					// Off the screen or near its edge: a long drag towards it first.
+					move = Vector2.ClampMagnitude(move, Screen.height / 3);
+					from = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle - move / 2));
+					to = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle + move / 2));
 				}
-				move = Vector2.ClampMagnitude(move, Screen.height / 3);
-				MapTile from = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle - move / 2));
-				MapTile to = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle + move / 2));
+				float distance = Distance(x, y);
 				Player.Device.Execute("drag " + from.X + "," + from.Y + " " + to.X + "," + to.Y);
 				EngineLoop.RunFrames(30);
+				if (Distance(x, y) >= distance - 1f)
+				{
+					// The map's edge: the camera brings it no nearer.
+					break;
+				}
 			}
+		}
+
+		/// <summary> Pixels between the tile and the middle of the screen. </summary>
+		private static float Distance(int x, int y)
+		{
+			MapManager map = SingletoneObject<MapManager>.Instance;
+			return Vector2.Distance(new Vector2(Screen.width / 2, Screen.height / 2), map.baseCamera.WorldToScreenPoint(map.GetTile(x, y).transform.position));
+		}
+
+		/// <summary>
+		/// Touches the map object's tiles, each dragged into view (after the back key closes a
+		/// dimmed screen), until its screen shows: a walker or a bigger neighbour in front takes the
+		/// touch on a tile, so the next try touches the next tile.
+		/// </summary>
+		public static void TouchUntil(MapObject target, Func<bool> shown)
+		{
+			for (int i = 0; i < target.Tiles.Count + 2 && !shown(); i++)
+			{
+				MapTile tile = target.Tiles[i % target.Tiles.Count];
+				WaitForTouch();
+				Pan(tile.X, tile.Y);
+				string touch = Touch(target);
+				Player.Device.Execute(touch.StartsWith("touch") ? "touch " + tile.X + " " + tile.Y : touch);
+				EngineLoop.RunUntil(shown, 60);
+			}
+			Assert.True(shown(), "no screen for " + target.name);
+			// The screen's opening (its rows, its show animation) before the player goes on.
+			EngineLoop.RunFrames(30);
+			WaitForTouch();
 		}
 	}
 

@@ -14,6 +14,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnAlertRunsItsCallerCallbackOnceWhenItsButtonIsPressed()
+		{
+			int called = 0;
+			UIAlert.Show("TXT_ALARM", "MSG_TEST", "BTN_OK", () => called++);
+			GameFixture.TapWhen(GameFixture.IsOpen<UIAlert>, "UIAlert/OnButtonOK");
+			EngineLoop.RunFrames(30);
+
+			Assert.Equal(1, called);
+			Assert.False(GameFixture.IsOpen<UIAlert>());
+		}
+
+		[Fact]
 		public void AProductionSlotWhoseTimeHasRunOutHoldsAFinishedProduct()
 		{
 			MapBuilding building = BuildingController.Instance.GetMapBuilding(UserManager.USER.buildings[0].bIdx);

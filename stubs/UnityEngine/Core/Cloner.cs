@@ -248,6 +248,13 @@ namespace UnityEngine
 			if (IsSerializableClass(type))
 			{
 				object copy = Activator.CreateInstance(type, true);
+				if (value is Events.UnityEventBase)
+				{
+					// An event held in a serialized class (an EventTrigger's entry): its persistent
+					// calls, retargeted.
+					CopyPersistentCalls((Events.UnityEventBase)value, (Events.UnityEventBase)copy, map);
+					return copy;
+				}
 				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 				{
 					foreach (FieldInfo f in t.GetFields(FLAGS))

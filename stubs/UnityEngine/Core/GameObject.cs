@@ -202,18 +202,23 @@ namespace UnityEngine
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		}
 
+		/// <summary>
+		/// The object's own component, even while it is inactive (the game takes a hidden pooled
+		/// tile's renderer so), else the first of its active children's (all with includeInactive).
+		/// </summary>
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{
-			if (includeInactive || activeInHierarchy || m_isPrefab)
+			Component own = GetComponent(type);
+			if (own != null || !(includeInactive || activeInHierarchy || m_isPrefab))
 			{
-				Component c = GetComponent(type);
-				if (c != null)
-				{
-					return c;
-				}
+				return own;
 			}
 			foreach (Transform child in transform.m_children.ToArray())
 			{
+				if (!includeInactive && !child.gameObject.activeSelf && !m_isPrefab)
+				{
+					continue;
+				}
 				Component c = child.gameObject.GetComponentInChildren(type, includeInactive);
 				if (c != null)
 				{

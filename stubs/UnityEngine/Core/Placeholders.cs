@@ -2,8 +2,9 @@
 // A path that holds nothing gives a blank object of the asked type; a blank prefab's GetComponent<T>
 // gives a T whose serialized engine-object fields hold blank objects, so a screen opens with empty
 // art, and it carries the game's script named as the prefab; a game script's button handlers get
-// blank buttons that call them. An array of parts holds a few blank parts; lists stay empty; a list's
-// row template carries the row script found from the screen's code (CodeScan).
+// blank buttons that call them, and its own press handlers an EventTrigger. An array of parts holds
+// a few blank parts; lists stay empty; a list's row template carries the row script found from the
+// screen's code (CodeScan).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -124,7 +125,7 @@ namespace UnityEngine
 					foreach (FieldInfo f in t.GetFields(FLAGS))
 					{
 						if (f.IsInitOnly || f.IsLiteral || !Cloner.IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)
-							|| (f.FieldType == typeof(GameObject) && RowInterface(type) != null))
+							|| (f.FieldType == typeof(GameObject) && RowInterface(type) != null) || IsRuntimeReference(t, f))
 						{
 							continue;
 						}
@@ -153,6 +154,17 @@ namespace UnityEngine
 			{
 				g_filling.Remove(type);
 			}
+		}
+
+		/// <summary>
+		/// A field of a game script's type that its own script's code sets (a tile's building, a
+		/// walker's destination): a reference to another object of the scene, which the prefab
+		/// left empty.
+		/// </summary>
+		private static bool IsRuntimeReference(Type owner, FieldInfo f)
+		{
+			return f.FieldType.Namespace == null && f.FieldType.Assembly != typeof(Object).Assembly && typeof(Component).IsAssignableFrom(f.FieldType)
+				&& CodeScan.Scan(owner).Exists(i => i.Key == OpCodes.Stfld && f.Equals(i.Value));
 		}
 
 		/// <summary>
@@ -196,11 +208,24 @@ namespace UnityEngine
 			foreach (MethodInfo m in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
 			{
 				ParameterInfo[] parameters = m.GetParameters();
+				EventSystems.EventTriggerType pointerEvent;
+				Match press = Regex.Match(m.Name, "^OnButton(Down|Up)(?![a-z])");
+				if (m.Name.StartsWith("OnPointer") && parameters.Length == 0 && Enum.TryParse(m.Name.Substring(2), out pointerEvent))
+				{
+					AddPointerEvent(component.gameObject, component, pointerEvent, m.Name);
+				}
 				if (!m.Name.StartsWith("OnButton") || m.IsSpecialName)
 				{
 					continue;
 				}
-				if (parameters.Length == 0 || parameters[0].IsOptional)
+				if (press.Success && parameters.Length == 0)
+				{
+					// A press handler (OnButtonDownHarvest): its button calls it on the press itself.
+					GameObject button = AddBlankChild(component.gameObject, m.Name);
+					button.AttachComponent(typeof(UI.Button));
+					AddPointerEvent(button, component, "Down" == press.Groups[1].Value ? EventSystems.EventTriggerType.PointerDown : EventSystems.EventTriggerType.PointerUp, m.Name);
+				}
+				else if (parameters.Length == 0 || parameters[0].IsOptional)
 				{
 					AddHandlerButton(component, m.Name, m.Name, parameters.Length == 0 ? null : parameters[0].DefaultValue);
 				}
@@ -212,6 +237,21 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// A script's own press handler (a public OnPointerDown() or OnPointerUp() of a list row, an
+		/// OnButtonDown...() of a button) is called by an EventTrigger on the object, as the prefab's
+		/// trigger called it.
+		/// </summary>
+		private static void AddPointerEvent(GameObject pressed, Component component, EventSystems.EventTriggerType eventType, string handler)
+		{
+			EventSystems.EventTrigger trigger = pressed.GetComponentExisting(typeof(EventSystems.EventTrigger)) as EventSystems.EventTrigger
+				?? (EventSystems.EventTrigger)pressed.AttachComponent(typeof(EventSystems.EventTrigger));
+			EventSystems.EventTrigger.Entry entry = new EventSystems.EventTrigger.Entry();
+			entry.eventID = eventType;
+			entry.callback.AddPersistentCall(component, handler);
+			trigger.triggers.Add(entry);
 		}
 
 		private static void AddHandlerButton(Component component, string name, string handler, object argument)
