@@ -222,7 +222,7 @@ namespace Game.Tests
 				float distance = Distance(x, y);
 				Player.Device.Execute("drag " + from.X + "," + from.Y + " " + to.X + "," + to.Y);
 				EngineLoop.RunFrames(30);
-				if (Distance(x, y) >= distance - 1f)
+				if (Distance(x, y) >= distance - 1f && from != map.GetTile(x, y))
 				{
 					// The map's edge: the camera brings it no nearer.
 					break;
