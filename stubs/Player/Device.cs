@@ -243,18 +243,17 @@ namespace Player
 
 		/// <summary>
 		/// Whether the typed name, path or end of path names the object at the path; sibling
-		/// indices may be left out ("UIAlert/OnButtonOK" for "UIAlert[4]/OnButtonOK").
+		/// indices may be left out or given where the path has none ("UIAlert/OnButtonOK" for
+		/// "UIAlert[4]/OnButtonOK", "row[0]" for a single "row"). Exactly: only as typed.
 		/// </summary>
-		private static bool Names(string path, string arg)
+		private static bool Names(string path, string arg, bool exactly = false)
 		{
-			foreach (string p in new[] { path, System.Text.RegularExpressions.Regex.Replace(path, @"\[\d+\]", "") })
+			if (path == arg || path.EndsWith("/" + arg))
 			{
-				if (p == arg || p.EndsWith("/" + arg))
-				{
-					return true;
-				}
+				return true;
 			}
-			return false;
+			string p = System.Text.RegularExpressions.Regex.Replace(path, @"\[\d+\]", ""), a = System.Text.RegularExpressions.Regex.Replace(arg, @"\[\d+\]", "");
+			return !exactly && (p == a || p.EndsWith("/" + a));
 		}
 
 		private static bool SharesName(Transform t)
@@ -295,6 +294,11 @@ namespace Player
 						found.Add(button);
 					}
 				}
+			}
+			List<Button> exact = found.FindAll(b => Names(Path(b.gameObject), arg, true));
+			if (found.Count > 1 && 1 == exact.Count)
+			{
+				found = exact;
 			}
 			if (1 != found.Count)
 			{
@@ -455,24 +459,38 @@ namespace Player
 		}
 
 		/// <summary>
-		/// The screen point of the map's tile "x,y"; null when it is on the screen, else why not.
+		/// The screen point of the map's tile "x,y" (a fraction, as "40.5,36", a point between tiles);
+		/// null when it is on the screen, else why not.
 		/// </summary>
 		private static string TilePoint(string word, out Vector2 point)
 		{
 			point = Vector2.zero;
 			string[] xy = word.Split(',');
-			int x, y;
-			if (2 != xy.Length || !int.TryParse(xy[0], out x) || !int.TryParse(xy[1], out y))
+			float x, y;
+			if (2 != xy.Length || !float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+				|| !float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
 			{
 				return "no shown element is " + word;
 			}
 			MapManager map = UnityEngine.Object.FindObjectOfType<MapManager>();
-			MapTile tile = null == map ? null : map.GetTile(x, y);
-			if (null == tile || null == map.baseCamera)
+			int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y);
+			MapTile tile = null == map ? null : map.GetTile(x0, y0);
+			MapTile nextX = null == map ? null : map.GetTile(x0 + 1, y0);
+			MapTile nextY = null == map ? null : map.GetTile(x0, y0 + 1);
+			if (null == tile || null == map.baseCamera || (x > x0 && null == nextX) || (y > y0 && null == nextY))
 			{
 				return "no map tile at " + word;
 			}
-			point = map.baseCamera.WorldToScreenPoint(tile.transform.position);
+			Vector3 world = tile.transform.position;
+			if (x > x0)
+			{
+				world += (x - x0) * (nextX.transform.position - tile.transform.position);
+			}
+			if (y > y0)
+			{
+				world += (y - y0) * (nextY.transform.position - tile.transform.position);
+			}
+			point = map.baseCamera.WorldToScreenPoint(world);
 			if (point.x >= 0f && point.y >= 0f && point.x < Screen.width && point.y < Screen.height)
 			{
 				return null;
@@ -483,31 +501,35 @@ namespace Player
 		/// <summary> The shown object with that name, path or end of path (the first one found). </summary>
 		private static GameObject Element(string arg)
 		{
-			foreach (GameObject root in ScreenRoots())
+			// As typed first, then with its sibling marks read loosely.
+			foreach (bool exactly in new[] { true, false })
 			{
-				GameObject found = FindShown(root, arg);
-				if (null != found)
+				foreach (GameObject root in ScreenRoots())
 				{
-					return found;
+					GameObject found = FindShown(root, arg, exactly);
+					if (null != found)
+					{
+						return found;
+					}
 				}
 			}
 			return null;
 		}
 
-		private static GameObject FindShown(GameObject go, string arg)
+		private static GameObject FindShown(GameObject go, string arg, bool exactly)
 		{
 			if (!go.activeInHierarchy || HideFlags.None != go.hideFlags)
 			{
 				return null;
 			}
 			string path = Path(go);
-			if (Names(path, arg))
+			if (Names(path, arg, exactly))
 			{
 				return go;
 			}
 			for (int i = 0; i < go.transform.childCount; i++)
 			{
-				GameObject found = FindShown(go.transform.GetChild(i).gameObject, arg);
+				GameObject found = FindShown(go.transform.GetChild(i).gameObject, arg, exactly);
 				if (null != found)
 				{
 					return found;

@@ -42,7 +42,7 @@ namespace Game.Tests
 		{
 			GameFixture.CloseScreens();
 			int spirit = UserManager.USER.spirit[0];
-			GameFixture.TouchUntil(BuildingController.Instance.mapDragonSummon, GameFixture.IsOpen<UIDragonSummon>);
+			GameFixture.TouchUntil(BuildingController.Instance.mapDragonSummon, UIManager.Instance.IsOpenUI<UIDragonSummon>);
 
 			// Egg 401 holds a dragon the user hasn't had, egg 402 the user's own dragon 1 (light).
 			foreach (long egg in new long[] { 401, 402 })

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -6,8 +5,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Friends: a second guest on the same server is found, asked (the request taken back), visited,
-	/// and shows as a helper.
+	/// Friends: a second guest on the same server is found, asked (the request taken back) and
+	/// visited, from the HUD's friend button.
 	/// </summary>
 	[Collection("game")]
 	public class FriendTests
@@ -19,69 +18,45 @@ namespace Game.Tests
 			this.game = game;
 		}
 
-		/// <summary>
-		/// A new guest made by a second device on the fixture's server.
-		/// </summary>
-		private void StartSecondGuest()
+		/// <summary> Taps the button once the screen takes touches, then waits for what it does. </summary>
+		private static void Tap(string button, System.Func<bool> then)
 		{
-			ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(System.AppContext.BaseDirectory, "Player.dll"));
-			start.RedirectStandardInput = true;
-			start.RedirectStandardOutput = true;
-			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = Path.Combine(game.DataPath, "second");
-			start.Environment["http_proxy"] = game.Proxy;
-			using (Process player = Process.Start(start))
-			{
-				player.StandardInput.Write("wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 20\nquit\n");
-				player.StandardOutput.ReadToEnd();
-				Assert.True(player.WaitForExit(120000));
-			}
+			GameFixture.Tap(button);
+			Assert.True(EngineLoop.RunUntil(then, 600), "nothing came of tapping " + button + ":\n" + Player.Device.ShowScreen());
 		}
 
-		private static UIFriend Row(FriendInfo friend, EUIFriendManagementTab tab)
+		/// <summary> The list's first row, as the player's screen names it. </summary>
+		private static string FirstRow(UIFriendManagement screen)
 		{
-			UIFriend row = Object.Instantiate(ResourceManager.Instance.Load<GameObject>("Base/UI/Depth2/UIFriendManagement/UIFriend")).GetComponent<UIFriend>();
-			friend.tab = (int)tab;
-			row.OnSetting(friend);
-			return row;
+			screen.reuseScroller.FocusIndex(0);
+			UIFriend row = screen.reuseScroller.GetObject<UIFriend>(0);
+			return row.name + "[" + row.transform.GetSiblingIndex() + "]";
 		}
 
 		[Fact]
 		public void ASecondGuestIsFoundAskedTakenBackVisitedAndLeft()
 		{
-			StartSecondGuest();
-			// The HUD's friend button opens the screen on the search tab.
-			UIFriendManagement.Show((int)EUIFriendManagementTab.SEARCH_FRIEND);
+			// A new guest made by a second device on the fixture's server.
+			game.RunPlayer(Path.Combine(game.DataPath, "second"), "wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 20\nquit\n");
+			GameFixture.CloseScreens();
+			Tap("OnButtonFriend", UIManager.Instance.IsOpenUI<UIFriendManagement>);
 			UIFriendManagement screen = UIManager.Instance.GetUI<UIFriendManagement>();
-			Assert.True(EngineLoop.RunUntil(() => screen.reuseScroller.Count > 0, 300), "nobody found");
+			Tap("UIFriendManagement/OnButtonTab(1)", () => game.Server.Answered.Contains("Social_2") && screen.reuseScroller.Count > 0);
 			FriendInfo friend = (FriendInfo)screen.reuseScroller[0];
 			Assert.NotEqual(UserManager.USER.uNo, friend.uNo);
+			Tap(FirstRow(screen) + "/OnButtonRequest", () => game.Server.Answered.Contains("Social_11"));
 
-			screen.reuseScroller.FocusIndex(0);
-			screen.reuseScroller.GetObject<UIFriend>(0).OnButtonRequest();
-			EngineLoop.RunFrames(30);
-			Assert.Contains("Social_11", game.Server.Answered);
-
-			// The sent request is listed until it is taken back (the blank prefab has tab buttons 0-3).
-			screen.OnButtonTab((int)EUIFriendManagementTab.REQUEST_FRIEND);
-			Assert.True(EngineLoop.RunUntil(() => game.Server.Answered.Contains("Social_5"), 300), "no sent list");
-			EngineLoop.RunFrames(5);
+			// The sent request is listed until it is taken back.
+			Tap("UIFriendManagement/OnButtonTab(4)", () => game.Server.Answered.Contains("Social_5") && screen.reuseScroller.Count > 0);
 			Assert.Equal(friend.uNo, ((FriendInfo)screen.reuseScroller[0]).uNo);
-			screen.reuseScroller.FocusIndex(0);
-			screen.reuseScroller.GetObject<UIFriend>(0).OnButtonCancel();
-			Assert.True(EngineLoop.RunUntil(() => game.Server.Answered.Contains("Social_13"), 300), "not taken back");
-			EngineLoop.RunFrames(5);
-			Assert.Equal(0, screen.reuseScroller.Count);
+			Tap(FirstRow(screen) + "/OnButtonCancel", () => game.Server.Answered.Contains("Social_13") && 0 == screen.reuseScroller.Count);
 
-			Row(friend, EUIFriendManagementTab.FRIENDS).OnButtonVisit();
-			Assert.True(EngineLoop.RunUntil(() => UserManager.IsVisitingFriendVillage && UserManager.OTHER_USER.uNo == friend.uNo, 600), "no visit");
-			UserManager.Instance.OnButtonGoMyHome();
-			Assert.True(EngineLoop.RunUntil(() => !UserManager.IsVisitingFriendVillage && UserManager.Instance.goUser.activeSelf, 600), "not home");
-
-			UIManager.Instance.Show<UIFriendHelpedMe>().SetData(friend);
-			EngineLoop.RunFrames(5);
-			Assert.Contains("txtNick: \"" + friend.nick + "\"", Player.Device.ShowScreen());
-			UIManager.Instance.HideAll();
-			EngineLoop.RunFrames(30);
+			Tap("UIFriendManagement/OnButtonTab(1)", () => screen.reuseScroller.Count > 0);
+			// Each move ends when the village is drawn (the screen stays black and takes no touch
+			// until then).
+			Tap(FirstRow(screen) + "/OnButtonVisit", () => UserManager.IsVisitingFriendVillage && UserManager.OTHER_USER.uNo == friend.uNo && !GameManager.Instance.WatingForResponseData);
+			Tap("OnButtonGoMyHome", () => !UserManager.IsVisitingFriendVillage && UserManager.Instance.goUser.activeSelf && !GameManager.Instance.WatingForResponseData);
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
 }

@@ -121,7 +121,7 @@ namespace Game.Tests
 		/// </summary>
 		public static void TapWhen(Func<bool> shown, string button)
 		{
-			Assert.True(EngineLoop.RunUntil(() => shown() && !SingletoneObject<UIManager>.Instance.IsBlockEvent, 3000), "not shown before tapping " + button);
+			Assert.True(EngineLoop.RunUntil(() => shown() && !SingletoneObject<UIManager>.Instance.IsBlockEvent, 3000), "not shown before tapping " + button + ":\n" + Player.Device.ShowScreen());
 			WaitForTouch();
 			Player.Device.Execute("tap " + button);
 		}
@@ -211,18 +211,23 @@ namespace Game.Tests
 			for (int i = 0; i < 10 && (map.CenterTile.X != x || map.CenterTile.Y != y); i++)
 			{
 				Vector2 move = middle - (Vector2)map.baseCamera.WorldToScreenPoint(map.GetTile(x, y).transform.position);
-				MapTile from = map.GetTile(x, y), to = map.CenterTile;
+				MapTile centre = map.CenterTile;
+				// The map moves twice as far as the finger: a finger from the tile halfway to the
+				// middle brings the tile there.
+				string from = x + "," + y, to = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", (x + centre.X) / 2f, (y + centre.Y) / 2f);
 				if (move.magnitude > Screen.height / 3)
 				{
 					// Off the screen or near its edge: a long drag towards it first.
 					move = Vector2.ClampMagnitude(move, Screen.height / 3);
-					from = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle - move / 2));
-					to = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle + move / 2));
+					MapTile a = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle - move / 2)), b = map.GetTilePos(map.baseCamera.ScreenToWorldPoint(middle + move / 2));
+					from = a.X + "," + a.Y;
+					to = b.X + "," + b.Y;
 				}
 				float distance = Distance(x, y);
-				Player.Device.Execute("drag " + from.X + "," + from.Y + " " + to.X + "," + to.Y);
+				// The finger stops on the last point before it lifts: the map doesn't fling on.
+				Player.Device.Execute("drag " + from + " " + to + " " + to);
 				EngineLoop.RunFrames(30);
-				if (Distance(x, y) >= distance - 1f && from != map.GetTile(x, y))
+				if (Distance(x, y) >= distance - 1f)
 				{
 					// The map's edge: the camera brings it no nearer.
 					break;

@@ -25,7 +25,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Each instruction of the type's methods (its nested types' too: lambdas, iterators) that
-		/// names a type, a method or a field, with what it names.
+		/// names a type, a method or a field, with what it names (and each switch, with its case count).
 		/// </summary>
 		public static List<KeyValuePair<OpCode, object>> Scan(Type type)
 		{
@@ -51,7 +51,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The instructions of one method that name a type, a method or a field.
+		/// The instructions of one method that name a type, a method or a field, and its switches
+		/// with their case counts.
 		/// </summary>
 		public static void ScanMethod(MethodBase method, List<KeyValuePair<OpCode, object>> found)
 		{
@@ -90,6 +91,7 @@ namespace UnityEngine
 						i += 8;
 						break;
 					case OperandType.InlineSwitch:
+						found.Add(new KeyValuePair<OpCode, object>(op, BitConverter.ToInt32(il, i)));
 						i += 4 + 4 * BitConverter.ToInt32(il, i);
 						break;
 					case OperandType.InlineType:

@@ -23,9 +23,11 @@ namespace UnityEngine
 		/// </summary>
 		private const int MAX_DEPTH = 4;
 		/// <summary>
-		/// How many blank parts an array of parts holds (the game indexes fixed arrays up to 3).
+		/// How many blank parts an array of parts holds (the game indexes fixed arrays up to 3),
+		/// unless the script's index handler tells more (PartCount).
 		/// </summary>
 		private const int BLANK_ARRAY_LENGTH = 4;
+		private static readonly Dictionary<Type, int> g_partCounts = new Dictionary<Type, int>();
 		private static readonly List<Type> g_filling = new List<Type>();
 		private static readonly Dictionary<string, Type> g_scripts = new Dictionary<string, Type>();
 		private static readonly Dictionary<Type, Type> g_rowInterfaces = new Dictionary<Type, Type>();
@@ -231,12 +233,38 @@ namespace UnityEngine
 				}
 				else if (parameters.Length == 1 && parameters[0].ParameterType == typeof(int))
 				{
-					for (int i = 0; i < BLANK_ARRAY_LENGTH; i++)
+					for (int i = 0; i < PartCount(component.GetType()); i++)
 					{
 						AddHandlerButton(component, m.Name + "(" + i + ")", m.Name, i);
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// How many parts the script's arrays and index buttons hold: as many as the cases that its
+		/// index handler (an OnButtonX(int), as the friend screen's five tabs) switches over, and at
+		/// least BLANK_ARRAY_LENGTH.
+		/// </summary>
+		private static int PartCount(Type script)
+		{
+			int count;
+			if (!g_partCounts.TryGetValue(script, out count))
+			{
+				count = BLANK_ARRAY_LENGTH;
+				foreach (MethodInfo m in script.GetMethods(BindingFlags.Instance | BindingFlags.Public))
+				{
+					ParameterInfo[] parameters = m.GetParameters();
+					if (m.Name.StartsWith("OnButton") && parameters.Length == 1 && parameters[0].ParameterType == typeof(int) && !parameters[0].IsOptional)
+					{
+						List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
+						CodeScan.ScanMethod(m, code);
+						count = code.Where(i => i.Key == OpCodes.Switch).Select(i => (int)i.Value).Aggregate(count, Math.Max);
+					}
+				}
+				g_partCounts[script] = count;
+			}
+			return count;
 		}
 
 		/// <summary>
@@ -305,7 +333,7 @@ namespace UnityEngine
 				// holds a few blank parts, as many as the game's fixed indexes reach.
 				Type elementType = fieldType.GetElementType();
 				object first = BlankFor(elementType, name + "[0]", owner);
-				Array array = Array.CreateInstance(elementType, first == null ? 0 : BLANK_ARRAY_LENGTH);
+				Array array = Array.CreateInstance(elementType, first == null ? 0 : PartCount(g_filling[g_filling.Count - 1]));
 				for (int i = 0; i < array.Length; i++)
 				{
 					array.SetValue(i == 0 ? first : BlankFor(elementType, name + "[" + i + "]", owner), i);
