@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -22,6 +23,8 @@ namespace Player
 		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | pinch <pixels> | type <input field> <text> | back | pause | resume | quit";
 		/// <summary> Pixels a finger moves in a frame at most. </summary>
 		private const float STEP_PIXELS = 16f;
+		/// <summary> A sibling index in a path, as "[1]" in "row[1]". </summary>
+		private static readonly Regex SIBLING_MARK = new Regex(@"\[\d+\]");
 		/// <summary> Pixels between the two fingers when a pinch starts. </summary>
 		private const float PINCH_PIXELS = 200f;
 		#endregion
@@ -252,7 +255,7 @@ namespace Player
 			{
 				return true;
 			}
-			string p = System.Text.RegularExpressions.Regex.Replace(path, @"\[\d+\]", ""), a = System.Text.RegularExpressions.Regex.Replace(arg, @"\[\d+\]", "");
+			string p = SIBLING_MARK.Replace(path, ""), a = SIBLING_MARK.Replace(arg, "");
 			return !exactly && (p == a || p.EndsWith("/" + a));
 		}
 

@@ -24,38 +24,38 @@ namespace Game.Tests
 			GameFixture.Pan(40, 36);
 			int coin = UserManager.USER.coin;
 			int built = UserManager.USER.buildings.Count;
-			Tap("OnButtonShop", () => Shows("UIConstruction"));
-			Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
-			Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
-			Tap("UIEditBuilding/OnButtonOK", () => UserManager.USER.buildings.Count == built + 1);
+			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
+			GameFixture.Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
+			GameFixture.Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => UserManager.USER.buildings.Count == built + 1);
 			Assert.Equal(coin - 100, UserManager.USER.coin);
 
 			// The edit mode: rotated, stored, taken out from the shop, sold.
 			BuildingInfo info = UserManager.USER.buildings[built];
-			Tap("OnButtonEditor", () => Shows("UIEditMap"));
+			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
 			int rtt = info.rtt;
 			Edit(info, "UIEditBuilding/OnButtonRotate", () => true);
-			Tap("UIEditBuilding/OnButtonOK", () => !GameFixture.IsOpen<UIEditBuilding>());
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => !GameFixture.IsOpen<UIEditBuilding>());
 			Assert.NotEqual(rtt, info.rtt);
 			Edit(info, "UIEditBuilding/OnButtonStore", () => 1 == info.store);
-			Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
-			Tap("OnButtonShop", () => Shows("UIConstruction"));
-			Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
-			Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
-			Tap("UIEditBuilding/OnButtonOK", () => 0 == info.store);
-			Tap("OnButtonEditor", () => Shows("UIEditMap"));
+			GameFixture.Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
+			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
+			GameFixture.Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
+			GameFixture.Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => 0 == info.store);
+			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
 			Edit(info, "UIEditBuilding/OnButtonSell", GameFixture.IsOpen<UIBuildingSell>);
-			Tap("UIBuildingSell/OnButtonOK", () => !UserManager.USER.buildings.Contains(info));
+			GameFixture.Tap("UIBuildingSell/OnButtonOK", () => !UserManager.USER.buildings.Contains(info));
 			Assert.Equal(coin - 50, UserManager.USER.coin);
-			Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
+			GameFixture.Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
 
-			Tap("OnButtonShop", () => Shows("UIConstruction"));
-			Tap("UIConstruction/OnButtonPublic", () => null != Row("Grand Library"));
-			Tap(Button(Row("Grand Library")), GameFixture.IsOpen<UIEditBuilding>);
-			Tap("UIEditBuilding/OnButtonOK", GameFixture.IsOpen<UILackOfCoin>);
+			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
+			GameFixture.Tap("UIConstruction/OnButtonPublic", () => null != Row("Grand Library"));
+			GameFixture.Tap(Button(Row("Grand Library")), GameFixture.IsOpen<UIEditBuilding>);
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", GameFixture.IsOpen<UILackOfCoin>);
 			Assert.Equal(coin - 50, UserManager.USER.coin);
-			Tap("UILackOfCoin/OnButtonClose", () => !GameFixture.IsOpen<UILackOfCoin>());
-			Tap("UIEditBuilding/OnButtonCancel", () => !GameFixture.IsOpen<UIEditBuilding>());
+			GameFixture.Tap("UILackOfCoin/OnButtonClose", () => !GameFixture.IsOpen<UILackOfCoin>());
+			GameFixture.Tap("UIEditBuilding/OnButtonCancel", () => !GameFixture.IsOpen<UIEditBuilding>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
@@ -68,22 +68,13 @@ namespace Game.Tests
 		{
 			EngineLoop.RunUntil(() => !GameFixture.IsOpen<UIEditBuilding>(), 120);
 			GameFixture.TouchUntil(SingletoneObject<BuildingController>.Instance.GetMapBuilding(info.bIdx), GameFixture.IsOpen<UIEditBuilding>);
-			Tap(button, then);
+			GameFixture.Tap(button, then);
 		}
 
 		private static bool Shows(string screen)
 		{
 			UIBehaviour top = SingletoneObject<UIManager>.Instance.OpenCurrUI;
 			return null != top && top.GetType().Name == screen;
-		}
-
-		private static void Tap(string button, Func<bool> then)
-		{
-			// A screen that closed fades out first (two edit panels show for a moment).
-			EngineLoop.RunFrames(20);
-			GameFixture.WaitForTouch();
-			Player.Device.Execute("tap " + button);
-			Assert.True(EngineLoop.RunUntil(then, 300), "nothing came of tapping " + button);
 		}
 
 		/// <summary>
@@ -109,22 +100,7 @@ namespace Game.Tests
 		/// </summary>
 		private static string Button(UIConstructionItem row)
 		{
-			Button button = Array.Find(row.GetComponentsInChildren<Button>(), b => b.name == "OnButton");
-			string path = null;
-			for (Transform t = button.transform; null != t; t = t.parent)
-			{
-				string name = t.name;
-				for (int i = 0; null != t.parent && i < t.parent.childCount; i++)
-				{
-					if (t.parent.GetChild(i) != t && t.parent.GetChild(i).name == name)
-					{
-						name += "[" + t.GetSiblingIndex() + "]";
-						break;
-					}
-				}
-				path = null == path ? name : name + "/" + path;
-			}
-			return path;
+			return row.name + "[" + row.transform.GetSiblingIndex() + "]/OnButton";
 		}
 	}
 }

@@ -19,7 +19,7 @@ namespace Game.Tests
 		/// Taps the button once the screen takes touches, and again while it isn't shown yet (a
 		/// result's button comes after its animation), until what it does is done.
 		/// </summary>
-		private static void Tap(string button, System.Func<bool> then)
+		private static void TapAgainUntil(string button, System.Func<bool> then)
 		{
 			for (int i = 0; i < 10 && !then(); i++)
 			{
@@ -47,8 +47,8 @@ namespace Game.Tests
 			// Egg 401 holds a dragon the user hasn't had, egg 402 the user's own dragon 1 (light).
 			foreach (long egg in new long[] { 401, 402 })
 			{
-				int row = UserManager.USER.eggs.FindAll(e => e.et == -1).FindIndex(e => e.idx == egg);
-				GameFixture.Tap("uidragonegg(Clone)[" + row + "]/OnButtonClick");
+				UIDragonEgg row = Object.FindObjectsOfType<UIDragonEgg>().First(item => item.isActiveAndEnabled && null != item.EggInfo && item.EggInfo.idx == egg);
+				GameFixture.Tap(row.name + "[" + row.transform.GetSiblingIndex() + "]/OnButtonClick");
 				EngineLoop.RunFrames(30);
 				if (UserManager.USER.eggs.Find(e => e.idx == egg).et == -1)
 				{
@@ -57,7 +57,7 @@ namespace Game.Tests
 				Assert.True(EngineLoop.RunUntil(() => UserManager.USER.eggs.Find(e => e.idx == egg).et != -1, 600), "egg " + egg + " isn't hatching");
 				GameFixture.Tap("UIDragonSummon/OnButtonOpen");
 				Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIHatchResult>, 600), "no result for egg " + egg);
-				Tap("UIHatchResult/OnButtonOK", () => !GameFixture.IsOpen<UIHatchResult>());
+				TapAgainUntil("UIHatchResult/OnButtonOK", () => !GameFixture.IsOpen<UIHatchResult>());
 			}
 			DragonInfo hatched = DragonController.Instance.GetDragonInfo(401L);
 			Assert.Equal(2, hatched.dNo);
@@ -67,10 +67,10 @@ namespace Game.Tests
 			GameFixture.CloseScreens();
 
 			// The owned dragon takes a light spirit; the new dark one has none to take.
-			Tap("OnButtonDragonManagement", GameFixture.IsOpen<UIDragonManagement>);
+			TapAgainUntil("OnButtonDragonManagement", GameFixture.IsOpen<UIDragonManagement>);
 			DragonInfo first = TapDragonRow(1);
 			int soul = first.soul;
-			Tap("UIDragonManagement/OnButtonSpirit", () => soul + 1 == first.soul);
+			TapAgainUntil("UIDragonManagement/OnButtonSpirit", () => soul + 1 == first.soul);
 			Assert.Equal(spirit + 4, UserManager.USER.spirit[0]);
 			TapDragonRow(2);
 			GameFixture.Tap("UIDragonManagement/OnButtonSpirit");

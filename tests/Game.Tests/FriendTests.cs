@@ -18,13 +18,6 @@ namespace Game.Tests
 			this.game = game;
 		}
 
-		/// <summary> Taps the button once the screen takes touches, then waits for what it does. </summary>
-		private static void Tap(string button, System.Func<bool> then)
-		{
-			GameFixture.Tap(button);
-			Assert.True(EngineLoop.RunUntil(then, 600), "nothing came of tapping " + button + ":\n" + Player.Device.ShowScreen());
-		}
-
 		/// <summary> The list's first row, as the player's screen names it. </summary>
 		private static string FirstRow(UIFriendManagement screen)
 		{
@@ -39,23 +32,23 @@ namespace Game.Tests
 			// A new guest made by a second device on the fixture's server.
 			game.RunPlayer(Path.Combine(game.DataPath, "second"), "wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 20\nquit\n");
 			GameFixture.CloseScreens();
-			Tap("OnButtonFriend", UIManager.Instance.IsOpenUI<UIFriendManagement>);
+			GameFixture.Tap("OnButtonFriend", UIManager.Instance.IsOpenUI<UIFriendManagement>);
 			UIFriendManagement screen = UIManager.Instance.GetUI<UIFriendManagement>();
-			Tap("UIFriendManagement/OnButtonTab(1)", () => game.Server.Answered.Contains("Social_2") && screen.reuseScroller.Count > 0);
+			GameFixture.Tap("UIFriendManagement/OnButtonTab(1)", () => game.Server.Answered.Contains("Social_2") && screen.reuseScroller.Count > 0);
 			FriendInfo friend = (FriendInfo)screen.reuseScroller[0];
 			Assert.NotEqual(UserManager.USER.uNo, friend.uNo);
-			Tap(FirstRow(screen) + "/OnButtonRequest", () => game.Server.Answered.Contains("Social_11"));
+			GameFixture.Tap(FirstRow(screen) + "/OnButtonRequest", () => game.Server.Answered.Contains("Social_11"));
 
 			// The sent request is listed until it is taken back.
-			Tap("UIFriendManagement/OnButtonTab(4)", () => game.Server.Answered.Contains("Social_5") && screen.reuseScroller.Count > 0);
+			GameFixture.Tap("UIFriendManagement/OnButtonTab(4)", () => game.Server.Answered.Contains("Social_5") && screen.reuseScroller.Count > 0);
 			Assert.Equal(friend.uNo, ((FriendInfo)screen.reuseScroller[0]).uNo);
-			Tap(FirstRow(screen) + "/OnButtonCancel", () => game.Server.Answered.Contains("Social_13") && 0 == screen.reuseScroller.Count);
+			GameFixture.Tap(FirstRow(screen) + "/OnButtonCancel", () => game.Server.Answered.Contains("Social_13") && 0 == screen.reuseScroller.Count);
 
-			Tap("UIFriendManagement/OnButtonTab(1)", () => screen.reuseScroller.Count > 0);
+			GameFixture.Tap("UIFriendManagement/OnButtonTab(1)", () => screen.reuseScroller.Count > 0);
 			// Each move ends when the village is drawn (the screen stays black and takes no touch
 			// until then).
-			Tap(FirstRow(screen) + "/OnButtonVisit", () => UserManager.IsVisitingFriendVillage && UserManager.OTHER_USER.uNo == friend.uNo && !GameManager.Instance.WatingForResponseData);
-			Tap("OnButtonGoMyHome", () => !UserManager.IsVisitingFriendVillage && UserManager.Instance.goUser.activeSelf && !GameManager.Instance.WatingForResponseData);
+			GameFixture.Tap(FirstRow(screen) + "/OnButtonVisit", () => UserManager.IsVisitingFriendVillage && UserManager.OTHER_USER.uNo == friend.uNo && !GameManager.Instance.WatingForResponseData);
+			GameFixture.Tap("OnButtonGoMyHome", () => !UserManager.IsVisitingFriendVillage && UserManager.Instance.goUser.activeSelf && !GameManager.Instance.WatingForResponseData);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}

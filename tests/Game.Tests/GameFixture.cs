@@ -141,6 +141,17 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Taps the button once a screen that closed has faded out (two of a kind show for a
+		/// moment) and the screens take touches, then waits for what it does.
+		/// </summary>
+		public static void Tap(string button, Func<bool> then)
+		{
+			EngineLoop.RunFrames(20);
+			Tap(button);
+			Assert.True(EngineLoop.RunUntil(then, 600), "nothing came of tapping " + button + ":\n" + Player.Device.ShowScreen());
+		}
+
+		/// <summary>
 		/// Closes the open screens with the back key, as the player does before going on (the
 		/// day's attendance pops up once a screen closes after the tutorial).
 		/// </summary>
@@ -179,11 +190,23 @@ namespace Game.Tests
 		/// </summary>
 		public string RunPlayer(string device, string commands)
 		{
-			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+			return RunPlayer(device, commands, Proxy, string.Empty);
+		}
+
+		/// <summary>
+		/// A new player process on the device folder, with its arguments (a scene's name) and the
+		/// server the proxy names (none when null): the commands typed, what it printed back.
+		/// </summary>
+		public static string RunPlayer(string device, string commands, string proxy, string arguments)
+		{
+			System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("dotnet", (Path.Combine(AppContext.BaseDirectory, "Player.dll") + " " + arguments).Trim());
 			start.RedirectStandardInput = true;
 			start.RedirectStandardOutput = true;
 			start.Environment["UNITY_PERSISTENT_DATA_PATH"] = device;
-			start.Environment["http_proxy"] = Proxy;
+			if (null != proxy)
+			{
+				start.Environment["http_proxy"] = proxy;
+			}
 			using (System.Diagnostics.Process player = System.Diagnostics.Process.Start(start))
 			{
 				player.StandardInput.Write(commands);
@@ -210,7 +233,8 @@ namespace Game.Tests
 			Vector2 middle = new Vector2(Screen.width / 2, Screen.height / 2);
 			for (int i = 0; i < 10 && (map.CenterTile.X != x || map.CenterTile.Y != y); i++)
 			{
-				Vector2 move = middle - (Vector2)map.baseCamera.WorldToScreenPoint(map.GetTile(x, y).transform.position);
+				Vector2 move = Offset(x, y);
+				float distance = move.magnitude;
 				MapTile centre = map.CenterTile;
 				// The map moves twice as far as the finger: a finger from the tile halfway to the
 				// middle brings the tile there.
@@ -223,11 +247,10 @@ namespace Game.Tests
 					from = a.X + "," + a.Y;
 					to = b.X + "," + b.Y;
 				}
-				float distance = Distance(x, y);
 				// The finger stops on the last point before it lifts: the map doesn't fling on.
 				Player.Device.Execute("drag " + from + " " + to + " " + to);
 				EngineLoop.RunFrames(30);
-				if (Distance(x, y) >= distance - 1f)
+				if (Offset(x, y).magnitude >= distance - 1f)
 				{
 					// The map's edge: the camera brings it no nearer.
 					break;
@@ -235,11 +258,11 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary> Pixels between the tile and the middle of the screen. </summary>
-		private static float Distance(int x, int y)
+		/// <summary> The screen move, in pixels, that brings the tile to the middle of the screen. </summary>
+		private static Vector2 Offset(int x, int y)
 		{
 			MapManager map = SingletoneObject<MapManager>.Instance;
-			return Vector2.Distance(new Vector2(Screen.width / 2, Screen.height / 2), map.baseCamera.WorldToScreenPoint(map.GetTile(x, y).transform.position));
+			return new Vector2(Screen.width / 2, Screen.height / 2) - (Vector2)map.baseCamera.WorldToScreenPoint(map.GetTile(x, y).transform.position);
 		}
 
 		/// <summary>

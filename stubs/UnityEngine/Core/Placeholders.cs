@@ -211,7 +211,6 @@ namespace UnityEngine
 			{
 				ParameterInfo[] parameters = m.GetParameters();
 				EventSystems.EventTriggerType pointerEvent;
-				Match press = Regex.Match(m.Name, "^OnButton(Down|Up)(?![a-z])");
 				if (m.Name.StartsWith("OnPointer") && parameters.Length == 0 && Enum.TryParse(m.Name.Substring(2), out pointerEvent))
 				{
 					AddPointerEvent(component.gameObject, component, pointerEvent, m.Name);
@@ -220,14 +219,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if (press.Success && parameters.Length == 0)
-				{
-					// A press handler (OnButtonDownHarvest): its button calls it on the press itself.
-					GameObject button = AddBlankChild(component.gameObject, m.Name);
-					button.AttachComponent(typeof(UI.Button));
-					AddPointerEvent(button, component, "Down" == press.Groups[1].Value ? EventSystems.EventTriggerType.PointerDown : EventSystems.EventTriggerType.PointerUp, m.Name);
-				}
-				else if (parameters.Length == 0 || parameters[0].IsOptional)
+				if (parameters.Length == 0 || parameters[0].IsOptional)
 				{
 					AddHandlerButton(component, m.Name, m.Name, parameters.Length == 0 ? null : parameters[0].DefaultValue);
 				}
@@ -282,6 +274,10 @@ namespace UnityEngine
 			trigger.triggers.Add(entry);
 		}
 
+		/// <summary>
+		/// The handler's button; a press handler's (OnButtonDownHarvest, OnButtonUp...) calls it on
+		/// the press or the release itself, the others on the click.
+		/// </summary>
 		private static void AddHandlerButton(Component component, string name, string handler, object argument)
 		{
 			if (component.transform.m_children.Exists(t => t.name == name))
@@ -289,6 +285,12 @@ namespace UnityEngine
 				return;
 			}
 			UI.Button button = (UI.Button)AddBlankChild(component.gameObject, name).AttachComponent(typeof(UI.Button));
+			Match press = Regex.Match(name, "^OnButton(Down|Up)(?![a-z])");
+			if (press.Success && argument == null)
+			{
+				AddPointerEvent(button.gameObject, component, "Down" == press.Groups[1].Value ? EventSystems.EventTriggerType.PointerDown : EventSystems.EventTriggerType.PointerUp, handler);
+				return;
+			}
 			button.onClick.AddPersistentCall(component, handler, argument);
 		}
 
