@@ -83,12 +83,6 @@ namespace Game.Tests
 		[Fact]
 		public void DockShipsSailWithTheirCratesAndComeBackWithTreasure()
 		{
-			// The tabs' slot numbers (1 to 3, one a ship) are the prefab's, which a blank prefab lacks.
-			UIDockTabBtn[] tabs = ResourceManager.Instance.Load<GameObject>("Base/UI/Depth2/UIDock/UIDock").GetComponent<UIDock>().TabBtns;
-			for (int i = 0; i < tabs.Length; i++)
-			{
-				tabs[i].SlotIndex = System.Math.Min(i + 1, 3);
-			}
 			int errors = EngineLoop.Exceptions.Count;
 			UIDock dock = Open<UIDock>(BuildingController.Instance.mapAirport);
 			AirfieldShipInfo ship = UserManager.USER.airfieldInfo[0];

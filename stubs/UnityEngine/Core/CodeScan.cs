@@ -25,7 +25,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Each instruction of the type's methods (its nested types' too: lambdas, iterators) that
-		/// names a type, a method or a field, with what it names (and each switch, with its case count).
+		/// names a type, a method or a field, with what it names (and each switch, with its case count; each
+		/// taking one away, with 1).
 		/// </summary>
 		public static List<KeyValuePair<OpCode, object>> Scan(Type type)
 		{
@@ -65,6 +66,7 @@ namespace UnityEngine
 			Type[] typeArgs = method.DeclaringType != null && method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null;
 			Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
 			int i = 0;
+			short previous = 0;
 			while (i < il.Length)
 			{
 				short value = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[++i]) : il[i];
@@ -74,9 +76,15 @@ namespace UnityEngine
 				{
 					return;
 				}
+				bool lessOne = op == OpCodes.Sub && previous == OpCodes.Ldc_I4_1.Value;
+				previous = value;
 				switch (op.OperandType)
 				{
 					case OperandType.InlineNone:
+						if (lessOne)
+						{
+							found.Add(new KeyValuePair<OpCode, object>(op, 1));
+						}
 						break;
 					case OperandType.ShortInlineBrTarget:
 					case OperandType.ShortInlineI:

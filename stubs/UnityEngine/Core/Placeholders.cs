@@ -305,9 +305,33 @@ namespace UnityEngine
 			{
 				if (array.GetValue(i) == null)
 				{
-					array.SetValue(BlankFor(elementType, name + "[" + i + "]", owner), i);
+					array.SetValue(Numbered(BlankFor(elementType, name + "[" + i + "]", owner), i), i);
 				}
 			}
+		}
+
+		/// <summary>
+		/// A part's own number (a dock tab's SlotIndex), which the prefab's author set on each part of
+		/// the array and no code sets: its place in the array, counted from 1 where its script reads
+		/// it less one.
+		/// </summary>
+		private static object Numbered(object part, int place)
+		{
+			Component component = part as Component;
+			if (component == null || component.GetType().Namespace != null)
+			{
+				return part;
+			}
+			List<KeyValuePair<OpCode, object>> code = CodeScan.Scan(component.GetType());
+			foreach (FieldInfo f in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if (f.FieldType == typeof(int) && f.Name.EndsWith("Index") && !code.Exists(i => i.Key == OpCodes.Stfld && f.Equals(i.Value)))
+				{
+					bool fromOne = Enumerable.Range(1, Math.Max(0, code.Count - 1)).Any(i => code[i].Key == OpCodes.Sub && code[i - 1].Key == OpCodes.Ldfld && f.Equals(code[i - 1].Value));
+					f.SetValue(component, place + (fromOne ? 1 : 0));
+				}
+			}
+			return part;
 		}
 
 		/// <summary>
@@ -338,7 +362,7 @@ namespace UnityEngine
 				Array array = Array.CreateInstance(elementType, first == null ? 0 : PartCount(g_filling[g_filling.Count - 1]));
 				for (int i = 0; i < array.Length; i++)
 				{
-					array.SetValue(i == 0 ? first : BlankFor(elementType, name + "[" + i + "]", owner), i);
+					array.SetValue(Numbered(i == 0 ? first : BlankFor(elementType, name + "[" + i + "]", owner), i), i);
 				}
 				return array;
 			}
