@@ -18,17 +18,15 @@ namespace Game.Tests
 		public void TheShopsListTheirGoodsARefusedPurchaseGivesNothingAndTheLuckyBoxTakesClovers()
 		{
 			int cash = UserManager.USER.cash;
-			// A decoration for more cash than the user has, as its row in the construction shop
-			// takes it (the shop's bottom button is hidden while the day's attendance is up).
-			UIConstructionItem row = Object.Instantiate(Resources.Load<UIConstructionItem>("row"));
-			ConstructionItemInfo info = new ConstructionItemInfo();
-			info.m_CfgBuild = CfgBuild.Get(7002);
-			row.OnSetting(info);
-			row.OnButton();
-			MapManager.Instance.SelectBuilding.Move(MapManager.Instance.GetTile(40, 33));
-			GameFixture.TapWhen(GameFixture.IsOpen<UIEditBuilding>, "UIEditBuilding/OnButtonOK");
-			GameFixture.TapWhen(GameFixture.IsOpen<UILackOfCash>, "UILackOfCash/OnButtonOK");
-			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIShop>, 60));
+			// A decoration for more cash than the user has, placed on a free spot that the player
+			// drags to the screen's centre, leads through the cash shortage to the shop.
+			GameFixture.CloseScreens();
+			GameFixture.Pan(40, 33);
+			GameFixture.Tap("OnButtonShop", () => "UIConstruction" == UIManager.Instance.OpenCurrUI?.GetType().Name);
+			GameFixture.Tap("UIConstruction/OnButtonDecoration");
+			GameFixture.Tap("uiconstructionitem(Clone)[1]/OnButton", GameFixture.IsOpen<UIEditBuilding>);
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", GameFixture.IsOpen<UILackOfCash>);
+			GameFixture.Tap("UILackOfCash/OnButtonOK", GameFixture.IsOpen<UIShop>);
 			UIShop shop = UIManager.Instance.GetUI<UIShop>();
 			Assert.Equal("100", shop.cashShop.Items[1].txtItemCount.text);
 
