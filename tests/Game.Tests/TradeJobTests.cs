@@ -43,9 +43,14 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => !GameFixture.IsOpen<T>(), 300), typeof(T).Name + " stays open");
 		}
 
-		private static DragonInfo FreeDragon()
+		/// <summary>
+		/// Taps a free dragon in the screen's placement list, which puts it on the chosen order or ship.
+		/// </summary>
+		private static void PlaceDragon<T>() where T : MonoBehaviour
 		{
-			return UserManager.USER.dragons.First(dragon => !dragon.IsUse);
+			Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.IsBlockEvent, 300));
+			UIDragon free = Object.FindObjectOfType<T>().GetComponentsInChildren<UIDragon>().First(dragon => dragon.DragonInfo != null && !dragon.DragonInfo.IsUse);
+			Player.Device.Execute("tap m_ReuseableScroller/" + free.name + "[" + free.transform.GetSiblingIndex() + "]/OnButtonClick");
 		}
 
 		[Fact]
@@ -53,12 +58,10 @@ namespace Game.Tests
 		{
 			UIDelivery board = Open<UIDelivery>(BuildingController.Instance.mapDelivery);
 			Assert.Equal(2, board.DeliveryItems.Count(row => row.gameObject.activeSelf));
-			MapBuilding office = BuildingController.Instance.mapDelivery;
 
 			// The order short of items: its dragon is placed, start asks for the missing items.
-			board.OnButtonDeliveryItem(1);
-			DragonController.Instance.RegistDragon(FreeDragon(), office, 1, false);
-			board.UpdateUI();
+			Tap<UIDelivery>("OnButtonDeliveryItem(1)");
+			PlaceDragon<UIDelivery>();
 			int errors = EngineLoop.Exceptions.Count;
 			Tap<UIDelivery>("OnButtonStart");
 			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UILackOfItem>, 60), "no lack of items");
@@ -69,9 +72,8 @@ namespace Game.Tests
 
 			// The order in stock: its items go, its coins and exp come.
 			int coin = UserManager.USER.coin, exp = UserManager.USER.exp, items = Users.GetItemCount(101);
-			board.OnButtonDeliveryItem(0);
-			DragonController.Instance.RegistDragon(FreeDragon(), office, 0, false);
-			board.UpdateUI();
+			Tap<UIDelivery>("OnButtonDeliveryItem(0)");
+			PlaceDragon<UIDelivery>();
 			Tap<UIDelivery>("OnButtonStart");
 			EngineLoop.RunUntil(() => UserManager.USER.coin > coin, 300);
 			Assert.Equal(items - 2, Users.GetItemCount(101));
@@ -88,8 +90,7 @@ namespace Game.Tests
 			AirfieldShipInfo ship = UserManager.USER.airfieldInfo[0];
 			int wheat = Users.GetItemCount(101), carrots = Users.GetItemCount(102);
 
-			DragonController.Instance.RegistDragon(FreeDragon(), BuildingController.Instance.mapAirport, 0, false);
-			dock.RefreshDock();
+			PlaceDragon<UIDock>();
 			Tap<UIDock>("OnButtonSail");
 			Assert.Equal(1, ship.stat);
 			Assert.True(ship.et > WebManager.ServerTime);
