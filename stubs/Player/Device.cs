@@ -370,14 +370,15 @@ namespace Player
 
 		/// <summary>
 		/// A finger put down on a shown element (name or path) or a tile ("x,y"), moved through the
-		/// next tiles and lifted on the last one; the points are where they are on the screen when
+		/// next tiles or elements and lifted on the last one; the points are where they are on the screen when
 		/// the finger goes down.
 		/// </summary>
 		private static void Drag(string arg)
 		{
 			string[] words = arg.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			List<Vector2> points = new List<Vector2>();
-			GameObject element = null;
+			List<GameObject> elements = new List<GameObject>();
+			GameObject element;
 			Vector2 point;
 			for (int i = 0; i < words.Length; i++)
 			{
@@ -385,10 +386,12 @@ namespace Player
 				if (null == error)
 				{
 					points.Add(point);
+					elements.Add(null);
 				}
-				else if (0 == i && null != (element = Element(words[i])))
+				else if (null != (element = Element(words[i])))
 				{
 					points.Add(ScreenPoint(element));
+					elements.Add(element);
 				}
 				else
 				{
@@ -398,22 +401,26 @@ namespace Player
 			}
 			if (points.Count < 2)
 			{
-				Console.WriteLine("drag <shown element or x,y> <x,y> [<x,y> ...]");
+				Console.WriteLine("drag <shown element or x,y> <element or x,y> [...]");
 				return;
 			}
 
-			StandaloneInputModule.pressTarget = element;
+			StandaloneInputModule.pressTarget = elements[0];
 			SetFinger(0, points[0], TouchPhase.Began);
 			for (int i = 1; i < points.Count; i++)
 			{
 				int steps = Math.Max(1, (int)Math.Ceiling(Vector2.Distance(points[i - 1], points[i]) / STEP_PIXELS));
 				for (int n = 1; n <= steps; n++)
 				{
+					// On a named element the finger is over it, as over its art on the device.
+					StandaloneInputModule.overTarget = n == steps ? elements[i] : null;
+					StandaloneInputModule.overPoint = points[i];
 					SetFinger(0, Vector2.Lerp(points[i - 1], points[i], (float)n / steps), TouchPhase.Moved);
 				}
 			}
 			SetFinger(0, points[points.Count - 1], TouchPhase.Ended);
-			Console.WriteLine("dragged from " + (null != element ? Path(element) : words[0]) + " to " + words[words.Length - 1] + "; " + MapCameraState());
+			StandaloneInputModule.overTarget = null;
+			Console.WriteLine("dragged from " + (null != elements[0] ? Path(elements[0]) : words[0]) + " to " + words[words.Length - 1] + "; " + MapCameraState());
 		}
 
 		/// <summary>

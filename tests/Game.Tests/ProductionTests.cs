@@ -37,29 +37,13 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Drags the item from the screen's list (its press starts the cursor) through the tiles.
+		/// Drags the item from the screen's list (its press starts the cursor) through the tiles or
+		/// onto a slot.
 		/// </summary>
 		private static void DragItem(Component screen, int itemNo, string to)
 		{
 			UIItem item = screen.GetComponentsInChildren<UIItem>().First(i => i.ItemNo == itemNo);
 			Do("drag " + item.name + "[" + item.transform.GetSiblingIndex() + "] " + to);
-		}
-
-		/// <summary>
-		/// Presses the item in the list and drops it on the slot, as a finger's move over the slot
-		/// does (the stand-in's UI raycast doesn't find the blank slots yet): the screen's selected
-		/// slot is set and its production runs.
-		/// </summary>
-		private static void DropItem(Component screen, int itemNo, Component slot, string field, System.Type owner)
-		{
-			UIItem item = screen.GetComponentsInChildren<UIItem>().First(i => i.ItemNo == itemNo);
-			item.OnPointerDown();
-			screen.GetType().GetMethod("OnButtonProduct").Invoke(screen, new object[] { item });
-			owner.GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(screen, slot);
-			screen.GetType().GetMethod("Production").Invoke(screen, null);
-			EngineLoop.RunFrames(30);
-			SingletoneObject<TouchManager>.Instance.SetCursorMode(ECursorMode.NORMAL);
-			SingletoneObject<TouchManager>.Instance.CursorFollowGameObjectClear();
 		}
 
 		private static int Count(int itemNo)
@@ -108,7 +92,7 @@ namespace Game.Tests
 			int feed = Count(201), milk = Count(202), wheat = Count(101), bread = Count(301), stone = Count(401), coins = UserManager.USER.coin;
 
 			UIFarm farm = Open<UIFarm>(200L);
-			DropItem(farm, 201, farm.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
+			DragItem(farm, 201, "uifarmslot(Clone)[0]");
 			Assert.Equal(feed - 1, Count(201));
 			WaitUntil(() => farm.ltSlot[0].IsProductionComplete);
 			Do("tap uifarmslot(Clone)[0]/OnButtonSlot");
@@ -116,18 +100,19 @@ namespace Game.Tests
 
 			UIFactory factory = Open<UIFactory>(201L);
 			UIFactoryBox box = factory.GetComponentsInChildren<UIFactoryBox>().First(b => b.SlotIndex == 0);
-			DropItem(factory, 302, box, "uiSelectedBox", typeof(UIFactory));
+			string boxPath = box.name + "[" + box.transform.GetSiblingIndex() + "]";
+			DragItem(factory, 302, boxPath);
 			Shown<UILackOfItem>();
 			Do("tap UILackOfItem/OnButtonClose");
 			Assert.Empty(BuildingController.Instance.GetMapBuilding(201L).BuildingInfo.qu);
-			DropItem(factory, 301, box, "uiSelectedBox", typeof(UIFactory));
+			DragItem(factory, 301, boxPath);
 			Assert.Equal(wheat - 2, Count(101));
 			WaitUntil(() => box.PosibleAcquisition);
 			box.Acquisition();
 			Assert.Equal(bread + 1, Count(301));
 
 			UIMine mine = Open<UIMine>(202L);
-			DropItem(mine, 401, mine.ltSlot[0], "uiSelectedSlot", typeof(UIProductionFacility));
+			DragItem(mine, 401, "uimineslot(Clone)[0]");
 			Assert.Equal(coins - 20, UserManager.USER.coin);
 			WaitUntil(() => mine.ltSlot[0].IsProductionComplete);
 			Do("tap uimineslot(Clone)[0]/OnButtonSlot");
@@ -158,7 +143,7 @@ namespace Game.Tests
 
 			// Full (a few stones more than the room), a finished milk doesn't fit.
 			UIFarm farm = Open<UIFarm>(200L);
-			DropItem(farm, 201, farm.ltSlot[1], "uiSelectedSlot", typeof(UIProductionFacility));
+			DragItem(farm, 201, "uifarmslot(Clone)[1]");
 			WaitUntil(() => farm.ltSlot[1].IsProductionComplete);
 			int room = SingletoneObject<UserManager>.Instance.StorageMaxCount - SingletoneObject<UserManager>.Instance.StorageCount;
 			SingletoneObject<UserManager>.Instance.AddItem(401, room, true);

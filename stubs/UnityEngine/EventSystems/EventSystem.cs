@@ -149,6 +149,10 @@ namespace UnityEngine.EventSystems
 				module.Raycast(eventData, raycastResults);
 			}
 			raycastResults.Sort(RaycastComparer);
+			if (StandaloneInputModule.overTarget != null && (eventData.position - StandaloneInputModule.overPoint).sqrMagnitude < 1f)
+			{
+				raycastResults.Insert(0, new RaycastResult { gameObject = StandaloneInputModule.overTarget, screenPosition = eventData.position });
+			}
 		}
 
 		private static int RaycastComparer(RaycastResult lhs, RaycastResult rhs)

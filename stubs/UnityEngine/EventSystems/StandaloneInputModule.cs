@@ -36,6 +36,13 @@ namespace UnityEngine.EventSystems
 		/// </summary>
 		public static GameObject pressTarget { get; set; }
 
+		/// <summary>
+		/// Stand-in only, set by the host: a named element that the finger is moved onto, and the
+		/// point where it is: a raycast there finds it first, as it would find the element's art.
+		/// </summary>
+		public static GameObject overTarget { get; set; }
+		public static Vector2 overPoint { get; set; }
+
 		public override bool IsPointerOverGameObject(int pointerId)
 		{
 			PointerEventData data;
