@@ -350,14 +350,27 @@ namespace Player
 
 		#region Touch
 		/// <summary>
-		/// Puts a finger down and lifts it at the screen point of the map's tile (x, y): a frame with
-		/// the press, a frame with the release. A tile off the screen can't be touched.
+		/// Puts a finger down and lifts it at the screen point of the map's tile (x, y), or on a shown
+		/// element: a frame with the press, a frame with the release. A tile off the screen can't be
+		/// touched.
 		/// </summary>
 		private static void Touch(string arg)
 		{
 			Vector2 point = Vector2.zero;
 			string[] xy = arg.Split(new[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries);
-			string error = 2 == xy.Length ? TilePoint(xy[0] + "," + xy[1], out point) : "touch <x> <y>";
+			GameObject element = 1 == xy.Length ? Element(xy[0]) : null;
+			if (null != element)
+			{
+				// A shown element's art (a factory's box) under the finger, as a drag's end is.
+				StandaloneInputModule.pressTarget = StandaloneInputModule.overTarget = element;
+				StandaloneInputModule.overPoint = point = ScreenPoint(element);
+				SetFinger(0, point, TouchPhase.Began);
+				SetFinger(0, point, TouchPhase.Ended);
+				StandaloneInputModule.overTarget = null;
+				Console.WriteLine("touched " + Path(element));
+				return;
+			}
+			string error = 2 == xy.Length ? TilePoint(xy[0] + "," + xy[1], out point) : "touch <x> <y> | touch <shown element>";
 			if (null != error)
 			{
 				Console.WriteLine(error);

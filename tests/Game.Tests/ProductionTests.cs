@@ -108,7 +108,7 @@ namespace Game.Tests
 			DragItem(factory, 301, boxPath);
 			Assert.Equal(wheat - 2, Count(101));
 			WaitUntil(() => box.PosibleAcquisition);
-			box.Acquisition();
+			Do("touch " + boxPath);
 			Assert.Equal(bread + 1, Count(301));
 
 			UIMine mine = Open<UIMine>(202L);
