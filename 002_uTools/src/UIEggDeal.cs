@@ -397,8 +397,8 @@ public class UIEggDeal : UIBehaviour, IWebResponseHandler
 
 	#region 버튼 이벤트
 	/// <summary>
-	/// A tap on a need slot opens the insert popup over it. Filled slots don't react; in a friend's
-	/// village only the slots the friend asked help for do.
+	/// A tap on a need slot opens the insert popup over it. A filled slot shows the friend who filled
+	/// it, if one did; in a friend's village only the slots the friend asked help for react.
 	/// </summary>
 	public void OnButtonSlot(int index)
 	{
@@ -410,7 +410,11 @@ public class UIEggDeal : UIBehaviour, IWebResponseHandler
 		SoundManager.Play(ESoundEffect.EGGTRADE_BOX_TAP);
 
 		if (IsFilled(need))
+		{
+			// A slot a friend filled shows who helped (the need's kept friend).
+			if (null != need.friend) SingletoneObject<UIManager>.Instance.Show<UIFriendHelpedMe>().SetData(need.friend);
 			return;
+		}
 
 		if (UserManager.IsVisitingFriendVillage && need.is_help != 1)
 			return;
