@@ -65,6 +65,8 @@ namespace Game.Tests
 			int coins = UserManager.USER.coin, wheat = Count(101);
 			System.Func<int> sown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101 && b.qu[0].rt > 2);
 
+			// Both fields on the screen for the drag.
+			GameFixture.Pan(47, 46);
 			DragItem(Open<UIField>(10L), 101, "46,46 48,46");
 			// Every empty field the crop passes over is sown, at its price.
 			Assert.Equal(101, first.Product.pNo);
