@@ -11,8 +11,11 @@ namespace Game.Tests
 	[Collection("game")]
 	public class DragonTests
 	{
+		private readonly GameFixture game;
+
 		public DragonTests(GameFixture game)
 		{
+			this.game = game;
 		}
 
 		/// <summary>
@@ -77,6 +80,58 @@ namespace Game.Tests
 			EngineLoop.RunFrames(60);
 			Assert.Equal(0, hatched.soul);
 			Assert.Equal(0, UserManager.USER.spirit[1]);
+			GameFixture.CloseScreens();
+		}
+
+		/// <summary> Taps the shown list row of type T that fits, by its handler. </summary>
+		private static void TapRow<T>(System.Func<T, bool> fits, string handler) where T : MonoBehaviour
+		{
+			T row = Object.FindObjectsOfType<T>().First(item => item.isActiveAndEnabled && fits(item));
+			GameFixture.Tap(row.name + "[" + row.transform.GetSiblingIndex() + "]/" + handler);
+		}
+
+		[Fact]
+		public void TheManagementScreenChangesASkinAndADecorationAndTakesAnEpisodeRewardButNotARefusedOne()
+		{
+			GameFixture.CloseScreens();
+			TapAgainUntil("OnButtonDragonManagement", GameFixture.IsOpen<UIDragonManagement>);
+			Assert.Equal(2, Object.FindObjectsOfType<UIDragon>().Count(item => item.isActiveAndEnabled));
+			DragonInfo first = TapDragonRow(1);
+
+			// Skin 101 (owned by the new user) and decoration 1, each put on with the change button.
+			GameFixture.Tap("UIDragonManagement/OnButtonTab(1)");
+			TapRow<UIDragonSkin>(item => item.cfgDragonSkin.no == 101, "OnButtonDragonSkin");
+			GameFixture.Tap("UIDragonManagement/OnButtonChange", () => game.Server.Answered.Contains("Dragon_9"));
+			Assert.Equal(101, first.skinNo);
+			GameFixture.Tap("UIDragonManagement/OnButtonTab(2)");
+			TapRow<UIDragonDecoSkin>(item => item.cfgDeco.no == 1, "OnButtonDecoSkin");
+			GameFixture.Tap("UIDragonManagement/OnButtonChange", () => game.Server.Answered.Contains("Dragon_10"));
+			Assert.Equal(1, first.decoNo);
+
+			// Episode 2 needs episode 1 read first: its row offers the conditions, not the play button.
+			// The list is sorted again (the new skin's rarity first) with the selection's place kept:
+			// the left arrow goes back to the dragon.
+			GameFixture.Tap("UIDragonManagement/OnButtonTab(0)");
+			GameFixture.Tap("UIDragonManagement/OnButtonLeft");
+			GameFixture.Tap("UIDragonManagement/OnButtonEpisode", () => Object.FindObjectsOfType<UIDragonEpisode>().Count(item => item.isActiveAndEnabled) == 2);
+			UIDragonEpisode refused = Object.FindObjectsOfType<UIDragonEpisode>().First(item => item.isActiveAndEnabled && item.txtTitle.text == Localize.GetValue("EPISODE_TITLE_2"));
+			Assert.False(refused.btnPlay.gameObject.activeSelf);
+			MapTile centre = SingletoneObject<MapManager>.Instance.CenterTile;
+			Player.Device.Execute("drag " + refused.name + "[" + refused.transform.GetSiblingIndex() + "]/OnButtonDownCondition " + centre.X + "," + centre.Y);
+			Assert.Contains(Object.FindObjectsOfType<UnityEngine.UI.Text>(), text => text.isActiveAndEnabled && text.text.StartsWith("Read "));
+
+			// Episode 1 is read to its end, then its reward is paid.
+			int cash = UserManager.USER.cash;
+			TapRow<UIDragonEpisode>(item => item.btnPlay.gameObject.activeSelf, "OnButtonPlayEpisode");
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIDialog>, 300), "episode 1 isn't told");
+			for (int i = 0; i < 5 && GameFixture.IsOpen<UIDialog>(); i++)
+			{
+				GameFixture.Tap("UIDialog/OnButtonNext");
+				EngineLoop.RunFrames(30);
+			}
+			Assert.True(EngineLoop.RunUntil(() => game.Server.Answered.Contains("Dragon_11"), 600), "no episode reward sent");
+			Assert.Equal(cash + 5, UserManager.USER.cash);
+			Assert.True(DragonController.Instance.IsEpisodeRewarded(1));
 			GameFixture.CloseScreens();
 		}
 	}

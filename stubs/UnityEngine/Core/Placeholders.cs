@@ -24,11 +24,11 @@ namespace UnityEngine
 		private const int MAX_DEPTH = 4;
 		/// <summary>
 		/// How many blank parts an array of parts holds (the game indexes fixed arrays up to 3),
-		/// unless the script's index handler tells more (PartCount).
+		/// unless the script tells otherwise (PartCount).
 		/// </summary>
 		private const int BLANK_ARRAY_LENGTH = 4;
 		private static readonly Dictionary<Type, int> g_partCounts = new Dictionary<Type, int>();
-		private static readonly List<Type> g_filling = new List<Type>();
+		private static readonly List<Component> g_filling = new List<Component>();
 		private static readonly Dictionary<string, Type> g_scripts = new Dictionary<string, Type>();
 		private static readonly Dictionary<Type, Type> g_rowInterfaces = new Dictionary<Type, Type>();
 		private static readonly Dictionary<string, Type> g_rowScripts = new Dictionary<string, Type>();
@@ -115,11 +115,11 @@ namespace UnityEngine
 		public static void Fill(Component component)
 		{
 			Type type = component.GetType();
-			if (g_filling.Count >= MAX_DEPTH || g_filling.Contains(type))
+			if (g_filling.Count >= MAX_DEPTH || g_filling.Exists(c => c.GetType() == type))
 			{
 				return;
 			}
-			g_filling.Add(type);
+			g_filling.Add(component);
 			try
 			{
 				for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -154,7 +154,7 @@ namespace UnityEngine
 			}
 			finally
 			{
-				g_filling.Remove(type);
+				g_filling.Remove(component);
 			}
 		}
 
@@ -225,7 +225,7 @@ namespace UnityEngine
 				}
 				else if (parameters.Length == 1 && parameters[0].ParameterType == typeof(int))
 				{
-					for (int i = 0; i < PartCount(component.GetType()); i++)
+					for (int i = 0; i < PartCount(component); i++)
 					{
 						AddHandlerButton(component, m.Name + "(" + i + ")", m.Name, i);
 					}
@@ -234,15 +234,23 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// How many parts the script's arrays and index buttons hold: as many as the cases that its
-		/// index handler (an OnButtonX(int), as the friend screen's five tabs) switches over, and at
-		/// least BLANK_ARRAY_LENGTH.
+		/// How many parts the script's arrays and index buttons hold: as many as its own unserialized
+		/// array made for them holds (new Graphic[3][], a row a part), else as many as the cases that
+		/// its index handler (an OnButtonX(int), as the friend screen's five tabs) switches over, and
+		/// at least BLANK_ARRAY_LENGTH.
 		/// </summary>
-		private static int PartCount(Type script)
+		private static int PartCount(Component component)
 		{
+			Type script = component.GetType();
 			int count;
 			if (!g_partCounts.TryGetValue(script, out count))
 			{
+				FieldInfo own = script.GetFields(FLAGS).FirstOrDefault(f => f.FieldType.IsArray && !Cloner.IsSerialized(f) && f.GetValue(component) != null
+					&& typeof(Object).IsAssignableFrom(f.FieldType.GetElementType().IsArray ? f.FieldType.GetElementType().GetElementType() : f.FieldType.GetElementType()));
+				if (own != null)
+				{
+					return g_partCounts[script] = ((Array)own.GetValue(component)).Length;
+				}
 				count = BLANK_ARRAY_LENGTH;
 				foreach (MethodInfo m in script.GetMethods(BindingFlags.Instance | BindingFlags.Public))
 				{
@@ -387,7 +395,7 @@ namespace UnityEngine
 				{
 					return null;
 				}
-				Component ownerPart = g_filling.Contains(fieldType) ? OwnerOfType(fieldType, owner) : null;
+				Component ownerPart = g_filling.Exists(c => c.GetType() == fieldType) ? OwnerOfType(fieldType, owner) : null;
 				if (ownerPart != null)
 				{
 					return ownerPart;
@@ -404,7 +412,7 @@ namespace UnityEngine
 					return child.transform;
 				}
 				Component part = child.AttachComponent(fieldType);
-				FillRowTemplates(part, g_filling[g_filling.Count - 1], name);
+				FillRowTemplates(part, g_filling[g_filling.Count - 1].GetType(), name);
 				return part;
 			}
 			return Blank(fieldType, name);
