@@ -6,14 +6,18 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Building from the HUD's shop: a building placed takes its coins; one too dear asks for
-	/// coins; the placed one is rotated, stored, taken out and sold in the edit mode.
+	/// Building from the HUD's shop: a building or a deco placed takes its coins; one too dear asks
+	/// for coins; the placed one is rotated, stored, taken out and sold in the edit mode, and a deco
+	/// is moved there by dragging it.
 	/// </summary>
 	[Collection("game")]
 	public class BuildingTests
 	{
+		private readonly GameFixture game;
+
 		public BuildingTests(GameFixture game)
 		{
+			this.game = game;
 		}
 
 		[Fact]
@@ -56,6 +60,32 @@ namespace Game.Tests
 			Assert.Equal(coin - 50, UserManager.USER.coin);
 			GameFixture.Tap("UILackOfCoin/OnButtonClose", () => !GameFixture.IsOpen<UILackOfCoin>());
 			GameFixture.Tap("UIEditBuilding/OnButtonCancel", () => !GameFixture.IsOpen<UIEditBuilding>());
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void ADecoFromTheShopTakesItsCoinsAndIsMovedByADrag()
+		{
+			GameFixture.CloseScreens();
+			GameFixture.Pan(40, 36);
+			int coin = UserManager.USER.coin;
+			int built = UserManager.USER.buildings.Count;
+			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
+			GameFixture.Tap("UIConstruction/OnButtonDecoration", () => null != Row("Flower bed"));
+			GameFixture.Tap(Button(Row("Flower bed")), GameFixture.IsOpen<UIEditBuilding>);
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => UserManager.USER.buildings.Count == built + 1);
+			Assert.Equal(coin - 100, UserManager.USER.coin);
+
+			// The edit mode: the deco touched, pressed and dragged two tiles back (off the spot where
+			// the other test builds), the move confirmed.
+			BuildingInfo info = UserManager.USER.buildings[built];
+			int py = info.py, moves = game.Server.Answered.FindAll(op => op == "Building_4").Count;
+			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
+			GameFixture.TouchUntil(SingletoneObject<BuildingController>.Instance.GetMapBuilding(info.bIdx), GameFixture.IsOpen<UIEditBuilding>);
+			Player.Device.Execute(string.Format("drag {0},{1} {0},{2} {0},{3}", info.px, py, py - 1, py - 2));
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => game.Server.Answered.FindAll(op => op == "Building_4").Count == moves + 1);
+			Assert.Equal(py - 2, info.py);
+			GameFixture.Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

@@ -38,6 +38,8 @@ namespace Game.Tests
 			FriendInfo friend = (FriendInfo)screen.reuseScroller[0];
 			Assert.NotEqual(UserManager.USER.uNo, friend.uNo);
 			GameFixture.Tap(FirstRow(screen) + "/OnButtonRequest", () => game.Server.Answered.Contains("Social_11"));
+			// The sent request's toast, as the player's screen shows it while it is up.
+			Assert.True(EngineLoop.RunUntil(() => Player.Device.ShowScreen().Contains("text txtMessage: \"Friend request sent.\""), 60), Player.Device.ShowScreen());
 
 			// The sent request is listed until it is taken back.
 			GameFixture.Tap("UIFriendManagement/OnButtonTab(4)", () => game.Server.Answered.Contains("Social_5") && screen.reuseScroller.Count > 0);
