@@ -383,8 +383,8 @@ namespace Player
 
 		/// <summary>
 		/// A finger put down on a shown element (name or path) or a tile ("x,y"), moved through the
-		/// next tiles or elements and lifted on the last one; the points are where they are on the screen when
-		/// the finger goes down.
+		/// next tiles or elements and lifted on the last one; the points are where they are on the
+		/// screen when the finger goes down.
 		/// </summary>
 		private static void Drag(string arg)
 		{
