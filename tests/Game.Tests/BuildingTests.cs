@@ -23,19 +23,10 @@ namespace Game.Tests
 		[Fact]
 		public void ABuildingFromTheShopTakesItsCoinsAndOneTooDearAsksForCoins()
 		{
-			GameFixture.CloseScreens();
-			// The shop places a building at the screen's centre: the player drags a free spot there.
-			GameFixture.Pan(40, 36);
 			int coin = UserManager.USER.coin;
-			int built = UserManager.USER.buildings.Count;
-			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
-			GameFixture.Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
-			GameFixture.Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
-			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => UserManager.USER.buildings.Count == built + 1);
-			Assert.Equal(coin - 100, UserManager.USER.coin);
+			BuildingInfo info = Build("UIConstruction/OnButtonPublic", "Town Hall", 100);
 
 			// The edit mode: rotated, stored, taken out from the shop, sold.
-			BuildingInfo info = UserManager.USER.buildings[built];
 			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
 			int rtt = info.rtt;
 			Edit(info, "UIEditBuilding/OnButtonRotate", () => true);
@@ -66,19 +57,10 @@ namespace Game.Tests
 		[Fact]
 		public void ADecoFromTheShopTakesItsCoinsAndIsMovedByADrag()
 		{
-			GameFixture.CloseScreens();
-			GameFixture.Pan(40, 36);
-			int coin = UserManager.USER.coin;
-			int built = UserManager.USER.buildings.Count;
-			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
-			GameFixture.Tap("UIConstruction/OnButtonDecoration", () => null != Row("Flower bed"));
-			GameFixture.Tap(Button(Row("Flower bed")), GameFixture.IsOpen<UIEditBuilding>);
-			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => UserManager.USER.buildings.Count == built + 1);
-			Assert.Equal(coin - 100, UserManager.USER.coin);
+			BuildingInfo info = Build("UIConstruction/OnButtonDecoration", "Flower bed", 100);
 
 			// The edit mode: the deco touched, pressed and dragged two tiles back (off the spot where
 			// the other test builds), the move confirmed.
-			BuildingInfo info = UserManager.USER.buildings[built];
 			int py = info.py, moves = game.Server.Answered.FindAll(op => op == "Building_4").Count;
 			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
 			GameFixture.TouchUntil(SingletoneObject<BuildingController>.Instance.GetMapBuilding(info.bIdx), GameFixture.IsOpen<UIEditBuilding>);
@@ -90,6 +72,24 @@ namespace Game.Tests
 		}
 
 		private static MapManager Map { get { return SingletoneObject<MapManager>.Instance; } }
+
+		/// <summary>
+		/// From the HUD's shop, places the tab's row on a free spot: the shop puts it at the screen's
+		/// centre, so the player drags one there first. Its price in coins is taken.
+		/// </summary>
+		private static BuildingInfo Build(string tab, string name, int price)
+		{
+			GameFixture.CloseScreens();
+			GameFixture.Pan(40, 36);
+			int coin = UserManager.USER.coin;
+			int built = UserManager.USER.buildings.Count;
+			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
+			GameFixture.Tap(tab, () => null != Row(name));
+			GameFixture.Tap(Button(Row(name)), GameFixture.IsOpen<UIEditBuilding>);
+			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => UserManager.USER.buildings.Count == built + 1);
+			Assert.Equal(coin - price, UserManager.USER.coin);
+			return UserManager.USER.buildings[built];
+		}
 
 		/// <summary>
 		/// In the edit mode, touches the building and taps the edit panel's button.

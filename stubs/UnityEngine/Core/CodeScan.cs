@@ -25,8 +25,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Each instruction of the type's methods (its nested types' too: lambdas, iterators) that
-		/// names a type, a method or a field, with what it names (and each switch, with its case count; each
-		/// taking one away, with 1).
+		/// names a type, a method or a field, with what it names (and each switch, with its case
+		/// count; each taking one away, with 1).
 		/// </summary>
 		public static List<KeyValuePair<OpCode, object>> Scan(Type type)
 		{
