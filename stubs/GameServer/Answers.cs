@@ -27,10 +27,15 @@ namespace GameServer
 	/// - {{bundles}}: the asset bundle list;
 	/// - an array ["{{each:users}}", template] gives the template once for each other kept user, and
 	///   ["{{each:user.path}}", template] once for each user number in that array of the asked
-	///   user's state; {{item.path}} in the template reads that user.
+	///   user's state; {{item.path}} in the template reads that user;
+	/// - a part "name[field=value]" of a state path is the element of that array whose field has
+	///   the value ({{user.mc[no=$mNo].need[bNo=$bNo]}});
+	/// - {{me.path}}: the sender's own kept state (also when the body asks another user).
 	/// A file &lt;op name&gt;_&lt;sub-key&gt;.save.json beside it (state path to value, "path[]" appends,
 	/// "path[-]" removes that value from the array) writes the sender's state, or the asked user's
-	/// for a path that starts with "asked:". Account 1 makes a user, Account 2 gives a new token,
+	/// for a path that starts with "asked:"; a part "name[field=value]" of the path is the element
+	/// of that array whose field has the value (none: nothing is written), and $field in it is the
+	/// body's field ("mc[no=$aNo].need[bNo=$bNo].is_help"). Account 1 makes a user, Account 2 gives a new token,
 	/// Account 3 looks the account up (an empty rd, read as null, when there is none).
 	/// </summary>
 	public class Answers
@@ -40,6 +45,14 @@ namespace GameServer
 		private const int RS_UNREGISTERED_USER = 11;	// EReturnCode.UnregisteredUser
 		private static readonly Regex PLACEHOLDER = new Regex(@"\{\{([^{}]+)\}\}");
 		private static readonly Regex WHOLE_PLACEHOLDER = new Regex(@"^\{\{([^{}]+)\}\}$");
+		/// <summary>
+		/// A save path's first part that picks an array's element: "name[field=value]." (name may be dotted).
+		/// </summary>
+		private static readonly Regex PICK = new Regex(@"^([\w.]+)\[(\w+)=([^\]]*)\]\.");
+		/// <summary>
+		/// A read path's part that picks an array's element: "name[field=value]".
+		/// </summary>
+		private static readonly Regex ELEMENT = new Regex(@"^(\w+)\[(\w+)=([^\]]*)\]$");
 		/// <summary>
 		/// Plain JSON text: quotes as \" and other characters as they are, not \u escapes.
 		/// </summary>
@@ -195,7 +208,8 @@ namespace GameServer
 				foreach (KeyValuePair<string, JsonNode> item in save)
 				{
 					bool asked = item.Key.StartsWith("asked:", StringComparison.Ordinal);
-					Write(asked ? ctx.asked : ctx.sender, asked ? item.Key.Substring(6) : item.Key, Fill(item.Value, ctx));
+					string key = Regex.Replace(asked ? item.Key.Substring(6) : item.Key, @"\$(\w+)", match => Field(ctx.body, match.Groups[1].Value) ?? string.Empty);
+					Write(asked ? ctx.asked : ctx.sender, key, Fill(item.Value, ctx));
 				}
 				g_users.Save(ctx.sender);
 				g_users.Save(ctx.asked);
@@ -323,6 +337,11 @@ namespace GameServer
 				JsonNode node = Read(ctx.asked, path);
 				return node == null ? null : node.DeepClone();
 			}
+			if (expr.StartsWith("me.", StringComparison.Ordinal))
+			{
+				JsonNode node = ctx.sender == null ? null : Read(ctx.sender, expr.Substring(3));
+				return node == null ? null : node.DeepClone();
+			}
 			if (expr.StartsWith("item.", StringComparison.Ordinal))
 			{
 				JsonNode node = ctx.item == null ? null : Read(ctx.item, expr.Substring(5));
@@ -435,17 +454,45 @@ namespace GameServer
 				{
 					return null;
 				}
-				node = node.AsObject()[part];
+				Match element = ELEMENT.Match(part);
+				node = element.Success ? Pick(node.AsObject()[element.Groups[1].Value] as JsonArray, element.Groups[2].Value, element.Groups[3].Value) : node.AsObject()[part];
 			}
 			return node;
 		}
 
 		/// <summary>
+		/// The array's element whose field has the value, or null.
+		/// </summary>
+		private static JsonObject Pick(JsonArray elements, string field, string value)
+		{
+			foreach (JsonNode element in elements ?? new JsonArray())
+			{
+				if (element is JsonObject && element[field]?.ToString() == value)
+				{
+					return element.AsObject();
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// Sets the node at a dotted path, making the objects on the way; "path[]" appends to the
-		/// array there and "path[-]" removes the entries equal to the value.
+		/// array there and "path[-]" removes the entries equal to the value; a part
+		/// "name[field=value]" goes into the array's element whose field has the value.
 		/// </summary>
 		private static void Write(JsonObject user, string path, JsonNode value)
 		{
+			Match pick = PICK.Match(path);
+			if (pick.Success)
+			{
+				JsonObject element = Pick(Read(user, pick.Groups[1].Value) as JsonArray, pick.Groups[2].Value, pick.Groups[3].Value);
+				if (element != null)
+				{
+					Write(element, path.Substring(pick.Length), value);
+				}
+				return;
+			}
+
 			bool remove = path.EndsWith("[-]", StringComparison.Ordinal);
 			bool append = path.EndsWith("[]", StringComparison.Ordinal);
 			string[] parts = (remove ? path.Substring(0, path.Length - 3) : append ? path.Substring(0, path.Length - 2) : path).Split('.');

@@ -199,7 +199,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A game script's button handlers (its public OnButton... methods) get a blank button each,
+		/// A game script's button handlers (its public OnButton... and Click... methods) get a blank button each,
 		/// named as the handler, whose click calls it, as the prefab's buttons did. A handler that
 		/// takes an index gets a button for each index a blank array of parts holds, named with its
 		/// index ("OnButtonBuy(0)"), passing it as the prefab's buttons passed theirs; one whose
@@ -215,7 +215,7 @@ namespace UnityEngine
 				{
 					AddPointerEvent(component.gameObject, component, pointerEvent, m.Name);
 				}
-				if (!m.Name.StartsWith("OnButton") || m.IsSpecialName)
+				if (!(m.Name.StartsWith("OnButton") || m.Name.StartsWith("Click")) || m.IsSpecialName)
 				{
 					continue;
 				}
