@@ -80,6 +80,9 @@ namespace Game.Tests
 		private static BuildingInfo Build(string tab, string name, int price)
 		{
 			GameFixture.CloseScreens();
+			// Zoomed in, as after a login the wide view can't centre the tile (the map springs back
+			// from its edge).
+			Player.Device.Execute("pinch 200");
 			GameFixture.Pan(40, 36);
 			int coin = UserManager.USER.coin;
 			int built = UserManager.USER.buildings.Count;

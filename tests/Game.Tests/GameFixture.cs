@@ -35,15 +35,53 @@ namespace Game.Tests
 			TapWhen(IsOpen<UIServerSelection>, "serverselectionitem(Clone)[1]/OnButtonServer");
 			TapWhen(IsOpen<UIBundleDownloadConfirm>, "UIBundleDownloadConfirm/OnButtonOK");
 			TapWhen(IsOpen<UserLogin>, "OnButtonGuest");
-			TapWhen(IsOpen<UIPrologue>, "UIPrologue/OnButtonSkip");
-			PlayTutorial();
-			// The game sends its requests while frames run: its last ones (the end saved) first.
-			Assert.True(EngineLoop.RunUntil(() => Server.Answered.Contains("Tutorial_2"), 600), "the tutorial's end isn't sent");
+			PlayNewGuest();
 			// Then the day's attendance, which stands over the HUD until it is taken.
 			CashBeforeAttendance = UserManager.USER.cash;
 			TapWhen(IsOpen<UIAttendance>, "UIAttendance/OnButtonOK");
 			Assert.True(EngineLoop.RunUntil(() => Server.Answered.Contains("Daily_2"), 600), "the attendance isn't sent");
 			CashAfterAttendance = UserManager.USER.cash;
+		}
+
+		/// <summary>
+		/// A new guest's start: the prologue skipped and the tutorial played to its end.
+		/// </summary>
+		private void PlayNewGuest()
+		{
+			int sent = Server.Answered.Count;
+			TapWhen(IsOpen<UIPrologue>, "UIPrologue/OnButtonSkip");
+			PlayTutorial();
+			// The game sends its requests while frames run: its last ones (the end saved) first.
+			Assert.True(EngineLoop.RunUntil(() => Server.Answered.LastIndexOf("Tutorial_2") >= sent, 600), "the tutorial's end isn't sent");
+		}
+
+		/// <summary>
+		/// Logs out from the options and back in as the guest of another device folder, as the
+		/// player does on a second phone (the engine runs one game a process): the guest is taken
+		/// again when the server knows it; a new one plays its prologue and tutorial first.
+		/// </summary>
+		public void LogInOn(string device)
+		{
+			CloseScreens();
+			Tap("OnButtonSetting", IsOpen<UIOption>);
+			Tap("UIOption/OnButtonLogout", IsOpen<UIAlert>);
+			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", device);
+			PlayerPrefs.Reload();
+			Tap("UIAlert/OnButtonOK");
+			TapWhen(IsOpen<UserLogin>, "OnButtonGuest");
+			TapWhen(IsOpen<ConnectUserPopup>, "ConnectUserPopup/OnButtonOK");
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "03.Game" && 0 != UserManager.USER.uNo && null != UserManager.USER.tutorial, 3000), "no village after the login:\n" + Player.Device.ShowScreen());
+			if (0 == UserManager.USER.tutorial.complete.Count)
+			{
+				PlayNewGuest();
+			}
+			Assert.True(EngineLoop.RunUntil(() => TouchManager.IsGameStartState && UserManager.Instance.goUser.activeSelf && !GameManager.Instance.WatingForResponseData, 3000), "no HUD after the login");
+			// A new day for the game (the server gives no reset time): its attendance is taken.
+			if (UserManager.USER.IsDailyReward)
+			{
+				TapWhen(IsOpen<UIAttendance>, "UIAttendance/OnButtonOK");
+			}
+			WaitForTouch();
 		}
 
 		public readonly int CashBeforeAttendance;
@@ -153,7 +191,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// Closes the open screens with the back key, as the player does before going on (the
-		/// day's attendance pops up once a screen closes after the tutorial).
+		/// day's attendance, which pops up once a screen closes after the tutorial, is taken).
 		/// </summary>
 		public static void CloseScreens()
 		{
@@ -162,7 +200,8 @@ namespace Game.Tests
 			{
 				UIBehaviour top = ui.OpenCurrUI;
 				WaitForTouch();
-				Player.Device.Execute("back");
+				// The attendance is taken, else it comes back.
+				Player.Device.Execute(top is UIAttendance ? "tap UIAttendance/OnButtonOK" : "back");
 				EngineLoop.RunUntil(() => ui.OpenCurrUI != top && !top.isActiveAndEnabled, 120);
 			}
 		}
