@@ -33,10 +33,10 @@ namespace GameServer
 	/// - {{me.path}}: the sender's own kept state (also when the body asks another user).
 	/// A file &lt;op name&gt;_&lt;sub-key&gt;.save.json beside it (state path to value, "path[]" appends,
 	/// "path[-]" removes that value from the array) writes the sender's state, or the asked user's
-	/// for a path that starts with "asked:"; a part "name[field=value]" of the path is the element
-	/// of that array whose field has the value (none: nothing is written), and $field in it is the
-	/// body's field ("mc[no=$aNo].need[bNo=$bNo].is_help"). Account 1 makes a user, Account 2 gives a new token,
-	/// Account 3 looks the account up (an empty rd, read as null, when there is none).
+	/// for a path that starts with "asked:"; its "name[field=value]" parts pick as above (none:
+	/// nothing is written), and $field in it is the body's field ("mc[no=$aNo].need[bNo=$bNo].is_help").
+	/// Account 1 makes a user, Account 2 gives a new token, Account 3 looks the account up (an empty
+	/// rd, read as null, when there is none).
 	/// </summary>
 	public class Answers
 	{

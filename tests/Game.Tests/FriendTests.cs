@@ -7,8 +7,8 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// Friends: a second guest on the same server is found and asked from the HUD's friend button;
-	/// on its own phone it accepts and asks for help, which the first fills in its village. The
-	/// logins from phone to phone rebuild the village, so the class has a game of its own.
+	/// on its own phone it accepts and asks for help, which the first fills in its village; the
+	/// helped guest sees who helped. The test ends logged in on the first phone again.
 	/// </summary>
 	[Collection("game")]
 	public class FriendTests
