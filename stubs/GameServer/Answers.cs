@@ -21,7 +21,10 @@ namespace GameServer
 	///   else the sender); a part $field of the path is the body's field ({{user.hatch.$eIdx.no}});
 	/// - {{a|b}}: a, or b when a gives nothing; a number stands for itself ({{user.x|1}});
 	/// - {{next.name}}: a new number from the sender's counter "name" (new indexes);
-	/// - {{now}}: the server time in Unix seconds; {{now+seconds}} that many seconds later;
+	/// - {{now}}: the server time in Unix seconds; {{now+seconds}} that many seconds later (a
+	///   number or a placeholder);
+	/// - {{cfg.table[field=value].path}}: a field of the table's row whose field has the value
+	///   (a placeholder: {{cfg.t_cfg_egg[no=user.egg[idx=$eIdx].no|1].min_hatch_time}});
 	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
 	///   table the body names;
 	/// - {{bundles}}: the asset bundle list;
@@ -296,7 +299,7 @@ namespace GameServer
 		/// </summary>
 		private JsonNode Resolve(string expr, Context ctx)
 		{
-			int bar = expr.IndexOf('|');
+			int bar = IndexOutside(expr, '|', 0);
 			if (bar >= 0)
 			{
 				JsonNode first = Resolve(expr.Substring(0, bar), ctx);
@@ -313,7 +316,8 @@ namespace GameServer
 			}
 			if (expr.StartsWith("now+", StringComparison.Ordinal))
 			{
-				return JsonValue.Create(ctx.now + int.Parse(expr.Substring(4)));
+				JsonNode seconds = Resolve(expr.Substring(4), ctx);
+				return seconds == null ? null : JsonValue.Create(ctx.now + int.Parse(seconds.ToString()));
 			}
 			if (expr == "cfg.list")
 			{
@@ -326,6 +330,10 @@ namespace GameServer
 			if (expr == "cfg.rows")
 			{
 				return g_cfg.Rows(Field(ctx.body, "name"));
+			}
+			if (expr.StartsWith("cfg.", StringComparison.Ordinal) && expr.Contains('['))
+			{
+				return CfgRow(expr.Substring(4), ctx);
 			}
 			if (expr == "bundles")
 			{
@@ -368,6 +376,42 @@ namespace GameServer
 				return number >= int.MinValue && number <= int.MaxValue ? JsonValue.Create((int)number) : JsonValue.Create(number);
 			}
 			return JsonValue.Create(text);
+		}
+
+		/// <summary>
+		/// "table[field=expr].path": the node at the path of the table's row whose field has the
+		/// value of expr, itself a placeholder's expression.
+		/// </summary>
+		private JsonNode CfgRow(string expr, Context ctx)
+		{
+			int open = expr.IndexOf('[');
+			int close = IndexOutside(expr, ']', open + 1);
+			int equals = expr.IndexOf('=', open);
+			if (close < 0 || equals < 0 || equals > close)
+			{
+				return null;
+			}
+			JsonNode value = Resolve(expr.Substring(equals + 1, close - equals - 1), ctx);
+			JsonObject row = Pick(g_cfg.Rows(expr.Substring(0, open)) as JsonArray, expr.Substring(open + 1, equals - open - 1), value?.ToString());
+			JsonNode node = row == null || close + 1 >= expr.Length ? row : Read(row, expr.Substring(close + 2));
+			return node == null ? null : node.DeepClone();
+		}
+
+		/// <summary>
+		/// The index of the character, from start on, that stands outside any [...], or -1.
+		/// </summary>
+		private static int IndexOutside(string text, char c, int start)
+		{
+			int depth = 0;
+			for (int i = start; i < text.Length; i++)
+			{
+				if (depth == 0 && text[i] == c)
+				{
+					return i;
+				}
+				depth += text[i] == '[' ? 1 : text[i] == ']' ? -1 : 0;
+			}
+			return -1;
 		}
 
 		/// <summary>

@@ -50,15 +50,26 @@ namespace Game.Tests
 			// Egg 401 holds a dragon the user hasn't had, egg 402 the user's own dragon 1 (light).
 			foreach (long egg in new long[] { 401, 402 })
 			{
-				UIDragonEgg row = Object.FindObjectsOfType<UIDragonEgg>().First(item => item.isActiveAndEnabled && null != item.EggInfo && item.EggInfo.idx == egg);
-				GameFixture.Tap(row.name + "[" + row.transform.GetSiblingIndex() + "]/OnButtonClick");
-				EngineLoop.RunFrames(30);
-				if (UserManager.USER.eggs.Find(e => e.idx == egg).et == -1)
+				GameFixture.TapEgg(egg);
+				// The tapped egg is put in (et 0), then its hatching is started.
+				System.Func<int> end = () => UserManager.USER.eggs.Find(e => e.idx == egg).et;
+				if (end() <= 0)
 				{
 					GameFixture.Tap("UIDragonSummon/OnButtonHatchStart");
 				}
-				Assert.True(EngineLoop.RunUntil(() => UserManager.USER.eggs.Find(e => e.idx == egg).et != -1, 600), "egg " + egg + " isn't hatching");
-				GameFixture.Tap("UIDragonSummon/OnButtonOpen");
+				Assert.True(EngineLoop.RunUntil(() => end() > WebManager.ServerTime, 600), "egg " + egg + " isn't hatching");
+				// The first is finished with cash; the second hatches when its time (the server's clock) is up.
+				int cash = UserManager.USER.cash;
+				if (401 == egg)
+				{
+					GameFixture.Tap("UIDragonSummon/OnButtonCashOpen");
+					Assert.Equal(cash - 1, UserManager.USER.cash);
+				}
+				else
+				{
+					Assert.True(EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(20); return end() <= WebManager.ServerTime; }, 1000), "egg " + egg + " doesn't hatch");
+					GameFixture.Tap("UIDragonSummon/OnButtonOpen");
+				}
 				Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIHatchResult>, 600), "no result for egg " + egg);
 				TapAgainUntil("UIHatchResult/OnButtonOK", () => !GameFixture.IsOpen<UIHatchResult>());
 			}

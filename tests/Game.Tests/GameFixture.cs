@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -324,6 +325,19 @@ namespace Game.Tests
 			// The screen's opening (its rows, its show animation) before the player goes on.
 			EngineLoop.RunFrames(30);
 			WaitForTouch();
+		}
+
+		/// <summary>
+		/// Taps the open hatchery's row of the egg, scrolled into view, which puts the egg in.
+		/// </summary>
+		public static void TapEgg(long idx)
+		{
+			List<EggInfo> listed = UserManager.USER.eggs.FindAll(egg => egg.et < 0);
+			int index = listed.FindIndex(egg => egg.idx == idx);
+			UIManager.Instance.GetUI<UIDragonSummon>().mEggList.m_ReuseableScroller.FocusIndex(index);
+			UIDragonEgg row = UnityEngine.Object.FindObjectsOfType<UIDragonEgg>().First(item => item.isActiveAndEnabled && item.EggInfo == listed[index]);
+			Tap(row.name + "[" + row.transform.GetSiblingIndex() + "]/OnButtonClick");
+			EngineLoop.RunFrames(30);
 		}
 	}
 

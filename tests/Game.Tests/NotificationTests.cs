@@ -19,23 +19,30 @@ namespace Game.Tests
 		[Fact]
 		public void GoingToTheBackgroundSchedulesTheHatchAndBankRemindersAndComingBackCancelsThem()
 		{
-			EggInfo egg = new EggInfo();
-			egg.idx = 6000;
-			egg.no = 1;
-			egg.et = WebManager.ServerTime + 3600;
-			UserManager.USER.eggs.Add(egg);
+			// An egg of the tutorial's merchant starts hatching in the hatchery (the dragon test hatches 401 and 402).
+			GameFixture.CloseScreens();
+			GameFixture.TouchUntil(BuildingController.Instance.mapDragonSummon, UIManager.Instance.IsOpenUI<UIDragonSummon>);
+			EggInfo egg = UserManager.USER.eggs.First(item => item.idx > 402);
+			GameFixture.TapEgg(egg.idx);
+			GameFixture.Tap("UIDragonSummon/OnButtonHatchStart");
+			Assert.True(EngineLoop.RunUntil(() => egg.et > WebManager.ServerTime, 600), "the egg isn't hatching");
 
 			Player.Device.Execute("pause");
-			UserManager.USER.eggs.Remove(egg);
 			LocalNotification.ScheduledNotification hatch = LocalNotification.Scheduled.Single(n => n.Id == (int)EPushType.PUSH_HATCH);
 			LocalNotification.ScheduledNotification bank = LocalNotification.Scheduled.Single(n => n.Id == (int)EPushType.PUSH_BANK);
 			Assert.Equal("An egg has hatched!", hatch.Message);
-			Assert.InRange((hatch.FireTime - DateTime.UtcNow).TotalSeconds, 3600, 3610);
+			// At the end of its hatch time, and the 5 seconds the game adds.
+			Assert.InRange((hatch.FireTime - DateTime.UtcNow).TotalSeconds, 5, CfgEgg.Get(egg.no).min_hatch_time + 5);
 			Assert.Equal("A treasure chest is waiting at the bank.", bank.Message);
 			Assert.True((bank.FireTime - DateTime.UtcNow).TotalHours > 1);
 
 			Player.Device.Execute("resume");
 			Assert.Empty(LocalNotification.Scheduled);
+			// The egg is finished with cash, so the hatchery is free again.
+			GameFixture.Tap("UIDragonSummon/OnButtonCashOpen");
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIHatchResult>, 600), "no hatch result");
+			UIManager.Instance.HideAll();
+			EngineLoop.RunFrames(30);
 		}
 
 		[Fact]

@@ -77,6 +77,14 @@ namespace Game.Tests
 			GameFixture.Tap("UIDragonHall/OnButtonAchieve");
 			EngineLoop.RunFrames(5);
 			Assert.Contains(Object.FindObjectsOfType<UIDragonHallAchieveItem>(), item => item.isActiveAndEnabled);
+			// The new user's achievement 2 waits for its rank 1 reward: claimed, it pays and goes on to rank 2.
+			UIDragonHallAchieveItem waiting = Object.FindObjectsOfType<UIDragonHallAchieveItem>().First(item => item.isActiveAndEnabled && item.goButtonReward.activeSelf);
+			int cash = UserManager.USER.cash, errors = EngineLoop.Exceptions.Count;
+			GameFixture.Tap(waiting.name + "[" + waiting.transform.GetSiblingIndex() + "]/OnButtonReward");
+			EngineLoop.RunFrames(30);
+			Assert.Equal(errors, EngineLoop.Exceptions.Count);
+			Assert.Equal(cash + CfgAchievements.Get(2, 1).reward_cash, UserManager.USER.cash);
+			Assert.Equal(2, UserManager.USER.ResAchieve.achieve.Find(item => item.acNo == 2).rank);
 			UIManager.Instance.HideAll();
 			EngineLoop.RunFrames(30);
 		}

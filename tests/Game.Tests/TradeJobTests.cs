@@ -142,8 +142,12 @@ namespace Game.Tests
 			for (int n = 0; n < 2; n++)
 			{
 				int coin = UserManager.USER.coin;
-				pub.EnterDragon(dragon);
-				Assert.True(EngineLoop.RunUntil(() => bank.bCoin > 0, 300), "the bank doesn't fill");
+				// First the village's dragons walk in through the building's door; then one is sent in.
+				if (n > 0)
+				{
+					pub.EnterDragon(dragon);
+				}
+				Assert.True(EngineLoop.RunUntil(() => bank.bCoin > 0, 30 * 180), "the bank doesn't fill");
 				int filled = bank.bCoin;
 				int cost = bank.g_cnt == 0 ? 0 : CfgBankGetCost.Get(bank.g_cnt).money_cnt;
 				Tap<MapUIBank>("OnButtonCollect");
