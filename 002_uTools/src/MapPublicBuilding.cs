@@ -264,10 +264,12 @@ public class MapPublicBuilding : MapBuilding
 	}
 
 	/// <summary>
-	/// Init releases every dragon without paying coins, unlike the force-exit paths.
+	/// Init releases every dragon without paying coins, unlike the force-exit paths, and stops
+	/// their pending exits.
 	/// </summary>
 	public override void Init ()
 	{
+		StopAllCoroutines();
 		base.Init();
 
 		MapUIPublicBuilding mapUIPublicBuilding = SingletoneObject<UIManager>.Instance.ShowMapUI<MapUIPublicBuilding>(this, false, false);
