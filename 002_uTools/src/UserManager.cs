@@ -246,6 +246,9 @@ public class UserManager : SingletoneObject<UserManager> {
 	public void SetUserBase(Dictionary<string , object> data) {
 		USER.Init();
 		USER = CommonHelper.ObjectToGenericType<User>(data);
+		// A first run downloads the tables after its scene loaded: the HUD's caps are read again here.
+		maxCash = CfgSettingValue.GetInt32("MaxCash");
+		maxCoin = CfgSettingValue.GetInt32("MaxCoin");
 
 		if(USER.ticket < CfgLv.Get(USER.lv).max_action_ticket) {
 			if(objTicketTimer.activeSelf == false) objTicketTimer.SetActive(true);

@@ -22,6 +22,7 @@ namespace GameServer
 	/// - {{a|b}}: a, or b when a gives nothing; a number stands for itself ({{user.x|1}});
 	/// - {{next.name}}: a new number from the sender's counter "name" (new indexes);
 	/// - {{now}}: the server time in Unix seconds; {{now+seconds}} that many seconds later;
+	/// - {{midnight}}: the next midnight (UTC) in Unix seconds, the day's reset;
 	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
 	///   table the body names;
 	/// - {{bundles}}: the asset bundle list;
@@ -310,6 +311,10 @@ namespace GameServer
 			if (expr == "now")
 			{
 				return JsonValue.Create(ctx.now);
+			}
+			if (expr == "midnight")
+			{
+				return JsonValue.Create((ctx.now / 86400 + 1) * 86400);
 			}
 			if (expr.StartsWith("now+", StringComparison.Ordinal))
 			{

@@ -38,7 +38,7 @@ namespace Game.Tests
 			PlayNewGuest();
 			// Then the day's attendance, which stands over the HUD until it is taken.
 			CashBeforeAttendance = UserManager.USER.cash;
-			TapWhen(IsOpen<UIAttendance>, "UIAttendance/OnButtonOK");
+			TakeAttendance();
 			Assert.True(EngineLoop.RunUntil(() => Server.Answered.Contains("Daily_2"), 600), "the attendance isn't sent");
 			CashAfterAttendance = UserManager.USER.cash;
 		}
@@ -76,12 +76,28 @@ namespace Game.Tests
 				PlayNewGuest();
 			}
 			Assert.True(EngineLoop.RunUntil(() => TouchManager.IsGameStartState && UserManager.Instance.goUser.activeSelf && !GameManager.Instance.WatingForResponseData, 3000), "no HUD after the login");
-			// A new day for the game (the server gives no reset time): its attendance is taken.
+			// A new guest's first day: its attendance is taken (a guest that took it today has none).
 			if (UserManager.USER.IsDailyReward)
 			{
-				TapWhen(IsOpen<UIAttendance>, "UIAttendance/OnButtonOK");
+				TakeAttendance();
 			}
 			WaitForTouch();
+		}
+
+		/// <summary>
+		/// Takes the day's attendance. After the tutorial it pops up once a screen closes: when it
+		/// isn't up, the player opens the options and closes them.
+		/// </summary>
+		private static void TakeAttendance()
+		{
+			WaitForTouch();
+			if (!IsOpen<UIAttendance>())
+			{
+				Tap("OnButtonSetting", IsOpen<UIOption>);
+				WaitForTouch();
+				Player.Device.Execute("back");
+			}
+			TapWhen(IsOpen<UIAttendance>, "UIAttendance/OnButtonOK");
 		}
 
 		public readonly int CashBeforeAttendance;

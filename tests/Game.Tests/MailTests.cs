@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The mailbox: gifts taken, a letter read, an expired mail refused.
+	/// The mailbox: gifts taken, a letter read, an expired mail refused; taken mail doesn't come back.
 	/// </summary>
 	[Collection("game")]
 	public class MailTests
@@ -50,6 +50,14 @@ namespace Game.Tests
 			Assert.True(GameFixture.IsOpen<UIAlert>());
 			Assert.Equal(coin, UserManager.USER.coin);
 			GameFixture.Tap("UIAlert/OnButtonOK");
+			UIManager.Instance.HideAll();
+			EngineLoop.RunFrames(30);
+
+			// Opened again, the mailbox holds no mail taken or deleted.
+			GameFixture.Tap("OnButtonPost");
+			Assert.True(EngineLoop.RunUntil(() => Cell("Old gift") != null || Cell("Welcome gift") != null, 300), "no mail rows again");
+			Assert.Null(Cell("Welcome gift"));
+			Assert.Null(Cell("Hello"));
 			UIManager.Instance.HideAll();
 			EngineLoop.RunFrames(30);
 		}
