@@ -25,6 +25,7 @@ namespace GameServer
 	///   number or a placeholder);
 	/// - {{cfg.table[field=value].path}}: a field of the table's row whose field has the value
 	///   (a placeholder: {{cfg.t_cfg_egg[no=user.egg[idx=$eIdx].no|1].min_hatch_time}});
+	/// - {{midnight}}: the next midnight (UTC) in Unix seconds, the day's reset;
 	/// - {{cfg.list}}, {{cfg.last}}, {{cfg.rows}}: the table list, its time, and the rows of the
 	///   table the body names;
 	/// - {{bundles}}: the asset bundle list;
@@ -313,6 +314,10 @@ namespace GameServer
 			if (expr == "now")
 			{
 				return JsonValue.Create(ctx.now);
+			}
+			if (expr == "midnight")
+			{
+				return JsonValue.Create((ctx.now / 86400 + 1) * 86400);
 			}
 			if (expr.StartsWith("now+", StringComparison.Ordinal))
 			{
