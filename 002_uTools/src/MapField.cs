@@ -104,7 +104,7 @@ public class MapField : MapBuilding
             cfgProduct = null;
 
             CfgProduct newcfgProduct = CfgProduct.Get(pNo);
-            UILackOfCoin.Show(newcfgProduct.buy_price, () =>
+            UILackOfCoin.Show(newcfgProduct.buy_price - UserManager.USER.coin, () =>
             {
                 cfgProduct = CfgProduct.Get(pNo);
 

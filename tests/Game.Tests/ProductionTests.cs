@@ -84,7 +84,8 @@ namespace Game.Tests
 			Assert.Equal(wheat + 2 * (before - grown()), Count(101));
 
 			DragItem(Open<UIField>(10L), 103, "46,46");
-			Shown<UILackOfCoin>();
+			// It asks for the shortfall, not the price.
+			Assert.Equal((2000 - coins).ToString(), Shown<UILackOfCoin>().txtNeedCoin.text);
 			Assert.Equal(coins, UserManager.USER.coin);
 		}
 
