@@ -539,6 +539,8 @@ public class TutorialManager : SingletoneObject<TutorialManager>, IWebResponseHa
 
             case 22:
                 UIDialog.blockNextSequence = false;
+                // The dragon stone takes the touch that opens its screen, where step 23 waits.
+                SingletoneObject<BuildingController>.Instance.mapDragonSummon.TutorialUnlock();
                 break;
 
             case 25:

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// Tutorial: TutorialManager shows it, calls StartTutorial, then StartSequence at every step it
 /// stays on, and EndTutorial at the end. The step's line comes from the tutorial dialog tables; a
 /// talk step moves on (TutorialManager.EndSequence) when the box is tapped; an action step waits
-/// for the game to move on.
+/// for the game to move on; a held step (blockNextSequence) moves on after its effect time.
 /// Episode: ShowEpisode plays an episode's lines one a tap and, after the last one, closes and runs
 /// the given callback.
 /// </summary>
@@ -61,9 +61,8 @@ public class UIDialog : UIBehaviour
 
 	#region Variable
 	/// <summary>
-	/// TutorialManager sets it at the main tutorial's step 20 and clears it at step 22. The box
-	/// has no timed move-on for it to hold, and nothing else moves those steps on, so a tap on a
-	/// talk step still does.
+	/// TutorialManager sets it at the main tutorial's step 20 and clears it at step 22: a held step
+	/// doesn't move on by a tap; it moves on by itself once its row's effect time has run.
 	/// </summary>
 	[HideInInspector]
 	public bool blockNextSequence = false;
@@ -91,7 +90,7 @@ public class UIDialog : UIBehaviour
 			switch (m_eMode)
 			{
 				case EDialogMode.TUTORIAL:
-					return null != m_CfgTutorialDialog && m_CfgTutorialDialog.type == TYPE_TALK;
+					return null != m_CfgTutorialDialog && m_CfgTutorialDialog.type == TYPE_TALK && false == blockNextSequence;
 				case EDialogMode.EPISODE:
 					return true;
 			}
@@ -188,6 +187,22 @@ public class UIDialog : UIBehaviour
 				m_CfgTutorialDialog.sound_id);
 
 		SetCursor(m_CfgTutorialDialog.cursor_id, m_CfgTutorialDialog.cursor_pos_x, m_CfgTutorialDialog.cursor_pos_y);
+
+		if (blockNextSequence)
+		{
+			Invoke("EndHeldSequence", m_CfgTutorialDialog.effect_time);
+		}
+	}
+
+	/// <summary>
+	/// A held step's effect time has run: the step moves on, unless another one is shown by now.
+	/// </summary>
+	private void EndHeldSequence()
+	{
+		if (null != m_CfgTutorialDialog && m_CfgTutorialDialog == SingletoneObject<TutorialManager>.Instance.cfgTutorialDialog)
+		{
+			SingletoneObject<TutorialManager>.Instance.EndSequence();
+		}
 	}
 
 	/// <summary>
@@ -321,6 +336,7 @@ public class UIDialog : UIBehaviour
 		m_nEpisodeIndex = 0;
 		m_OnEpisodeEndEvent = null;
 		blockNextSequence = false;
+		CancelInvoke();
 
 		UIHelper.SetActive(goButtonSkip, false);
 		SetCursor(null, 0f, 0f);

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 
 namespace GameServer
 {
@@ -100,7 +101,9 @@ namespace GameServer
 		/// </summary>
 		public JsonObject Create(int now, string at, string aid, string adid)
 		{
-			JsonObject user = JsonNode.Parse(File.ReadAllText(g_strNewUserPath)).AsObject();
+			// A time "{{now+seconds}}" in the file is that many seconds after the user is made.
+			string text = Regex.Replace(File.ReadAllText(g_strNewUserPath), "\"\\{\\{now\\+(\\d+)\\}\\}\"", match => (now + int.Parse(match.Groups[1].Value)).ToString());
+			JsonObject user = JsonNode.Parse(text).AsObject();
 			int uNo = g_nNextUserNo++;
 			user["uNo"] = uNo;
 			user["rt"] = now;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -89,16 +90,75 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The player's part of each tutorial step that a tap on the speech box doesn't move on, by
-		/// step number: the next command, from what the screen shows now.
+		/// step number: the next command, from what the screen shows now (null: wait).
 		/// </summary>
 		private static readonly Dictionary<int, Func<string>> TutorialActions = new Dictionary<int, Func<string>>
 		{
 			{ 13, () => Touch(SingletoneObject<NpcController>.Instance.GetMapNpc(201)) },
 			{ 14, () => "tap MapUIEggMerchant/OnButtonUI" },
 			{ 18, () => IsOpen<UIGetEggPopup>() ? "tap UIGetEggPopup/OnButtonOK" : "tap UIEggDeal/OnButtonTrade" },
-			{ 42, () => Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding<MapField>(3001)) },
-			{ 53, () => Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding<MapField>(3001)) },
+			{ 20, () => null },
+			{ 21, () => null },
+			{ 23, () => Touch(SingletoneObject<BuildingController>.Instance.mapDragonSummon) },
+			{ 24, () => TapRow<UIDragonEgg>(egg => null != egg.EggInfo, "OnButtonClick") },
+			{ 28, () => "tap UIDragonSummon/OnButtonHatchStart" },
+			{ 31, OpenEgg },
+			{ 42, () => Touch(Field(3001)) },
+			{ 44, Harvest }, { 45, Harvest }, { 46, Harvest }, { 47, Harvest }, { 48, Harvest }, { 49, Harvest },
+			{ 53, () => Touch(Field(3001)) },
+			{ 55, Plant }, { 56, Plant }, { 57, Plant }, { 58, Plant }, { 59, Plant }, { 60, Plant },
+			{ 72, () => Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding(10001)) },
+			{ 75, () => "tap MapUIProgressInfo/OnButtonUI" },
+			{ 77, () => IsOpen<UIUpgrade>() ? "tap UIUpgrade/OnButtonOK" : Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding(10001)) },
 		};
+
+		private static MapField Field(int no)
+		{
+			return SingletoneObject<BuildingController>.Instance.GetMapBuilding<MapField>(no);
+		}
+
+		/// <summary> The tap on the shown row of type T that fits (its path alone for a null handler). </summary>
+		private static string TapRow<T>(Func<T, bool> fits, string handler) where T : MonoBehaviour
+		{
+			T row = UnityEngine.Object.FindObjectsOfType<T>().First(item => item.isActiveAndEnabled && fits(item));
+			string path = row.name + "[" + row.transform.GetSiblingIndex() + "]";
+			return null == handler ? path : "tap " + path + "/" + handler;
+		}
+
+		/// <summary> The sickle dragged over the ripe fields, a crop over the empty ones. </summary>
+		private static string Harvest()
+		{
+			return DragOverFields("UIField/OnButtonDownHarvest", field => field.GrowComplete);
+		}
+
+		private static string Plant()
+		{
+			return DragOverFields(TapRow<UIItem>(item => item.ItemNo == 101, null), field => field.EmptyField);
+		}
+
+		/// <summary>
+		/// A drag from the element through the tiles of the island's six fields that fit (a
+		/// neighbour in front takes the touch on some tiles).
+		/// </summary>
+		private static string DragOverFields(string from, Func<MapField, bool> fits)
+		{
+			IEnumerable<MapField> fields = Enumerable.Range(3001, 6).Select(Field).Where(fits);
+			return "drag " + from.Replace("tap ", string.Empty) + " " + string.Join(" ", fields.SelectMany(field => field.Tiles).Select(tile => tile.X + "," + tile.Y));
+		}
+
+		/// <summary>
+		/// The hatched egg opened: for free once its time has run, else for cash when the user has
+		/// it, else the player waits.
+		/// </summary>
+		private static string OpenEgg()
+		{
+			int left = UserManager.USER.AttachEgg.et - WebManager.ServerTime;
+			if (left <= 0)
+			{
+				return "tap UIDragonSummon/OnButtonOpen";
+			}
+			return UserManager.USER.cash >= GameHelper.CashPerSecond(left) ? "tap UIDragonSummon/OnButtonCashOpen" : null;
+		}
 
 		/// <summary>
 		/// Plays the new user's tutorial to its end as the player does: taps the box on a talk
@@ -112,21 +172,21 @@ namespace Game.Tests
 			while (!done())
 			{
 				int seq = TutorialManager.TutorialSequence;
-				tries = seq == last ? tries + 1 : 0;
-				last = seq;
-				Assert.True(tries < 10, "the tutorial stays at step " + seq + ": " + string.Join("\n", EngineLoop.Exceptions));
 				UIDialog dialog = UnityEngine.Object.FindObjectOfType<UIDialog>();
 				Func<string> action;
 				string command = null;
-				if (TutorialActions.TryGetValue(seq, out action))
+				if (TutorialActions.TryGetValue(seq, out action) && null != (command = action()))
 				{
-					Player.Device.Execute(command = action());
+					Player.Device.Execute(command);
 				}
-				else if (null != dialog && dialog.IsTapToNext)
+				else if (null == action && null != dialog && dialog.IsTapToNext)
 				{
-					Player.Device.Execute("tap UIDialog/OnButtonNext");
+					Player.Device.Execute(command = "tap UIDialog/OnButtonNext");
 				}
-				EngineLoop.RunUntil(() => done() || TutorialManager.TutorialSequence != seq || (null != command && action() != command), 300);
+				tries = seq == last ? tries + 1 : 0;
+				last = seq;
+				Assert.True(tries < 40, "the tutorial stays at step " + seq + ":\n" + Player.Device.ShowScreen() + string.Join("\n", EngineLoop.Exceptions));
+				EngineLoop.RunUntil(() => { if (null == command) System.Threading.Thread.Sleep(10); return done() || TutorialManager.TutorialSequence != seq || (null != action && action() != command); }, 300);
 			}
 		}
 
