@@ -443,7 +443,15 @@ public class MapDragon : MapMoveObject, IMapMoveObjectState
 				switch (DRAGONACTIONSTATE)
 				{
 					case DRAGON_ACTION_STATE.DRAGON_ACTION_ENTRANCE_BUILDING: break;
-					case DRAGON_ACTION_STATE.DRAGON_ACTION_IDLE: PlayIdle(); break;
+					case DRAGON_ACTION_STATE.DRAGON_ACTION_IDLE:
+						PlayIdle();
+						// The icon shown when the dragon was drawn (in 02.Main) went with the scene's
+						// map UIs: it comes back on the map the dragon is on now.
+						if (null == GetMapUI<MapUIDragonActionIcon>())
+						{
+							SingletoneObject<UIManager>.Instance.ShowMapUI<MapUIDragonActionIcon>(this, false, false);
+						}
+						break;
 					case DRAGON_ACTION_STATE.DRAGON_ACTION_EXIT_BUILDING: ExitActionBuilding(); break;
 				}
 				break;

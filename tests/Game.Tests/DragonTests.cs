@@ -83,6 +83,22 @@ namespace Game.Tests
 			GameFixture.CloseScreens();
 		}
 
+		[Fact]
+		public void ADragonOnAnActionShowsItsIconAndIsFinishedWithCashForItsReward()
+		{
+			GameFixture.CloseScreens();
+			// The new user's dragon 301 is on action 1 for an hour.
+			MapDragon dragon = DragonController.Instance.GetMapDragon(301L);
+			Assert.True(EngineLoop.RunUntil(() => null != dragon.GetMapUI<MapUIDragonActionIcon>() && dragon.GetMapUI<MapUIDragonActionIcon>().isActiveAndEnabled, 300), "no action icon");
+			int coins = UserManager.USER.coin, cash = UserManager.USER.cash;
+			GameFixture.Tap("MapUIDragonActionIcon/OnButtonUI", GameFixture.IsOpen<MapUIImmediatelyComplete>);
+			int price = int.Parse(Object.FindObjectOfType<MapUIImmediatelyComplete>().txtPrice.text);
+			GameFixture.Tap("MapUIImmediatelyComplete/OnButtonUI", () => game.Server.Answered.Contains("Dragon_4"));
+			Assert.Equal(cash - price, UserManager.USER.cash);
+			Assert.Equal(coins + 20, UserManager.USER.coin);
+			Assert.Equal(0, dragon.DragonInfo.aNo);
+		}
+
 		/// <summary> Taps the shown list row of type T that fits, by its handler. </summary>
 		private static void TapRow<T>(System.Func<T, bool> fits, string handler) where T : MonoBehaviour
 		{
