@@ -97,10 +97,12 @@ namespace Game.Tests
 			{ 13, () => Touch(SingletoneObject<NpcController>.Instance.GetMapNpc(201)) },
 			{ 14, () => "tap MapUIEggMerchant/OnButtonUI" },
 			{ 18, () => IsOpen<UIGetEggPopup>() ? "tap UIGetEggPopup/OnButtonOK" : "tap UIEggDeal/OnButtonTrade" },
+			// The egg traded for (the user's others stay for the dragon test).
+			{ 19, () => { TradedEgg = UnityEngine.Object.FindObjectOfType<UIGetEggPopup>().EggInfo.idx; return "tap UIDialog/OnButtonNext"; } },
 			{ 20, () => null },
 			{ 21, () => null },
 			{ 23, () => Touch(SingletoneObject<BuildingController>.Instance.mapDragonSummon) },
-			{ 24, () => TapRow<UIDragonEgg>(egg => null != egg.EggInfo, "OnButtonClick") },
+			{ 24, () => TapRow<UIDragonEgg>(egg => null != egg.EggInfo && egg.EggInfo.idx == TradedEgg, "OnButtonClick") },
 			{ 28, () => "tap UIDragonSummon/OnButtonHatchStart" },
 			{ 31, OpenEgg },
 			{ 42, () => Touch(Field(3001)) },
@@ -111,6 +113,8 @@ namespace Game.Tests
 			{ 75, () => "tap MapUIProgressInfo/OnButtonUI" },
 			{ 77, () => IsOpen<UIUpgrade>() ? "tap UIUpgrade/OnButtonOK" : Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding(10001)) },
 		};
+
+		private static long TradedEgg;
 
 		private static MapField Field(int no)
 		{

@@ -58,35 +58,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TwoCropsArePlantedByDragAndHarvestedWhenGrownAndADearOneAsksForCoins()
+		public void CropsAreHarvestedWhenGrownADearOneAsksForTheShortfallAndTwoArePlantedByDrag()
 		{
 			MapField first = (MapField)BuildingController.Instance.GetMapBuilding(10L);
 			MapField second = (MapField)BuildingController.Instance.GetMapBuilding(11L);
-			int coins = UserManager.USER.coin, wheat = Count(101);
+			int wheat = Count(101);
 			System.Func<int> sown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101 && b.qu[0].rt > 2);
 
-			// Both fields on the screen for the drag.
+			// The tutorial's wheat on both fields, grown: the sickle pressed and dragged over both.
 			GameFixture.Pan(47, 46);
-			DragItem(Open<UIField>(10L), 101, "46,46 48,46");
-			// Every empty field the crop passes over is sown, at its price.
-			Assert.Equal(101, first.Product.pNo);
-			Assert.Equal(101, second.Product.pNo);
-			Assert.Equal(coins - 5 * sown(), UserManager.USER.coin);
-			coins = UserManager.USER.coin;
-
 			WaitUntil(() => first.GrowComplete && second.GrowComplete);
 			Open<UIField>(10L);
 			System.Func<int> grown = () => UserManager.USER.buildings.Count(b => b.qu.Count > 0 && b.qu[0].pNo == 101);
 			int before = grown();
-			// The sickle pressed and dragged over both.
 			Do("drag UIField/OnButtonDownHarvest 46,46 48,46");
 			Assert.True(first.EmptyField && second.EmptyField);
 			Assert.Equal(wheat + 2 * (before - grown()), Count(101));
 
-			DragItem(Open<UIField>(10L), 103, "46,46");
 			// It asks for the shortfall, not the price.
+			int coins = UserManager.USER.coin;
+			DragItem(Open<UIField>(10L), 103, "46,46");
 			Assert.Equal((2000 - coins).ToString(), Shown<UILackOfCoin>().txtNeedCoin.text);
 			Assert.Equal(coins, UserManager.USER.coin);
+
+			// Every empty field the crop passes over is sown, at its price.
+			int sownBefore = sown();
+			DragItem(Open<UIField>(10L), 101, "46,46 48,46");
+			Assert.Equal(101, first.Product.pNo);
+			Assert.Equal(101, second.Product.pNo);
+			Assert.Equal(coins - 5 * (sown() - sownBefore), UserManager.USER.coin);
 		}
 
 		[Fact]
