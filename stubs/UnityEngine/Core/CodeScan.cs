@@ -52,6 +52,24 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// The instructions of the type's methods and nested types, without its own constructors
+		/// (where a field's initializer, as "= null", stores into it).
+		/// </summary>
+		public static List<KeyValuePair<OpCode, object>> ScanMethods(Type type)
+		{
+			List<KeyValuePair<OpCode, object>> found = new List<KeyValuePair<OpCode, object>>();
+			foreach (MethodBase m in type.GetMethods(FLAGS))
+			{
+				ScanMethod(m, found);
+			}
+			foreach (Type nested in type.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				found.AddRange(Scan(nested));
+			}
+			return found;
+		}
+
+		/// <summary>
 		/// The instructions of one method that name a type, a method or a field, and its switches
 		/// with their case counts.
 		/// </summary>

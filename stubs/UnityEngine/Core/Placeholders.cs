@@ -161,12 +161,12 @@ namespace UnityEngine
 		/// <summary>
 		/// A field of a game script's type that its own script's code sets (a tile's building, a
 		/// walker's destination): a reference to another object of the scene, which the prefab
-		/// left empty.
+		/// left empty. A field's initializer (its constructor's store) doesn't make it one.
 		/// </summary>
 		private static bool IsRuntimeReference(Type owner, FieldInfo f)
 		{
 			return f.FieldType.Namespace == null && f.FieldType.Assembly != typeof(Object).Assembly && typeof(Component).IsAssignableFrom(f.FieldType)
-				&& CodeScan.Scan(owner).Exists(i => i.Key == OpCodes.Stfld && f.Equals(i.Value));
+				&& CodeScan.ScanMethods(owner).Exists(i => i.Key == OpCodes.Stfld && f.Equals(i.Value));
 		}
 
 		/// <summary>
