@@ -373,6 +373,9 @@ public class UIEggDeal : UIBehaviour, IWebResponseHandler
 		txtTradeCash.text = nCash > 0 ? nCash.ToString() : string.Empty;
 
 		btnTrade.interactable = !bLock && !UserManager.IsVisitingFriendVillage;
+		// The tutorial's trade step takes this button's tap.
+		if (TutorialManager.IsPlaying)
+			btnTrade.TutorialUnlock();
 	}
 
 	/// <summary>

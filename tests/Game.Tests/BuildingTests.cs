@@ -45,6 +45,7 @@ namespace Game.Tests
 			GameFixture.Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
 
 			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
+			GameFixture.Tap("UIConstruction/OnButtonSpecial", () => null != Row("Fountain House"));
 			GameFixture.Tap("UIConstruction/OnButtonPublic", () => null != Row("Grand Library"));
 			GameFixture.Tap(Button(Row("Grand Library")), GameFixture.IsOpen<UIEditBuilding>);
 			GameFixture.Tap("UIEditBuilding/OnButtonOK", GameFixture.IsOpen<UILackOfCoin>);

@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The HUD's event list: each event opens its own screen.
+	/// The HUD's event list: each event opens its own screen; a day of the five-day event is taken.
 	/// </summary>
 	[Collection("game")]
 	public class EventTests
@@ -28,6 +28,12 @@ namespace Game.Tests
 			EngineLoop.RunFrames(5);
 			Assert.True(GameFixture.IsOpen<UIEventFive>());
 			Assert.True(GameFixture.IsOpen<UIEventEight>());
+
+			// The five-day event's slot of today (the days taken, counted from 1, and one more)
+			// gives its day once.
+			EventInfo five = Object.FindObjectOfType<UIEventFive>().m_EventInfo;
+			int day = five.day;
+			GameFixture.Tap("UIEventFive/ListItem[" + day + "]/ListItem[" + day + "]/OnButtonClick", () => day + 1 == five.day && 1 == five.stat);
 			UIManager.Instance.HideAll();
 			EngineLoop.RunFrames(30);
 		}

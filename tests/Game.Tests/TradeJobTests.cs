@@ -86,7 +86,7 @@ namespace Game.Tests
 		public void DockShipsSailWithTheirCratesAndComeBackWithTreasure()
 		{
 			int errors = EngineLoop.Exceptions.Count;
-			UIDock dock = Open<UIDock>(BuildingController.Instance.mapAirport);
+			Open<UIDock>(BuildingController.Instance.mapAirport);
 			AirfieldShipInfo ship = UserManager.USER.airfieldInfo[0];
 			int wheat = Users.GetItemCount(101), carrots = Users.GetItemCount(102);
 
@@ -96,10 +96,13 @@ namespace Game.Tests
 			Assert.True(ship.et > WebManager.ServerTime);
 			Assert.Equal(wheat - 1, Users.GetItemCount(101));
 
-			// Back when the voyage is over, then the treasure is unloaded.
-			Assert.True(EngineLoop.RunUntil(() => ship.et <= WebManager.ServerTime, 3000), "the ship isn't back");
-			EngineLoop.RunFrames(2);
-			dock.GetTitem();
+			// The sail button is gone while the ship is out; the voyage is finished with cash, then
+			// the treasure is unloaded.
+			Assert.DoesNotContain("OnButtonSail", Player.Device.ShowScreen());
+			int cash = UserManager.USER.cash;
+			Tap<UIDock>("CashComplete");
+			Assert.True(ship.et <= WebManager.ServerTime && UserManager.USER.cash < cash, "the voyage isn't bought");
+			Tap<UIDock>("GetTitem");
 			Assert.Equal(0, ship.stat);
 			Assert.Equal(carrots - 1 + 2, Users.GetItemCount(102));
 			Assert.Equal(errors, EngineLoop.Exceptions.Count);

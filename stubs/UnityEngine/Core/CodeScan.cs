@@ -3,6 +3,7 @@
 // generic arguments, the objects it makes), the fields it sets, the components it asks for.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 
@@ -13,6 +14,7 @@ namespace UnityEngine
 		private const BindingFlags FLAGS = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		private static readonly Dictionary<short, OpCode> g_opCodes = new Dictionary<short, OpCode>();
 		private static readonly Dictionary<Type, List<KeyValuePair<OpCode, object>>> g_scanned = new Dictionary<Type, List<KeyValuePair<OpCode, object>>>();
+		private static HashSet<object> g_called;
 
 		static CodeScan()
 		{
@@ -25,8 +27,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Each instruction of the type's methods (its nested types' too: lambdas, iterators) that
-		/// names a type, a method or a field, with what it names (and each switch, with its case
-		/// count; each taking one away, with 1).
+		/// names a type, a method, a field or a string, with what it names (and each switch, with its
+		/// case count; each taking one away or adding one, with 1).
 		/// </summary>
 		public static List<KeyValuePair<OpCode, object>> Scan(Type type)
 		{
@@ -76,12 +78,12 @@ namespace UnityEngine
 				{
 					return;
 				}
-				bool lessOne = op == OpCodes.Sub && previous == OpCodes.Ldc_I4_1.Value;
+				bool byOne = (op == OpCodes.Sub || op == OpCodes.Add) && previous == OpCodes.Ldc_I4_1.Value;
 				previous = value;
 				switch (op.OperandType)
 				{
 					case OperandType.InlineNone:
-						if (lessOne)
+						if (byOne)
 						{
 							found.Add(new KeyValuePair<OpCode, object>(op, 1));
 						}
@@ -102,6 +104,10 @@ namespace UnityEngine
 						found.Add(new KeyValuePair<OpCode, object>(op, BitConverter.ToInt32(il, i)));
 						i += 4 + 4 * BitConverter.ToInt32(il, i);
 						break;
+					case OperandType.InlineString:
+						found.Add(new KeyValuePair<OpCode, object>(op, method.Module.ResolveString(BitConverter.ToInt32(il, i))));
+						i += 4;
+						break;
 					case OperandType.InlineType:
 					case OperandType.InlineTok:
 					case OperandType.InlineMethod:
@@ -120,6 +126,27 @@ namespace UnityEngine
 						break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The methods that the game's or the engine's code calls (or takes as a delegate), and the
+		/// names that it gives as strings (a message, an Invoke, an observer's handler).
+		/// </summary>
+		public static HashSet<object> Called(Assembly game)
+		{
+			if (g_called == null)
+			{
+				List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
+				foreach (Type t in game.GetTypes().Concat(typeof(CodeScan).Assembly.GetTypes()))
+				{
+					foreach (MethodBase m in t.GetMethods(FLAGS).Cast<MethodBase>().Concat(t.GetConstructors(FLAGS)))
+					{
+						ScanMethod(m, code);
+					}
+				}
+				g_called = new HashSet<object>(code.Where(i => i.Value is string || i.Value is MethodBase).Select(i => i.Value));
+			}
+			return g_called;
 		}
 
 		/// <summary>

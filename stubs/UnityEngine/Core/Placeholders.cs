@@ -32,6 +32,8 @@ namespace UnityEngine
 		private static readonly Dictionary<string, Type> g_scripts = new Dictionary<string, Type>();
 		private static readonly Dictionary<Type, Type> g_rowInterfaces = new Dictionary<Type, Type>();
 		private static readonly Dictionary<string, Type> g_rowScripts = new Dictionary<string, Type>();
+		private static readonly Dictionary<Type, Dictionary<string, string>> g_buttons = new Dictionary<Type, Dictionary<string, string>>();
+		private static readonly Regex PRESS = new Regex("^OnButton(Down|Up)(?![a-z])");
 		private static Type[] g_gameTypes;
 
 		public static bool CanMake(Type type)
@@ -199,8 +201,31 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A game script's button handlers (its public OnButton... and Click... methods) get a blank button each,
-		/// named as the handler, whose click calls it, as the prefab's buttons did. A handler that
+		/// A button handler of a game script: a public OnButton... or Click... method, or a screen's
+		/// own public method (with no parameter or an index) that no code calls, as a prefab's button
+		/// did (UIDock's GetTitem).
+		/// </summary>
+		private static bool IsHandler(Type script, MethodInfo m)
+		{
+			if (m.IsSpecialName)
+			{
+				return false;
+			}
+			if (m.Name.StartsWith("OnButton") || m.Name.StartsWith("Click"))
+			{
+				return true;
+			}
+			ParameterInfo[] parameters = m.GetParameters();
+			HashSet<object> called = CodeScan.Called(script.Assembly);
+			return m.DeclaringType == script && !m.IsVirtual && !m.IsGenericMethod && m.ReturnType == typeof(void)
+				&& (parameters.Length == 0 || (parameters.Length == 1 && parameters[0].ParameterType == typeof(int)))
+				&& script.GetCustomAttributesData().Any(a => a.AttributeType.Name == "UIAttribute") && !called.Contains(m) && !called.Contains(m.Name);
+		}
+
+		/// <summary>
+		/// A game script's button handlers (IsHandler) get a blank button each, named as the handler,
+		/// whose click calls it, as the prefab's buttons did; a part that is the handler's button
+		/// (Buttons) is that button. A handler that
 		/// takes an index gets a button for each index a blank array of parts holds, named with its
 		/// index ("OnButtonBuy(0)"), passing it as the prefab's buttons passed theirs; one whose
 		/// parameter is optional (a list's focus) gets one button, passing the default.
@@ -215,7 +240,7 @@ namespace UnityEngine
 				{
 					AddPointerEvent(component.gameObject, component, pointerEvent, m.Name);
 				}
-				if (!(m.Name.StartsWith("OnButton") || m.Name.StartsWith("Click")) || m.IsSpecialName)
+				if (!IsHandler(component.GetType(), m))
 				{
 					continue;
 				}
@@ -236,8 +261,9 @@ namespace UnityEngine
 		/// <summary>
 		/// How many parts the script's arrays and index buttons hold: as many as its own unserialized
 		/// array made for them holds (new Graphic[3][], a row a part), else as many as the cases that
-		/// its index handler (an OnButtonX(int), as the friend screen's five tabs) switches over, and
-		/// at least BLANK_ARRAY_LENGTH.
+		/// its index handler (an OnButtonX(int), as the friend screen's five tabs), or a method of the
+		/// game that it hands the index on to (the options' help tabs), switches over, and at least
+		/// BLANK_ARRAY_LENGTH.
 		/// </summary>
 		private static int PartCount(Component component)
 		{
@@ -259,6 +285,11 @@ namespace UnityEngine
 					{
 						List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
 						CodeScan.ScanMethod(m, code);
+						foreach (MethodInfo callee in code.Select(i => i.Value as MethodInfo).Where(c => c != null && c.Module == script.Module
+							&& c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType == typeof(int)).ToList())
+						{
+							CodeScan.ScanMethod(callee, code);
+						}
 						count = code.Where(i => i.Key == OpCodes.Switch).Select(i => (int)i.Value).Aggregate(count, Math.Max);
 					}
 				}
@@ -288,12 +319,14 @@ namespace UnityEngine
 		/// </summary>
 		private static void AddHandlerButton(Component component, string name, string handler, object argument)
 		{
-			if (component.transform.m_children.Exists(t => t.name == name))
+			Transform part = component.transform.m_children.Find(t => t.name == name);
+			UI.Button button = part == null ? null : part.gameObject.GetComponentExisting(typeof(UI.Button)) as UI.Button;
+			if (part != null && (button == null ? !Buttons(component.GetType()).ContainsValue(name) : button.onClick.GetPersistentEventCount() > 0))
 			{
 				return;
 			}
-			UI.Button button = (UI.Button)AddBlankChild(component.gameObject, name).AttachComponent(typeof(UI.Button));
-			Match press = Regex.Match(name, "^OnButton(Down|Up)(?![a-z])");
+			button = button ?? (UI.Button)(part == null ? AddBlankChild(component.gameObject, name) : part.gameObject).AttachComponent(typeof(UI.Button));
+			Match press = PRESS.Match(name);
 			if (press.Success && argument == null)
 			{
 				AddPointerEvent(button.gameObject, component, "Down" == press.Groups[1].Value ? EventSystems.EventTriggerType.PointerDown : EventSystems.EventTriggerType.PointerUp, handler);
@@ -321,7 +354,8 @@ namespace UnityEngine
 		/// <summary>
 		/// A part's own number (a dock tab's SlotIndex), which the prefab's author set on each part of
 		/// the array and no code sets: its place in the array, counted from 1 where its script reads
-		/// it less one.
+		/// it less one, or beside a number that it counts from 1 (a day it stores as one more, as
+		/// EventFiveItem's m_iNowDay).
 		/// </summary>
 		private static object Numbered(object part, int place)
 		{
@@ -335,11 +369,75 @@ namespace UnityEngine
 			{
 				if (f.FieldType == typeof(int) && f.Name.EndsWith("Index") && !code.Exists(i => i.Key == OpCodes.Stfld && f.Equals(i.Value)))
 				{
-					bool fromOne = Enumerable.Range(1, Math.Max(0, code.Count - 1)).Any(i => code[i].Key == OpCodes.Sub && code[i - 1].Key == OpCodes.Ldfld && f.Equals(code[i - 1].Value));
+					bool fromOne = Enumerable.Range(1, Math.Max(0, code.Count - 1)).Any(i => (code[i].Key == OpCodes.Sub && code[i - 1].Key == OpCodes.Ldfld && f.Equals(code[i - 1].Value))
+						|| (code[i].Key == OpCodes.Ldfld && code[i - 1].Key == OpCodes.Ldfld && (f.Equals(code[i].Value) || f.Equals(code[i - 1].Value))
+							&& Enumerable.Range(1, code.Count - 2).Any(j => code[j].Key == OpCodes.Stfld && code[j - 1].Key == OpCodes.Add
+								&& code[j].Value.Equals(f.Equals(code[i].Value) ? code[i - 1].Value : code[i].Value))));
 					f.SetValue(component, place + (fromOne ? 1 : 0));
 				}
 			}
 			return part;
+		}
+
+		/// <summary>
+		/// As many parts as an enum's values reach where the script indexes the array by an enum
+		/// (trMenuButtons[(int)eConstructionType - 1]: six), or 0.
+		/// </summary>
+		private static int EnumIndexed(Type script, string field)
+		{
+			List<KeyValuePair<OpCode, object>> code = CodeScan.Scan(script);
+			int count = 0;
+			for (int i = 0; i + 1 < code.Count; i++)
+			{
+				FieldInfo array = code[i].Value as FieldInfo;
+				Type index = code[i + 1].Value is MethodInfo ? ((MethodInfo)code[i + 1].Value).ReturnType : code[i + 1].Value is FieldInfo ? ((FieldInfo)code[i + 1].Value).FieldType : null;
+				if (code[i].Key == OpCodes.Ldfld && array.Name == field && array.FieldType.IsArray && index != null && index.IsEnum)
+				{
+					bool lessOne = i + 2 < code.Count && code[i + 2].Key == OpCodes.Sub;
+					count = Math.Max(count, Enum.GetValues(index).Cast<object>().Max(v => Convert.ToInt32(v)) + (lessOne ? 0 : 1));
+				}
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// The script's parts that are a handler's button (field name to handler), as the prefab's
+		/// author made them: a part named as a button ("btnRequest", "goButtonReward", "objBuffBtn")
+		/// is that of the shortest handler whose name holds its other words (OnButtonRequest,
+		/// OnButtonReward, OnButtonBuffInfo); a script's only button that no name claims is that of
+		/// its only own OnButton... handler that has no part (UIDock's btnStart, OnButtonSail).
+		/// </summary>
+		private static Dictionary<string, string> Buttons(Type script)
+		{
+			Dictionary<string, string> buttons;
+			if (g_buttons.TryGetValue(script, out buttons))
+			{
+				return buttons;
+			}
+			buttons = g_buttons[script] = new Dictionary<string, string>();
+			List<MethodInfo> handlers = script.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+				.Where(m => m.GetParameters().Length == 0 && !PRESS.IsMatch(m.Name) && IsHandler(script, m)).OrderBy(m => Words(m.Name).Count).ToList();
+			List<FieldInfo> parts = new List<FieldInfo>();
+			for (Type t = script; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				parts.AddRange(t.GetFields(FLAGS).Where(f => Cloner.IsSerialized(f) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))));
+			}
+			foreach (FieldInfo f in parts)
+			{
+				List<string> words = Words(Regex.Replace(Regex.Replace(f.Name, "^m_", ""), "^[a-z]+(?=[A-Z])", ""));
+				MethodInfo handler = handlers.FirstOrDefault(m => !buttons.ContainsValue(m.Name) && words.Except(new[] { "btn", "button" }).All(Words(m.Name).Contains));
+				if (handler != null && Words(f.Name).Intersect(new[] { "btn", "button" }).Any() && words.Except(new[] { "btn", "button" }).Any())
+				{
+					buttons[f.Name] = handler.Name;
+				}
+			}
+			List<FieldInfo> others = parts.Where(f => typeof(UI.Button).IsAssignableFrom(f.FieldType) && !buttons.ContainsKey(f.Name)).ToList();
+			List<MethodInfo> own = handlers.Where(m => m.DeclaringType == script && m.Name.StartsWith("OnButton") && !buttons.ContainsValue(m.Name)).ToList();
+			if (others.Count == 1 && own.Count == 1)
+			{
+				buttons[others[0].Name] = own[0].Name;
+			}
+			return buttons;
 		}
 
 		/// <summary>
@@ -367,7 +465,7 @@ namespace UnityEngine
 				// holds a few blank parts, as many as the game's fixed indexes reach.
 				Type elementType = fieldType.GetElementType();
 				object first = BlankFor(elementType, name + "[0]", owner);
-				Array array = Array.CreateInstance(elementType, first == null ? 0 : PartCount(g_filling[g_filling.Count - 1]));
+				Array array = Array.CreateInstance(elementType, first == null ? 0 : Math.Max(PartCount(g_filling[g_filling.Count - 1]), EnumIndexed(g_filling[g_filling.Count - 1].GetType(), name)));
 				for (int i = 0; i < array.Length; i++)
 				{
 					array.SetValue(Numbered(i == 0 ? first : BlankFor(elementType, name + "[" + i + "]", owner), i), i);
@@ -401,8 +499,15 @@ namespace UnityEngine
 					return ownerPart;
 				}
 				// A holder of its own between the part and its owner, so code that hides a part's
-				// parent hides the part only.
-				GameObject child = AddBlankChild(AddBlankChild(owner, name), name);
+				// parent hides the part only; a handler's button is its part (or a label's or a
+				// picture's holder), so what the code hides of it can't be tapped.
+				string handler;
+				if (!Buttons(g_filling[g_filling.Count - 1].GetType()).TryGetValue(name, out handler) || owner.transform.m_children.Exists(t => t.name == handler))
+				{
+					handler = null;
+				}
+				GameObject child = handler == null ? AddBlankChild(AddBlankChild(owner, name), name)
+					: typeof(UI.Graphic).IsAssignableFrom(fieldType) ? AddBlankChild(AddBlankChild(owner, handler), name) : AddBlankChild(owner, handler);
 				if (fieldType == typeof(GameObject))
 				{
 					return child;
