@@ -67,6 +67,7 @@ namespace Game.Tests
 			int friend = ((FriendInfo)screen.reuseScroller[found]).uNo;
 			Assert.NotEqual(UserManager.USER.uNo, friend);
 			GameFixture.Tap(Row(screen, found) + "/OnButtonRequest", () => game.Server.Answered.Contains("Social_11"));
+			Assert.DoesNotContain(Row(screen, found) + "/OnButtonRequest)", Player.Device.ShowScreen());
 			// The sent request's toast, as the player's screen shows it while it is up.
 			Assert.True(EngineLoop.RunUntil(() => Player.Device.ShowScreen().Contains("text txtMessage: \"Friend request sent.\""), 60), Player.Device.ShowScreen());
 

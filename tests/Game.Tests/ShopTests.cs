@@ -51,11 +51,11 @@ namespace Game.Tests
 
 			// The lucky box, the day's free draw spent: a draw for the clovers the user has (a
 			// friend's gift), then none without clovers.
-			BuildingController.Instance.GetMapBuilding(1150).ShowUI();
-			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UILuckyShop>, 60));
 			int coin = UserManager.USER.coin;
 			UserManager.USER.firstLucky = (int)LuckyShopGacha.Normal;
 			UserManager.USER.clover = CfgSettingValue.GetInt32("CloverGacha");
+			BuildingController.Instance.GetMapBuilding(1150).ShowUI();
+			Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UILuckyShop>, 60));
 			Player.Device.Execute("tap UILuckyShop/OnButtonOpen");
 			GameFixture.TapWhen(GameFixture.IsOpen<UIGachaResult>, "UIGachaResult/OnButtonOK");
 			Assert.Equal(coin + 100, UserManager.USER.coin);

@@ -380,8 +380,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// As many parts as an enum's values reach where the script indexes the array by an enum
-		/// (trMenuButtons[(int)eConstructionType - 1]: six), or 0.
+		/// As many parts as an enum's values reach where the script indexes the array by an enum less
+		/// one (trMenuButtons[(int)eConstructionType - 1]: six), or 0.
 		/// </summary>
 		private static int EnumIndexed(Type script, string field)
 		{
@@ -391,10 +391,9 @@ namespace UnityEngine
 			{
 				FieldInfo array = code[i].Value as FieldInfo;
 				Type index = code[i + 1].Value is MethodInfo ? ((MethodInfo)code[i + 1].Value).ReturnType : code[i + 1].Value is FieldInfo ? ((FieldInfo)code[i + 1].Value).FieldType : null;
-				if (code[i].Key == OpCodes.Ldfld && array.Name == field && array.FieldType.IsArray && index != null && index.IsEnum)
+				if (code[i].Key == OpCodes.Ldfld && array.Name == field && array.FieldType.IsArray && index != null && index.IsEnum && i + 2 < code.Count && code[i + 2].Key == OpCodes.Sub)
 				{
-					bool lessOne = i + 2 < code.Count && code[i + 2].Key == OpCodes.Sub;
-					count = Math.Max(count, Enum.GetValues(index).Cast<object>().Max(v => Convert.ToInt32(v)) + (lessOne ? 0 : 1));
+					count = Math.Max(count, Enum.GetValues(index).Cast<object>().Max(v => Convert.ToInt32(v)));
 				}
 			}
 			return count;
@@ -402,7 +401,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The script's parts that are a handler's button (field name to handler), as the prefab's
-		/// author made them: a part named as a button ("btnRequest", "goButtonReward", "objBuffBtn")
+		/// author made them: a part (not a label or a picture) named as a button ("btnRequest",
+		/// "goButtonReward", "objBuffBtn")
 		/// is that of the shortest handler whose name holds its other words (OnButtonRequest,
 		/// OnButtonReward, OnButtonBuffInfo); a script's only button that no name claims is that of
 		/// its only own OnButton... handler that has no part (UIDock's btnStart, OnButtonSail).
@@ -420,7 +420,7 @@ namespace UnityEngine
 			List<FieldInfo> parts = new List<FieldInfo>();
 			for (Type t = script; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
-				parts.AddRange(t.GetFields(FLAGS).Where(f => Cloner.IsSerialized(f) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType))));
+				parts.AddRange(t.GetFields(FLAGS).Where(f => Cloner.IsSerialized(f) && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)) && !typeof(UI.Graphic).IsAssignableFrom(f.FieldType)));
 			}
 			foreach (FieldInfo f in parts)
 			{
@@ -499,15 +499,14 @@ namespace UnityEngine
 					return ownerPart;
 				}
 				// A holder of its own between the part and its owner, so code that hides a part's
-				// parent hides the part only; a handler's button is its part (or a label's or a
-				// picture's holder), so what the code hides of it can't be tapped.
+				// parent hides the part only; a handler's button is its part, so what the code hides
+				// of it can't be tapped.
 				string handler;
 				if (!Buttons(g_filling[g_filling.Count - 1].GetType()).TryGetValue(name, out handler) || owner.transform.m_children.Exists(t => t.name == handler))
 				{
 					handler = null;
 				}
-				GameObject child = handler == null ? AddBlankChild(AddBlankChild(owner, name), name)
-					: typeof(UI.Graphic).IsAssignableFrom(fieldType) ? AddBlankChild(AddBlankChild(owner, handler), name) : AddBlankChild(owner, handler);
+				GameObject child = handler == null ? AddBlankChild(AddBlankChild(owner, name), name) : AddBlankChild(owner, handler);
 				if (fieldType == typeof(GameObject))
 				{
 					return child;
