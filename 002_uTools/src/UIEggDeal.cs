@@ -19,6 +19,7 @@ public class UIEggDeal : UIBehaviour, IWebResponseHandler
 	private const int SUBKEY_HATCH = 1;			// 알/상인 정보 (Operation.Hatch)
 	private const int SUBKEY_TRADE = 2;			// 알 거래 (Operation.TradeEgg)
 	private const int SUBKEY_INSERT = 3;		// 재료 넣기 (Operation.InsertTradeNeedItem)
+	private const int TUTORIAL_SEQ_TRADE = 18;	// 튜토리얼 알 거래 (its egg shows at the same step, UIGetEggPopup)
 	#endregion
 
 	#region inspector
@@ -112,6 +113,19 @@ public class UIEggDeal : UIBehaviour, IWebResponseHandler
 		if (null != merchantInfo)
 		{
 			DrawNeeds();
+		}
+	}
+
+	/// <summary>
+	/// The tutorial's trade step takes the trade button's tap.
+	/// </summary>
+	public override void TutorialSequenceUpdate()
+	{
+		base.TutorialSequenceUpdate();
+
+		if (TutorialManager.TutorialNo == (int)ETutorial.MAIN_TUTORIAL && TutorialManager.TutorialSequence == TUTORIAL_SEQ_TRADE)
+		{
+			btnTrade.TutorialUnlock();
 		}
 	}
 	#endregion
@@ -373,9 +387,6 @@ public class UIEggDeal : UIBehaviour, IWebResponseHandler
 		txtTradeCash.text = nCash > 0 ? nCash.ToString() : string.Empty;
 
 		btnTrade.interactable = !bLock && !UserManager.IsVisitingFriendVillage;
-		// The tutorial's trade step takes this button's tap.
-		if (TutorialManager.IsPlaying)
-			btnTrade.TutorialUnlock();
 	}
 
 	/// <summary>

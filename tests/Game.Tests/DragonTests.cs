@@ -53,11 +53,12 @@ namespace Game.Tests
 				UIDragonEgg row = Object.FindObjectsOfType<UIDragonEgg>().First(item => item.isActiveAndEnabled && null != item.EggInfo && item.EggInfo.idx == egg);
 				GameFixture.Tap(row.name + "[" + row.transform.GetSiblingIndex() + "]/OnButtonClick");
 				EngineLoop.RunFrames(30);
-				if (UserManager.USER.eggs.Find(e => e.idx == egg).et == -1)
+				// A placed egg waits at 0 for its hatch to start; the open button shows once it hatched.
+				if (UserManager.USER.eggs.Find(e => e.idx == egg).et == 0)
 				{
 					GameFixture.Tap("UIDragonSummon/OnButtonHatchStart");
 				}
-				Assert.True(EngineLoop.RunUntil(() => UserManager.USER.eggs.Find(e => e.idx == egg).et != -1, 600), "egg " + egg + " isn't hatching");
+				Assert.True(EngineLoop.RunUntil(() => UserManager.USER.eggs.Find(e => e.idx == egg).et > 0, 600), "egg " + egg + " isn't hatching");
 				GameFixture.Tap("UIDragonSummon/OnButtonOpen");
 				Assert.True(EngineLoop.RunUntil(GameFixture.IsOpen<UIHatchResult>, 600), "no result for egg " + egg);
 				TapAgainUntil("UIHatchResult/OnButtonOK", () => !GameFixture.IsOpen<UIHatchResult>());

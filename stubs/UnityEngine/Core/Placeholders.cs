@@ -405,7 +405,8 @@ namespace UnityEngine
 		/// "goButtonReward", "objBuffBtn")
 		/// is that of the shortest handler whose name holds its other words (OnButtonRequest,
 		/// OnButtonReward, OnButtonBuffInfo); a script's only button that no name claims is that of
-		/// its only own OnButton... handler that has no part (UIDock's btnStart, OnButtonSail).
+		/// its only own OnButton... handler (not one it overrides) that has no part (UIDock's btnStart,
+		/// OnButtonSail).
 		/// </summary>
 		private static Dictionary<string, string> Buttons(Type script)
 		{
@@ -432,7 +433,7 @@ namespace UnityEngine
 				}
 			}
 			List<FieldInfo> others = parts.Where(f => typeof(UI.Button).IsAssignableFrom(f.FieldType) && !buttons.ContainsKey(f.Name)).ToList();
-			List<MethodInfo> own = handlers.Where(m => m.DeclaringType == script && m.Name.StartsWith("OnButton") && !buttons.ContainsValue(m.Name)).ToList();
+			List<MethodInfo> own = handlers.Where(m => m.GetBaseDefinition().DeclaringType == script && m.Name.StartsWith("OnButton") && !buttons.ContainsValue(m.Name)).ToList();
 			if (others.Count == 1 && own.Count == 1)
 			{
 				buttons[others[0].Name] = own[0].Name;
