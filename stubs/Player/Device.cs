@@ -20,7 +20,7 @@ namespace Player
 	public static class Device
 	{
 		#region Define
-		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | pinch <pixels> | type <input field> <text> | back | pause | resume | quit";
+		private const string HELP = "commands: wait <seconds> | screen | tap <button name or path> | touch <x> <y> | drag <shown element or x,y> <x,y> [<x,y> ...] | drag <slider> <value> | pinch <pixels> | type <input field> [<text>] | back | pause | resume | quit";
 		/// <summary> Pixels a finger moves in a frame at most. </summary>
 		private const float STEP_PIXELS = 16f;
 		/// <summary> A sibling index in a path, as "[1]" in "row[1]". </summary>
@@ -212,6 +212,13 @@ namespace Player
 					sb.AppendLine("  input " + go.name + ": \"" + field.text + "\"  (" + Path(go) + ")");
 				}
 			}
+			foreach (Slider slider in go.GetComponents<Slider>())
+			{
+				if (slider.isActiveAndEnabled && slider.IsInteractable())
+				{
+					sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "  slider {0}: {1:0.##}  ({2})", go.name, slider.value, Path(go)));
+				}
+			}
 			foreach (Button button in go.GetComponents<Button>())
 			{
 				if (button.isActiveAndEnabled && button.IsInteractable())
@@ -328,21 +335,21 @@ namespace Player
 		#region Type
 		/// <summary>
 		/// Types the text into the shown input field, as the device's keyboard does: a tap on the
-		/// field, the text, and the keyboard's done key.
+		/// field, the text (none: the field emptied), and the keyboard's done key.
 		/// </summary>
 		private static void Type(string arg)
 		{
 			string[] words = arg.Split(new[] { ' ' }, 2);
 			InputField field = Array.Find(UnityEngine.Object.FindObjectsOfType<InputField>(), f => f.isActiveAndEnabled && !IsHidden(f.gameObject) && Names(Path(f.gameObject), words[0]));
-			if (words.Length < 2 || null == field)
+			if (null == field)
 			{
-				Console.WriteLine("type <shown input field> <text>");
+				Console.WriteLine("type <shown input field> [<text>]");
 				return;
 			}
 			PointerEventData data = new PointerEventData(EventSystem.current);
 			data.button = PointerEventData.InputButton.Left;
 			field.OnPointerClick(data);
-			field.text = words[1];
+			field.text = words.Length > 1 ? words[1] : string.Empty;
 			field.DeactivateInputField();
 			Console.WriteLine("typed \"" + field.text + "\" into " + Path(field.gameObject));
 		}
@@ -384,7 +391,9 @@ namespace Player
 		/// <summary>
 		/// A finger put down on a shown element (name or path) or a tile ("x,y"), moved through the
 		/// next tiles or elements and lifted on the last one; the points are where they are on the
-		/// screen when the finger goes down.
+		/// screen when the finger goes down. On a list's row the finger moves the list (a row's
+		/// place is where it is before the list moves); on a slider, to a value, it moves the
+		/// slider's handle along its track to that value.
 		/// </summary>
 		private static void Drag(string arg)
 		{
@@ -393,7 +402,25 @@ namespace Player
 			List<GameObject> elements = new List<GameObject>();
 			GameObject element;
 			Vector2 point;
-			for (int i = 0; i < words.Length; i++)
+			float value = 0f;
+			Slider slider = 2 == words.Length && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value)
+				? Array.Find(UnityEngine.Object.FindObjectsOfType<Slider>(), f => f.isActiveAndEnabled && f.IsInteractable() && !IsHidden(f.gameObject) && Names(Path(f.gameObject), words[0])) : null;
+			if (null != slider && null != slider.handleRect)
+			{
+				// The handle, then the point of the value on the track (the handle's parent).
+				RectTransform track = (RectTransform)slider.handleRect.parent;
+				int axis = Slider.Direction.LeftToRight == slider.direction || Slider.Direction.RightToLeft == slider.direction ? 0 : 1;
+				float along = Mathf.InverseLerp(slider.minValue, slider.maxValue, value);
+				along = Slider.Direction.RightToLeft == slider.direction || Slider.Direction.TopToBottom == slider.direction ? 1f - along : along;
+				Vector2 local = track.rect.center;
+				local[axis] = track.rect.min[axis] + along * track.rect.size[axis];
+				points.Add(DragPoint(slider.handleRect.position));
+				points.Add(DragPoint(track.TransformPoint(local)));
+				elements.Add(slider.handleRect.gameObject);
+				elements.Add(null);
+				words = new[] { Path(slider.gameObject), words[1] };
+			}
+			for (int i = 0; i < words.Length && null == slider; i++)
 			{
 				string error = TilePoint(words[i], out point);
 				if (null == error)
@@ -412,9 +439,18 @@ namespace Player
 					return;
 				}
 			}
+			ScrollRect scroll = null;
+			if (null != elements[0] && ExecuteEvents.GetEventHandler<IDragHandler>(elements[0]) is GameObject list && list.TryGetComponent(out scroll))
+			{
+				// A list's row: the finger moves the list, measured as the list measures it.
+				for (int i = 0; i < points.Count && null == slider; i++)
+				{
+					points[i] = DragPoint(null != elements[i] ? elements[i].transform.position : (Vector3)points[i]);
+				}
+			}
 			if (points.Count < 2)
 			{
-				Console.WriteLine("drag <shown element or x,y> <element or x,y> [...]");
+				Console.WriteLine("drag <shown element or x,y> <element or x,y> [...] | drag <shown slider> <value>");
 				return;
 			}
 
@@ -433,7 +469,8 @@ namespace Player
 			}
 			SetFinger(0, points[points.Count - 1], TouchPhase.Ended);
 			StandaloneInputModule.overTarget = null;
-			Console.WriteLine("dragged from " + (null != elements[0] ? Path(elements[0]) : words[0]) + " to " + words[words.Length - 1] + "; " + MapCameraState());
+			Console.WriteLine("dragged from " + (null != elements[0] ? Path(elements[0]) : words[0]) + " to " + words[words.Length - 1] + "; " + (null != slider ? string.Format(CultureInfo.InvariantCulture, "slider at {0:0.##}", slider.value)
+				: null != scroll && null != scroll.content ? string.Format(CultureInfo.InvariantCulture, "list {0} scrolled to ({1:0.#}, {2:0.#})", Path(scroll.gameObject), scroll.content.anchoredPosition.x, scroll.content.anchoredPosition.y) : MapCameraState()));
 		}
 
 		/// <summary>
@@ -559,6 +596,15 @@ namespace Player
 				}
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// The screen point that a list or a slider reads a dragging finger at, for a point of it: a
+		/// press put on a named element comes with no raycaster, so no camera (an overlay's point).
+		/// </summary>
+		private static Vector2 DragPoint(Vector3 world)
+		{
+			return RectTransformUtility.WorldToScreenPoint(null, world);
 		}
 
 		/// <summary> Where an element is on the screen, through its canvas's camera. </summary>

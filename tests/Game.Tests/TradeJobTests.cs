@@ -50,7 +50,7 @@ namespace Game.Tests
 		{
 			Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.IsBlockEvent, 300));
 			UIDragon free = Object.FindObjectOfType<T>().GetComponentsInChildren<UIDragon>().First(dragon => dragon.DragonInfo != null && !dragon.DragonInfo.IsUse);
-			Player.Device.Execute("tap m_ReuseableScroller/" + free.name + "[" + free.transform.GetSiblingIndex() + "]/OnButtonClick");
+			Player.Device.Execute("tap m_ReuseableScroller/Viewport/Content/" + free.name + "[" + free.transform.GetSiblingIndex() + "]/OnButtonClick");
 		}
 
 		[Fact]

@@ -114,6 +114,7 @@ namespace UnityEngine
 		/// </summary>
 		public static void Fill(Component component)
 		{
+			BlankControl(component);
 			Type type = component.GetType();
 			if (g_filling.Count >= MAX_DEPTH || g_filling.Exists(c => c.GetType() == type))
 			{
@@ -155,6 +156,32 @@ namespace UnityEngine
 			finally
 			{
 				g_filling.Remove(component);
+			}
+		}
+
+		/// <summary>
+		/// A blank scroll view gets a viewport as large as the screen, which holds as many rows as
+		/// the screen shows, and a content in it that its drags move; a blank slider a handle on a
+		/// track across it, which a finger drags (as the engine's default controls are made).
+		/// </summary>
+		private static void BlankControl(Component component)
+		{
+			UI.ScrollRect scroll = component as UI.ScrollRect;
+			if (scroll != null && scroll.content == null)
+			{
+				RectTransform viewport = (RectTransform)AddBlankChild(component.gameObject, "Viewport").transform;
+				viewport.sizeDelta = new Vector2(Screen.width, Screen.height);
+				scroll.viewport = viewport;
+				scroll.content = (RectTransform)AddBlankChild(viewport.gameObject, "Content").transform;
+			}
+			UI.Slider slider = component as UI.Slider;
+			if (slider != null && slider.handleRect == null)
+			{
+				RectTransform track = (RectTransform)AddBlankChild(component.gameObject, "Handle Slide Area").transform;
+				track.anchorMin = Vector2.zero;
+				track.anchorMax = Vector2.one;
+				track.sizeDelta = Vector2.zero;
+				slider.handleRect = (RectTransform)AddBlankChild(track.gameObject, "Handle").transform;
 			}
 		}
 
@@ -203,7 +230,8 @@ namespace UnityEngine
 		/// named as the handler, whose click calls it, as the prefab's buttons did. A handler that
 		/// takes an index gets a button for each index a blank array of parts holds, named with its
 		/// index ("OnButtonBuy(0)"), passing it as the prefab's buttons passed theirs; one whose
-		/// parameter is optional (a list's focus) gets one button, passing the default.
+		/// parameter is optional (a list's focus) gets one button, passing the default; one that
+		/// takes a value is called by the moves of its slider (SliderFor).
 		/// </summary>
 		private static void AddHandlerButtons(Component component)
 		{
@@ -214,6 +242,15 @@ namespace UnityEngine
 				if (m.Name.StartsWith("OnPointer") && parameters.Length == 0 && Enum.TryParse(m.Name.Substring(2), out pointerEvent))
 				{
 					AddPointerEvent(component.gameObject, component, pointerEvent, m.Name);
+					// The row's own button (a crop's buttonItem) covers its picture: a press on it is the row's.
+					foreach (FieldInfo f in component.GetType().GetFields(FLAGS).Where(f => typeof(UI.Button).IsAssignableFrom(f.FieldType)))
+					{
+						Component button = f.GetValue(component) as Component;
+						if (button != null && button.transform.IsChildOf(component.transform))
+						{
+							AddPointerEvent(button.gameObject, component, pointerEvent, m.Name);
+						}
+					}
 				}
 				if (!(m.Name.StartsWith("OnButton") || m.Name.StartsWith("Click")) || m.IsSpecialName)
 				{
@@ -230,7 +267,26 @@ namespace UnityEngine
 						AddHandlerButton(component, m.Name + "(" + i + ")", m.Name, i);
 					}
 				}
+				else if (parameters.Length == 1 && parameters[0].ParameterType == typeof(float) && SliderFor(component, m.Name) != null)
+				{
+					SliderFor(component, m.Name).onValueChanged.AddPersistentCall(component, m.Name, Events.UnityEventBase.EVENT_VALUE);
+				}
 			}
+		}
+
+		/// <summary>
+		/// The slider whose moves a handler that takes a value (OnButtonBGMVolume(float)) is called
+		/// with, as the prefab wired it: of the script's sliders the one whose name shares most of
+		/// the handler's words (slBGMVolume), or null.
+		/// </summary>
+		private static UI.Slider SliderFor(Component component, string handler)
+		{
+			List<string> words = Words(handler);
+			return component.GetType().GetFields(FLAGS)
+				.Where(f => f.FieldType == typeof(UI.Slider) && f.GetValue(component) != null && Words(f.Name).Any(words.Contains))
+				.OrderByDescending(f => Words(f.Name).Count(words.Contains))
+				.Select(f => (UI.Slider)f.GetValue(component))
+				.FirstOrDefault();
 		}
 
 		/// <summary>

@@ -24,6 +24,9 @@ namespace UnityEngine.Events
 			public object argument;
 		}
 
+		/// <summary> The argument of a persistent call that is passed the event's own value (a slider's). </summary>
+		internal static readonly object EVENT_VALUE = new object();
+
 		/// <summary> Adds a persistent call: the method of that name on target, with the argument (null: none). </summary>
 		internal void AddPersistentCall(Object target, string methodName, object argument = null)
 		{
@@ -31,12 +34,12 @@ namespace UnityEngine.Events
 		}
 
 		/// <summary> Calls the persistent calls whose target still lives. </summary>
-		protected void InvokePersistent()
+		protected void InvokePersistent(object value = null)
 		{
 			foreach (PersistentCall call in m_PersistentCalls.ToArray())
 			{
 				if (call.target != null)
-					Messages.Invoke(call.target, call.methodName, call.argument);
+					Messages.Invoke(call.target, call.methodName, call.argument == EVENT_VALUE ? value : call.argument);
 			}
 		}
 
@@ -101,7 +104,7 @@ namespace UnityEngine.Events
 		/// <summary> Calls every listener in order. </summary>
 		public void Invoke(T0 arg0)
 		{
-			InvokePersistent();
+			InvokePersistent(arg0);
 			foreach (Delegate d in GetCalls())
 				((UnityAction<T0>)d)(arg0);
 		}
