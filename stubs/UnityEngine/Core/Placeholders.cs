@@ -171,6 +171,8 @@ namespace UnityEngine
 			{
 				RectTransform viewport = (RectTransform)AddBlankChild(component.gameObject, "Viewport").transform;
 				viewport.sizeDelta = new Vector2(Screen.width, Screen.height);
+				// Hung from the list's place, so its first row is where the list is.
+				viewport.pivot = new Vector2(0.5f, 1f);
 				scroll.viewport = viewport;
 				scroll.content = (RectTransform)AddBlankChild(viewport.gameObject, "Content").transform;
 			}
