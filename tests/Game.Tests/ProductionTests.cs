@@ -43,7 +43,7 @@ namespace Game.Tests
 		private static void DragItem(Component screen, int itemNo, string to)
 		{
 			UIItem item = screen.GetComponentsInChildren<UIItem>().First(i => i.ItemNo == itemNo);
-			Do("drag " + item.name + "[" + item.transform.GetSiblingIndex() + "] " + to);
+			Do("drag " + item.name + "[" + item.transform.GetSiblingIndex() + "]/buttonItem " + to);
 		}
 
 		private static int Count(int itemNo)

@@ -170,11 +170,20 @@ namespace UnityEngine
 			if (scroll != null && scroll.content == null)
 			{
 				RectTransform viewport = (RectTransform)AddBlankChild(component.gameObject, "Viewport").transform;
+				// Hung from the list's upper-left corner, so its first row is where the list's was.
+				viewport.anchorMin = viewport.anchorMax = viewport.pivot = new Vector2(0f, 1f);
 				viewport.sizeDelta = new Vector2(Screen.width, Screen.height);
-				// Hung from the list's place, so its first row is where the list is.
-				viewport.pivot = new Vector2(0.5f, 1f);
+				viewport.anchoredPosition = Vector2.zero;
 				scroll.viewport = viewport;
-				scroll.content = (RectTransform)AddBlankChild(viewport.gameObject, "Content").transform;
+				// The content hangs from the viewport's upper-left corner, as in the engine's default
+				// scroll view, so that a list's first row starts the view.
+				RectTransform content = (RectTransform)AddBlankChild(viewport.gameObject, "Content").transform;
+				content.anchorMin = new Vector2(0f, 1f);
+				content.anchorMax = Vector2.one;
+				content.pivot = new Vector2(0f, 1f);
+				content.sizeDelta = Vector2.zero;
+				content.anchoredPosition = Vector2.zero;
+				scroll.content = content;
 			}
 			UI.Slider slider = component as UI.Slider;
 			if (slider != null && slider.handleRect == null)
