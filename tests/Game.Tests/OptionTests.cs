@@ -31,6 +31,9 @@ namespace Game.Tests
 			Do("tap UIOption/OnButtonBGMMute");
 			Assert.Equal(!mute, SoundManager.BGM_MUTE);
 			Do("tap UIOption/OnButtonBGMMute");
+			// The music's volume slider moved, and kept.
+			Do("drag slBGMVolume 0.3");
+			Assert.Equal(0.3, SoundManager.BGM_VOLUME, 0.05);
 
 			Do("tap UIOption/OnButtonPush");
 			Assert.Equal(8, option.reuseScrollPush.Count);
