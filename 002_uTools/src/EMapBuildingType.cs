@@ -1,6 +1,7 @@
 /// <summary>
 /// Building numbers (CfgBuild no) of the buildings the main tutorial points at: the six starting
-/// fields, numbered in a row, and the capsule house.
+/// fields, numbered in a row, and the capsule house (the factory list's row that the tutorial
+/// builds).
 /// </summary>
 public enum EMapBuildingType
 {
@@ -10,5 +11,5 @@ public enum EMapBuildingType
 	Eden04 = 3004,
 	Eden05 = 3005,
 	Eden06 = 3006,
-	CapsuleHouse = 10001,
+	CapsuleHouse = 1200,
 }

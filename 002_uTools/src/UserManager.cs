@@ -1341,7 +1341,7 @@ public class UserManager : SingletoneObject<UserManager> {
 	/// <summary> 버튼 이벤트(다른사람 마을) : 하단 상점
 	/// </summary>
 	public void OnButtonShop() {
-		if(blockBottomButton == true) return;
+		if(blockBottomButton == true && false == TutorialManager.IsPlaying) return;
 		if(TouchManager.IsGameStartState == false) return;
 		SingletoneObject<UIManager>.Instance.Show<UIConstruction>().SetData();
 		if(TutorialManager.IsPlaying) {

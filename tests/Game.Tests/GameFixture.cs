@@ -125,12 +125,22 @@ namespace Game.Tests
 			{ 44, Harvest }, { 45, Harvest }, { 46, Harvest }, { 47, Harvest }, { 48, Harvest }, { 49, Harvest },
 			{ 53, () => Touch(Field(3001)) },
 			{ 55, Plant }, { 56, Plant }, { 57, Plant }, { 58, Plant }, { 59, Plant }, { 60, Plant },
-			{ 72, () => Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding(10001)) },
+			{ 64, () => "tap OnButtonShop" },
+			{ 66, () => "tap UIConstruction/OnButtonFactory" },
+			{ 68, () => TapRow<UIConstructionItem>(row => row.GetComponentsInChildren<UnityEngine.UI.Text>().Any(text => text.text == "Capsule House"), "OnButton") },
+			// The house placed where the tutorial put it, then the box.
+			{ 69, () => IsOpen<UIEditBuilding>() ? "tap UIEditBuilding/OnButtonOK" : "tap UIDialog/OnButtonNext" },
+			{ 72, () => Touch(House) },
 			{ 75, () => "tap MapUIProgressInfo/OnButtonUI" },
-			{ 77, () => IsOpen<UIUpgrade>() ? "tap UIUpgrade/OnButtonOK" : Touch(SingletoneObject<BuildingController>.Instance.GetMapBuilding(10001)) },
+			{ 77, () => IsOpen<UIUpgrade>() ? "tap UIUpgrade/OnButtonOK" : Touch(House) },
 		};
 
 		private static long TradedEgg;
+
+		private static MapBuilding House
+		{
+			get { return SingletoneObject<BuildingController>.Instance.GetMapBuilding((int)EMapBuildingType.CapsuleHouse); }
+		}
 
 		private static MapField Field(int no)
 		{
