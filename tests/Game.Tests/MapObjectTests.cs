@@ -17,9 +17,9 @@ namespace Game.Tests
 		[Fact]
 		public void LockAreasHoldTheirTilesSoNothingWalksOrBuildsThere()
 		{
-			// The layout's area at "20_30" covers 10 x 10 tiles from (20, 30).
-			MapTile corner = MapManager.Instance.GetTile(20, 30);
-			MapTile inside = MapManager.Instance.GetTile(29, 39);
+			// The layout's area at "20_40" covers 10 x 10 tiles from (20, 40).
+			MapTile corner = MapManager.Instance.GetTile(20, 40);
+			MapTile inside = MapManager.Instance.GetTile(29, 49);
 			MapTile outside = MapManager.Instance.GetTile(30, 40);
 
 			Assert.Equal(ETileState.LOCK, corner.EState);
