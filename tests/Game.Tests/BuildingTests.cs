@@ -59,14 +59,14 @@ namespace Game.Tests
 		{
 			BuildingInfo info = Build("UIConstruction/OnButtonDecoration", "Flower bed", 100);
 
-			// The edit mode: the deco touched, pressed and dragged two tiles back (off the spot where
-			// the other test builds), the move confirmed.
-			int py = info.py, moves = game.Server.Answered.FindAll(op => op == "Building_4").Count;
+			// The edit mode: the deco touched, pressed and dragged two tiles to the side, the move
+			// confirmed.
+			int px = info.px, moves = game.Server.Answered.FindAll(op => op == "Building_4").Count;
 			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
 			GameFixture.TouchUntil(SingletoneObject<BuildingController>.Instance.GetMapBuilding(info.bIdx), GameFixture.IsOpen<UIEditBuilding>);
-			Player.Device.Execute(string.Format("drag {0},{1} {0},{2} {0},{3}", info.px, py, py - 1, py - 2));
+			Player.Device.Execute(string.Format("drag {0},{3} {1},{3} {2},{3}", px, px - 1, px - 2, info.py));
 			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => game.Server.Answered.FindAll(op => op == "Building_4").Count == moves + 1);
-			Assert.Equal(py - 2, info.py);
+			Assert.Equal(px - 2, info.px);
 			GameFixture.Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}

@@ -71,7 +71,8 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => Player.Device.ShowScreen().Contains("text txtMessage: \"Friend request sent.\""), 60), Player.Device.ShowScreen());
 
 			// The sent request is listed until it is taken back; then it is sent again.
-			GameFixture.Tap("UIFriendManagement/OnButtonTab(4)", () => game.Server.Answered.Contains("Social_5") && screen.reuseScroller.Count > 0);
+			// (Until the answer is drawn, the list still holds the found users.)
+			GameFixture.Tap("UIFriendManagement/OnButtonTab(4)", () => game.Server.Answered.Contains("Social_5") && screen.reuseScroller.Count > 0 && (int)EUIFriendManagementTab.REQUEST_FRIEND == ((FriendInfo)screen.reuseScroller[0]).tab);
 			Assert.Equal(friend, ((FriendInfo)screen.reuseScroller[0]).uNo);
 			GameFixture.Tap(FirstRow(screen) + "/OnButtonCancel", () => game.Server.Answered.Contains("Social_13") && 0 == screen.reuseScroller.Count);
 			GameFixture.Tap("UIFriendManagement/OnButtonTab(1)", () => screen.reuseScroller.Count > found);

@@ -31,7 +31,8 @@ namespace Game.Tests
 			JsonNode newUser = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Data", "newuser.json")));
 
 			Assert.Equal((string)newUser["nick"], UserManager.USER.nick);
-			Assert.Equal(newUser["building"].AsArray().Count, UserManager.USER.buildings.Count);
+			// And the capsule house that the tutorial built.
+			Assert.Equal(newUser["building"].AsArray().Count + 1, UserManager.USER.buildings.Count);
 			Assert.Equal((int)newUser["tutorial"]["no"], UserManager.USER.tutorial.no);
 		}
 
