@@ -62,6 +62,9 @@ namespace Game.Tests
 				int cash = UserManager.USER.cash;
 				if (401 == egg)
 				{
+					// The tap takes the price that the countdown shows: once it shows this egg's.
+					UIDragonSummon summon = Object.FindObjectOfType<UIDragonSummon>();
+					Assert.True(EngineLoop.RunUntil(() => "1" == summon.txtCashPrice.text, 600), "no price for egg " + egg);
 					GameFixture.Tap("UIDragonSummon/OnButtonCashOpen");
 					Assert.Equal(cash - 1, UserManager.USER.cash);
 				}
