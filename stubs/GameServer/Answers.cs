@@ -158,7 +158,7 @@ namespace GameServer
 			PacketBody body = ctx.body;
 			if (body.Op == OpCodes.Account && body.SubKey == 1)
 			{
-				ctx.sender = g_users.Create(ctx.now, Field(body, "at"), Field(body, "aid"), Field(body, "adid"));
+				ctx.sender = g_users.Create(ctx.now, Field(body, "at"), Field(body, "aid"), Field(body, "adid"), template => Fill(template, ctx));
 			}
 			else if (body.Op == OpCodes.Account && body.SubKey == 3)
 			{

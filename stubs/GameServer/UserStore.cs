@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Text.RegularExpressions;
 
 namespace GameServer
 {
@@ -99,11 +98,10 @@ namespace GameServer
 		/// Makes a user from newuser.json: a new number, the registration time rt (now), a token and
 		/// the account it was made for.
 		/// </summary>
-		public JsonObject Create(int now, string at, string aid, string adid)
+		public JsonObject Create(int now, string at, string aid, string adid, Func<JsonNode, JsonNode> fill)
 		{
-			// A time "{{now+seconds}}" in the file is that many seconds after the user is made.
-			string text = Regex.Replace(File.ReadAllText(g_strNewUserPath), "\"\\{\\{now\\+(\\d+)\\}\\}\"", match => (now + int.Parse(match.Groups[1].Value)).ToString());
-			JsonObject user = JsonNode.Parse(text).AsObject();
+			// The file's placeholders ("{{now+seconds}}") are filled as an answer's are.
+			JsonObject user = fill(JsonNode.Parse(File.ReadAllText(g_strNewUserPath))).AsObject();
 			int uNo = g_nNextUserNo++;
 			user["uNo"] = uNo;
 			user["rt"] = now;

@@ -35,20 +35,7 @@ namespace UnityEngine
 			List<KeyValuePair<OpCode, object>> found;
 			if (!g_scanned.TryGetValue(type, out found))
 			{
-				found = new List<KeyValuePair<OpCode, object>>();
-				foreach (MethodBase m in type.GetMethods(FLAGS))
-				{
-					ScanMethod(m, found);
-				}
-				foreach (MethodBase m in type.GetConstructors(FLAGS))
-				{
-					ScanMethod(m, found);
-				}
-				foreach (Type nested in type.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
-				{
-					found.AddRange(Scan(nested));
-				}
-				g_scanned[type] = found;
+				found = g_scanned[type] = Collect(type, true);
 			}
 			return found;
 		}
@@ -59,8 +46,21 @@ namespace UnityEngine
 		/// </summary>
 		public static List<KeyValuePair<OpCode, object>> ScanMethods(Type type)
 		{
+			return Collect(type, false);
+		}
+
+		/// <summary>
+		/// The instructions of the type's methods, then of its constructors when asked, then of its
+		/// nested types.
+		/// </summary>
+		private static List<KeyValuePair<OpCode, object>> Collect(Type type, bool constructors)
+		{
 			List<KeyValuePair<OpCode, object>> found = new List<KeyValuePair<OpCode, object>>();
 			foreach (MethodBase m in type.GetMethods(FLAGS))
+			{
+				ScanMethod(m, found);
+			}
+			foreach (MethodBase m in constructors ? type.GetConstructors(FLAGS) : new ConstructorInfo[0])
 			{
 				ScanMethod(m, found);
 			}
