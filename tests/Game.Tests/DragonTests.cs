@@ -116,8 +116,7 @@ namespace Game.Tests
 		/// <summary> Taps the shown list row of type T that fits, by its handler. </summary>
 		private static void TapRow<T>(System.Func<T, bool> fits, string handler) where T : MonoBehaviour
 		{
-			T row = Object.FindObjectsOfType<T>().First(item => item.isActiveAndEnabled && fits(item));
-			GameFixture.Tap(row.name + "[" + row.transform.GetSiblingIndex() + "]/" + handler);
+			GameFixture.Tap(GameFixture.RowPath(fits) + "/" + handler);
 		}
 
 		[Fact]

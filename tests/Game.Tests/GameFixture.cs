@@ -150,9 +150,15 @@ namespace Game.Tests
 		/// <summary> The tap on the shown row of type T that fits (its path alone for a null handler). </summary>
 		private static string TapRow<T>(Func<T, bool> fits, string handler) where T : MonoBehaviour
 		{
-			T row = UnityEngine.Object.FindObjectsOfType<T>().First(item => item.isActiveAndEnabled && fits(item));
-			string path = row.name + "[" + row.transform.GetSiblingIndex() + "]";
+			string path = RowPath(fits);
 			return null == handler ? path : "tap " + path + "/" + handler;
+		}
+
+		/// <summary> The path of the shown list row of type T that fits. </summary>
+		public static string RowPath<T>(Func<T, bool> fits) where T : MonoBehaviour
+		{
+			T row = UnityEngine.Object.FindObjectsOfType<T>().First(item => item.isActiveAndEnabled && fits(item));
+			return row.name + "[" + row.transform.GetSiblingIndex() + "]";
 		}
 
 		/// <summary> The sickle dragged over the ripe fields, a crop over the empty ones. </summary>
@@ -417,15 +423,11 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Taps the open hatchery's row of the egg, scrolled into view, which puts the egg in.
+		/// Taps the open hatchery's row of the egg, which puts the egg in.
 		/// </summary>
 		public static void TapEgg(long idx)
 		{
-			List<EggInfo> listed = UserManager.USER.eggs.FindAll(egg => egg.et < 0);
-			int index = listed.FindIndex(egg => egg.idx == idx);
-			UIManager.Instance.GetUI<UIDragonSummon>().mEggList.m_ReuseableScroller.FocusIndex(index);
-			UIDragonEgg row = UnityEngine.Object.FindObjectsOfType<UIDragonEgg>().First(item => item.isActiveAndEnabled && item.EggInfo == listed[index]);
-			Tap(row.name + "[" + row.transform.GetSiblingIndex() + "]/OnButtonClick");
+			Tap(RowPath<UIDragonEgg>(egg => null != egg.EggInfo && egg.EggInfo.idx == idx) + "/OnButtonClick");
 			EngineLoop.RunFrames(30);
 		}
 	}
