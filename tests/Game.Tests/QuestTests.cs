@@ -38,20 +38,23 @@ namespace Game.Tests
 			ReuseableScroller list = UserManager.Instance.m_QuestReuseableScroller;
 			Assert.True(EngineLoop.RunUntil(() => list.Count == 2, 300), "the quest bar holds " + list.Count);
 
-			// The unfinished quest shows its goals only: its reward view stays hidden.
+			// The unfinished quest shows its goals only: its reward can't be tapped.
+			int coin = UserManager.USER.coin, claims = game.Server.Answered.Count(a => a == "Quest_3");
 			Row(list, false).OnButtonClick();
 			UIQuest quest = UIManager.Instance.GetUI<UIQuest>();
-			Assert.False(quest.m_rtCompleteMainBG.gameObject.activeSelf);
+			GameFixture.Tap("OnButtonGetReward");
+			EngineLoop.RunFrames(30);
+			Assert.Equal(coin, UserManager.USER.coin);
+			Assert.Equal(claims, game.Server.Answered.Count(a => a == "Quest_3"));
 			GameFixture.Tap("UIQuest/OnButtonClose");
 			Assert.True(EngineLoop.RunUntil(() => !GameFixture.IsOpen<UIQuest>(), 300));
 
-			int coin = UserManager.USER.coin;
 			UIQuestItem done = Row(list, true);
 			int reward = done.QuestItemInfo.CfgQuest.reward1_cnt;
 			done.OnButtonClick();
 			Assert.True(quest.m_rtCompleteMainBG.gameObject.activeSelf);
 			EngineLoop.RunFrames(10);
-			GameFixture.Tap("UIQuest/OnButtonGetReward");
+			GameFixture.Tap("OnButtonGetReward");
 			EngineLoop.RunFrames(30);
 			Assert.Equal(coin + reward, UserManager.USER.coin);
 			Assert.Contains("Quest_3", game.Server.Answered);

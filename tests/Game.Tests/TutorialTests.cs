@@ -9,7 +9,8 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The tutorial: the fixture's new guest skipped the prologue and played every step to the
-	/// end (GameFixture.PlayTutorial); a second new guest leaves the prologue with the back key.
+	/// end (GameFixture.PlayTutorial); a second new guest leaves the prologue with the back key,
+	/// and its shop takes no tap before the tutorial's step asks for it.
 	/// </summary>
 	[Collection("game")]
 	public class TutorialTests
@@ -29,12 +30,13 @@ namespace Game.Tests
 			Assert.False(TutorialManager.IsPlaying);
 
 			string device = Path.Combine(game.DataPath, "second-guest");
-			string output = game.RunPlayer(device, "wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 40\nscreen\nback\nwait 5\nscreen\nquit\n");
+			string output = game.RunPlayer(device, "wait 15\ntap serverselectionitem(Clone)[1]/OnButtonServer\nwait 5\ntap UIBundleDownloadConfirm/OnButtonOK\nwait 15\ntap OnButtonGuest\nwait 40\nscreen\nback\nwait 5\nscreen\ntap OnButtonShop\nwait 3\nscreen\nquit\n");
 
 			int back = output.IndexOf("> back", StringComparison.Ordinal);
 			Assert.Contains("[UIManager/Canvas_BACK/UIPrologue]", output.Substring(0, back));
 			Assert.DoesNotContain("UIPrologue]", output.Substring(back));
 			Assert.Contains("[UIManager/Canvas_MIDDLE/UIDialog]", output.Substring(back));
+			Assert.DoesNotContain("UIConstruction]", output.Substring(output.IndexOf("> tap OnButtonShop", StringComparison.Ordinal)));
 		}
 
 	}

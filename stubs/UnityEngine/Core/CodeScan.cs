@@ -15,6 +15,7 @@ namespace UnityEngine
 		private static readonly Dictionary<short, OpCode> g_opCodes = new Dictionary<short, OpCode>();
 		private static readonly Dictionary<Type, List<KeyValuePair<OpCode, object>>> g_scanned = new Dictionary<Type, List<KeyValuePair<OpCode, object>>>();
 		private static HashSet<object> g_called;
+		private static Dictionary<FieldInfo, Type> g_buttonsTaken;
 
 		static CodeScan()
 		{
@@ -73,9 +74,10 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The instructions of one method that name a type, a method or a field, and its switches
-		/// with their case counts.
+		/// with their case counts; when asked, the constants it loads too (an int's value, a real's
+		/// op alone).
 		/// </summary>
-		public static void ScanMethod(MethodBase method, List<KeyValuePair<OpCode, object>> found)
+		public static void ScanMethod(MethodBase method, List<KeyValuePair<OpCode, object>> found, bool constants = false)
 		{
 			MethodBody body = method.GetMethodBody();
 			byte[] il = body == null ? null : body.GetILAsByteArray();
@@ -98,6 +100,11 @@ namespace UnityEngine
 				}
 				bool byOne = (op == OpCodes.Sub || op == OpCodes.Add) && previous == OpCodes.Ldc_I4_1.Value;
 				previous = value;
+				if (constants && (op == OpCodes.Ldc_I4 || op == OpCodes.Ldc_I4_S || (value >= OpCodes.Ldc_I4_M1.Value && value <= OpCodes.Ldc_I4_8.Value) || op == OpCodes.Ldc_R4 || op == OpCodes.Ldc_R8))
+				{
+					found.Add(new KeyValuePair<OpCode, object>(op, op == OpCodes.Ldc_I4 ? BitConverter.ToInt32(il, i) : op == OpCodes.Ldc_I4_S ? (sbyte)il[i]
+						: op.OperandType == OperandType.InlineNone ? value - OpCodes.Ldc_I4_0.Value : (object)null));
+				}
 				switch (op.OperandType)
 				{
 					case OperandType.InlineNone:
@@ -163,8 +170,28 @@ namespace UnityEngine
 					}
 				}
 				g_called = new HashSet<object>(code.Where(i => i.Value is string || i.Value is MethodBase).Select(i => i.Value));
+				// A part's field, then GetComponent<T>() of a button type.
+				g_buttonsTaken = new Dictionary<FieldInfo, Type>();
+				for (int i = 1; i < code.Count; i++)
+				{
+					MethodInfo m = code[i].Value as MethodInfo;
+					if (code[i - 1].Key == OpCodes.Ldfld && m != null && m.Name == "GetComponent" && m.IsGenericMethod && typeof(UI.Button).IsAssignableFrom(m.GetGenericArguments()[0]))
+					{
+						g_buttonsTaken[(FieldInfo)code[i - 1].Value] = m.GetGenericArguments()[0];
+					}
+				}
 			}
 			return g_called;
+		}
+
+		/// <summary>
+		/// The parts whose button the game's code takes (a field's GetComponent&lt;UIButton&gt;(), as
+		/// the tutorial unlocks the HUD's shop button from tsShop), with the button's type.
+		/// </summary>
+		public static Dictionary<FieldInfo, Type> ButtonsTaken(Assembly game)
+		{
+			Called(game);
+			return g_buttonsTaken;
 		}
 
 		/// <summary>

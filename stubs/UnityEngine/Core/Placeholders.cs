@@ -33,6 +33,7 @@ namespace UnityEngine
 		private static readonly Dictionary<Type, Type> g_rowInterfaces = new Dictionary<Type, Type>();
 		private static readonly Dictionary<string, Type> g_rowScripts = new Dictionary<string, Type>();
 		private static readonly Dictionary<Type, Dictionary<string, string>> g_buttons = new Dictionary<Type, Dictionary<string, string>>();
+		private static readonly Dictionary<Type, List<FieldInfo[]>> g_views = new Dictionary<Type, List<FieldInfo[]>>();
 		private static readonly Regex PRESS = new Regex("^OnButton(Down|Up)(?![a-z])");
 		private static Type[] g_gameTypes;
 
@@ -392,7 +393,9 @@ namespace UnityEngine
 			{
 				return;
 			}
-			button = button ?? (UI.Button)(part == null ? AddBlankChild(component.gameObject, name) : part.gameObject).AttachComponent(typeof(UI.Button));
+			// Of the type that the code takes from it (UIButton, which the tutorial locks), if it does.
+			Type type = CodeScan.ButtonsTaken(component.GetType().Assembly).Where(t => Buttons(component.GetType()).Contains(new KeyValuePair<string, string>(t.Key.Name, name))).Select(t => t.Value).FirstOrDefault();
+			button = button ?? (UI.Button)(part == null ? AddBlankChild(HolderOf(component, name), name) : part.gameObject).AttachComponent(type ?? typeof(UI.Button));
 			Match press = PRESS.Match(name);
 			if (press.Success && argument == null)
 			{
@@ -400,6 +403,55 @@ namespace UnityEngine
 				return;
 			}
 			button.onClick.AddPersistentCall(component, handler, argument);
+		}
+
+		/// <summary>
+		/// What holds the button of a script's own handler that no part is (Buttons): of two views
+		/// that the script's code shows one at a time (hides one as it shows the other), the one
+		/// with a word of its own (that the other's name lacks) that a constant the handler passes
+		/// names (UIQuest.OnButtonGetReward plays QUEST_COMPLETE: its button lies in
+		/// m_rtCompleteMainBG, hidden while the quest is unfinished); else the script's object.
+		/// </summary>
+		private static GameObject HolderOf(Component component, string handler)
+		{
+			Type script = component.GetType();
+			MethodInfo method = script.GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			if (method == null || Buttons(script).ContainsValue(handler))
+			{
+				return component.gameObject;
+			}
+			List<FieldInfo[]> pairs;
+			if (!g_views.TryGetValue(script, out pairs))
+			{
+				List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
+				foreach (MethodInfo m in script.GetMethods(FLAGS))
+				{
+					CodeScan.ScanMethod(m, code, true);
+				}
+				code.RemoveAll(i => i.Value is MethodInfo && ((MethodInfo)i.Value).Name == "get_gameObject");
+				// Field, shown or hidden, SetActive: one hidden as the other is shown.
+				Func<int, bool> shows = i => i + 2 < code.Count && code[i].Key == OpCodes.Ldfld && code[i + 1].Value is int && code[i + 2].Value is MethodInfo && ((MethodInfo)code[i + 2].Value).Name == "SetActive";
+				pairs = g_views[script] = Enumerable.Range(0, Math.Max(0, code.Count - 5)).Where(i => shows(i) && shows(i + 3) && !code[i].Value.Equals(code[i + 3].Value) && !code[i + 1].Value.Equals(code[i + 4].Value))
+					.Select(i => new[] { (FieldInfo)code[i].Value, (FieldInfo)code[i + 3].Value }).Where(pair => pair.All(f => f.FieldType == typeof(GameObject) || typeof(Transform).IsAssignableFrom(f.FieldType))).ToList();
+			}
+			List<KeyValuePair<OpCode, object>> own = new List<KeyValuePair<OpCode, object>>();
+			CodeScan.ScanMethod(method, own, true);
+			HashSet<string> named = new HashSet<string>();
+			for (int i = 0; i < own.Count; i++)
+			{
+				// The constants just before a call are its last arguments: an enum's is named.
+				MethodBase called = own[i].Value as MethodBase;
+				int constants = Enumerable.Range(0, i).Reverse().TakeWhile(j => own[j].Key.Name.StartsWith("ldc")).Count();
+				ParameterInfo[] parameters = called == null ? new ParameterInfo[0] : called.GetParameters();
+				foreach (ParameterInfo p in parameters.Where(p => p.ParameterType.IsEnum && parameters.Length - p.Position <= constants && own[i - parameters.Length + p.Position].Value is int))
+				{
+					named.UnionWith(Words(Enum.GetName(p.ParameterType, own[i - parameters.Length + p.Position].Value) ?? ""));
+				}
+			}
+			Func<FieldInfo, List<string>> words = f => Words(Regex.Replace(Regex.Replace(f.Name, "^m_", ""), "^[a-z]+(?=[A-Z])", ""));
+			List<FieldInfo> holders = pairs.SelectMany(pair => pair.Where(f => words(f).Except(words(pair.First(o => o != f))).Any(named.Contains))).Distinct().ToList();
+			object holder = holders.Count == 1 ? holders[0].GetValue(component) : null;
+			return holder is Component ? ((Component)holder).gameObject : holder as GameObject ?? component.gameObject;
 		}
 
 		/// <summary>
@@ -469,7 +521,7 @@ namespace UnityEngine
 		/// <summary>
 		/// The script's parts that are a handler's button (field name to handler), as the prefab's
 		/// author made them: a part (not a label or a picture) named as a button ("btnRequest",
-		/// "goButtonReward", "objBuffBtn")
+		/// "goButtonReward", "objBuffBtn") or whose button the code takes (tsShop)
 		/// is that of the shortest handler whose name holds its other words (OnButtonRequest,
 		/// OnButtonReward, OnButtonBuffInfo); a script's only button that no name claims is that of
 		/// its only own OnButton... handler (not one it overrides) that has no part (UIDock's btnStart,
@@ -494,7 +546,7 @@ namespace UnityEngine
 			{
 				List<string> words = Words(Regex.Replace(Regex.Replace(f.Name, "^m_", ""), "^[a-z]+(?=[A-Z])", ""));
 				MethodInfo handler = handlers.FirstOrDefault(m => !buttons.ContainsValue(m.Name) && words.Except(new[] { "btn", "button" }).All(Words(m.Name).Contains));
-				if (handler != null && Words(f.Name).Intersect(new[] { "btn", "button" }).Any() && words.Except(new[] { "btn", "button" }).Any())
+				if (handler != null && (Words(f.Name).Intersect(new[] { "btn", "button" }).Any() || CodeScan.ButtonsTaken(script.Assembly).ContainsKey(f)) && words.Except(new[] { "btn", "button" }).Any())
 				{
 					buttons[f.Name] = handler.Name;
 				}
