@@ -394,7 +394,8 @@ namespace UnityEngine
 				return;
 			}
 			// Of the type that the code takes from it (UIButton, which the tutorial locks), if it does.
-			Type type = CodeScan.ButtonsTaken(component.GetType().Assembly).Where(t => Buttons(component.GetType()).Contains(new KeyValuePair<string, string>(t.Key.Name, name))).Select(t => t.Value).FirstOrDefault();
+			Type type = CodeScan.ButtonsTaken(component.GetType().Assembly).Where(t => t.Key.DeclaringType.IsAssignableFrom(component.GetType())
+				&& Buttons(component.GetType()).Contains(new KeyValuePair<string, string>(t.Key.Name, name))).Select(t => t.Value).FirstOrDefault();
 			button = button ?? (UI.Button)(part == null ? AddBlankChild(HolderOf(component, name), name) : part.gameObject).AttachComponent(type ?? typeof(UI.Button));
 			Match press = PRESS.Match(name);
 			if (press.Success && argument == null)
@@ -448,8 +449,7 @@ namespace UnityEngine
 					named.UnionWith(Words(Enum.GetName(p.ParameterType, own[i - parameters.Length + p.Position].Value) ?? ""));
 				}
 			}
-			Func<FieldInfo, List<string>> words = f => Words(Regex.Replace(Regex.Replace(f.Name, "^m_", ""), "^[a-z]+(?=[A-Z])", ""));
-			List<FieldInfo> holders = pairs.SelectMany(pair => pair.Where(f => words(f).Except(words(pair.First(o => o != f))).Any(named.Contains))).Distinct().ToList();
+			List<FieldInfo> holders = pairs.SelectMany(pair => pair.Where(f => PartWords(f.Name).Except(PartWords(pair.First(o => o != f).Name)).Any(named.Contains))).Distinct().ToList();
 			object holder = holders.Count == 1 ? holders[0].GetValue(component) : null;
 			return holder is Component ? ((Component)holder).gameObject : holder as GameObject ?? component.gameObject;
 		}
@@ -544,7 +544,7 @@ namespace UnityEngine
 			}
 			foreach (FieldInfo f in parts)
 			{
-				List<string> words = Words(Regex.Replace(Regex.Replace(f.Name, "^m_", ""), "^[a-z]+(?=[A-Z])", ""));
+				List<string> words = PartWords(f.Name);
 				MethodInfo handler = handlers.FirstOrDefault(m => !buttons.ContainsValue(m.Name) && words.Except(new[] { "btn", "button" }).All(Words(m.Name).Contains));
 				if (handler != null && (Words(f.Name).Intersect(new[] { "btn", "button" }).Any() || CodeScan.ButtonsTaken(script.Assembly).ContainsKey(f)) && words.Except(new[] { "btn", "button" }).Any())
 				{
@@ -793,6 +793,15 @@ namespace UnityEngine
 		private static List<string> Words(string name)
 		{
 			return Regex.Matches(name, "[A-Z]+(?![a-z])|[A-Z]?[a-z]+|[0-9]+").Cast<Match>().Select(m => m.Value.ToLowerInvariant()).ToList();
+		}
+
+		/// <summary>
+		/// A part's words without its prefixes: "m_rtCompleteMainBG" gives complete, main, bg;
+		/// "tsShop" gives shop.
+		/// </summary>
+		private static List<string> PartWords(string field)
+		{
+			return Words(Regex.Replace(Regex.Replace(field, "^m_", ""), "^[a-z]+(?=[A-Z])", ""));
 		}
 		#endregion
 	}
