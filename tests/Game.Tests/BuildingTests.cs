@@ -24,7 +24,7 @@ namespace Game.Tests
 		public void ABuildingFromTheShopTakesItsCoinsAndOneTooDearAsksForCoins()
 		{
 			int coin = UserManager.USER.coin;
-			BuildingInfo info = Build("UIConstruction/OnButtonPublic", "Town Hall", 100);
+			BuildingInfo info = Build("UIConstruction/OnButtonSpecial", "Fountain House", 200);
 
 			// The edit mode: rotated, stored, taken out from the shop, sold.
 			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
@@ -35,21 +35,20 @@ namespace Game.Tests
 			Edit(info, "UIEditBuilding/OnButtonStore", () => 1 == info.store);
 			GameFixture.Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
 			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
-			GameFixture.Tap("UIConstruction/OnButtonPublic", () => null != Row("Town Hall"));
-			GameFixture.Tap(Button(Row("Town Hall")), GameFixture.IsOpen<UIEditBuilding>);
+			GameFixture.Tap("UIConstruction/OnButtonSpecial", () => null != Row("Fountain House"));
+			GameFixture.Tap(Button(Row("Fountain House")), GameFixture.IsOpen<UIEditBuilding>);
 			GameFixture.Tap("UIEditBuilding/OnButtonOK", () => 0 == info.store);
 			GameFixture.Tap("OnButtonEditor", () => Shows("UIEditMap"));
 			Edit(info, "UIEditBuilding/OnButtonSell", GameFixture.IsOpen<UIBuildingSell>);
 			GameFixture.Tap("UIBuildingSell/OnButtonOK", () => !UserManager.USER.buildings.Contains(info));
-			Assert.Equal(coin - 50, UserManager.USER.coin);
+			Assert.Equal(coin - 100, UserManager.USER.coin);
 			GameFixture.Tap("UIEditMap/OnButtonOK", () => !Shows("UIEditMap"));
 
 			GameFixture.Tap("OnButtonShop", () => Shows("UIConstruction"));
-			GameFixture.Tap("UIConstruction/OnButtonSpecial", () => null != Row("Fountain House"));
 			GameFixture.Tap("UIConstruction/OnButtonPublic", () => null != Row("Grand Library"));
 			GameFixture.Tap(Button(Row("Grand Library")), GameFixture.IsOpen<UIEditBuilding>);
 			GameFixture.Tap("UIEditBuilding/OnButtonOK", GameFixture.IsOpen<UILackOfCoin>);
-			Assert.Equal(coin - 50, UserManager.USER.coin);
+			Assert.Equal(coin - 100, UserManager.USER.coin);
 			GameFixture.Tap("UILackOfCoin/OnButtonClose", () => !GameFixture.IsOpen<UILackOfCoin>());
 			GameFixture.Tap("UIEditBuilding/OnButtonCancel", () => !GameFixture.IsOpen<UIEditBuilding>());
 			Assert.Empty(EngineLoop.Exceptions);
