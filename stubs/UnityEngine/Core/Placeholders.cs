@@ -200,14 +200,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A field of a game script's type that its own script's code sets (a tile's building, a
-		/// walker's destination): a reference to another object of the scene, which the prefab
-		/// left empty. A field's initializer (its constructor's store) doesn't make it one.
+		/// A field of a game script's type that its script's code or a derived script's sets (a tile's
+		/// building, a walker's destination, a dragon's public building that a monster inherits): a
+		/// reference to another object of the scene, which the prefab left empty. A field's
+		/// initializer (its constructor's store) doesn't make it one.
 		/// </summary>
 		private static bool IsRuntimeReference(Type owner, FieldInfo f)
 		{
 			return f.FieldType.Namespace == null && f.FieldType.Assembly != typeof(Object).Assembly && typeof(Component).IsAssignableFrom(f.FieldType)
-				&& CodeScan.ScanMethods(owner).Exists(i => i.Key == OpCodes.Stfld && f.Equals(i.Value));
+				&& GameTypes().Any(t => owner.IsAssignableFrom(t) && CodeScan.ScanMethods(t).Exists(i => i.Key == OpCodes.Stfld && f.Equals(i.Value)));
 		}
 
 		/// <summary>
