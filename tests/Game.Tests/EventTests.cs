@@ -25,7 +25,7 @@ namespace Game.Tests
 				list.FocusIndex(i);
 				list.GetObject<EventItem>(i).OnButtonClick();
 			}
-			EngineLoop.RunFrames(5);
+			EngineLoop.RunFrames(60);
 			Assert.True(GameFixture.IsOpen<UIEventFive>());
 			Assert.True(GameFixture.IsOpen<UIEventEight>());
 
@@ -34,6 +34,8 @@ namespace Game.Tests
 			EventInfo five = Object.FindObjectOfType<UIEventFive>().m_EventInfo;
 			int day = five.day;
 			GameFixture.Tap("UIEventFive/ListItem[" + day + "]/ListItem[" + day + "]/OnButtonClick", () => day + 1 == five.day && 1 == five.stat);
+			// Its white flash, shown then (the window open two seconds, longer than a flash), closes it at its end.
+			Assert.True(EngineLoop.RunUntil(() => !GameFixture.IsOpen<UIEventFive>(), 300), "the five-day window stays open");
 			UIManager.Instance.HideAll();
 			EngineLoop.RunFrames(30);
 		}

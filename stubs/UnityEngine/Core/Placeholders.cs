@@ -635,11 +635,34 @@ namespace UnityEngine
 				{
 					return child.transform;
 				}
+				child.SetActive(!ShownTween(g_filling[g_filling.Count - 1].GetType(), fieldType, name));
 				Component part = child.AttachComponent(fieldType);
 				FillRowTemplates(part, g_filling[g_filling.Count - 1].GetType(), name);
 				return part;
 			}
 			return Blank(fieldType, name);
+		}
+
+		/// <summary>
+		/// True for a tween (uTools' uTweener) that the script's code shows (SetActive(part, true)):
+		/// the prefab hid it until then, so its tween plays when shown (UIEventFive's white flash,
+		/// whose end hides the window).
+		/// </summary>
+		private static bool ShownTween(Type script, Type fieldType, string name)
+		{
+			Type t = fieldType;
+			while (t != null && t.Name != "uTweener")
+			{
+				t = t.BaseType;
+			}
+			List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
+			foreach (MethodInfo m in t == null ? new MethodInfo[0] : script.GetMethods(FLAGS).Concat(script.GetNestedTypes(BindingFlags.NonPublic).SelectMany(n => n.GetMethods(FLAGS))))
+			{
+				CodeScan.ScanMethod(m, code, true);
+			}
+			code.RemoveAll(i => i.Value is MethodInfo && ((MethodInfo)i.Value).Name == "get_gameObject");
+			return Enumerable.Range(0, Math.Max(0, code.Count - 2)).Any(i => code[i].Key == OpCodes.Ldfld && ((FieldInfo)code[i].Value).Name == name
+				&& 1.Equals(code[i + 1].Value) && code[i + 2].Value is MethodInfo && ((MethodInfo)code[i + 2].Value).Name == "SetActive");
 		}
 		#region Row templates
 		/// <summary>
