@@ -425,14 +425,9 @@ namespace UnityEngine
 			List<FieldInfo[]> pairs;
 			if (!g_views.TryGetValue(script, out pairs))
 			{
-				List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
-				foreach (MethodInfo m in script.GetMethods(FLAGS))
-				{
-					CodeScan.ScanMethod(m, code, true);
-				}
-				code.RemoveAll(i => i.Value is MethodInfo && ((MethodInfo)i.Value).Name == "get_gameObject");
+				List<KeyValuePair<OpCode, object>> code = SetActiveCode(script.GetMethods(FLAGS));
 				// Field, shown or hidden, SetActive: one hidden as the other is shown.
-				Func<int, bool> shows = i => i + 2 < code.Count && code[i].Key == OpCodes.Ldfld && code[i + 1].Value is int && code[i + 2].Value is MethodInfo && ((MethodInfo)code[i + 2].Value).Name == "SetActive";
+				Func<int, bool> shows = i => SetsActive(code, i);
 				pairs = g_views[script] = Enumerable.Range(0, Math.Max(0, code.Count - 5)).Where(i => shows(i) && shows(i + 3) && !code[i].Value.Equals(code[i + 3].Value) && !code[i + 1].Value.Equals(code[i + 4].Value))
 					.Select(i => new[] { (FieldInfo)code[i].Value, (FieldInfo)code[i + 3].Value }).Where(pair => pair.All(f => f.FieldType == typeof(GameObject) || typeof(Transform).IsAssignableFrom(f.FieldType))).ToList();
 			}
@@ -656,14 +651,29 @@ namespace UnityEngine
 			{
 				t = t.BaseType;
 			}
+			List<KeyValuePair<OpCode, object>> code = SetActiveCode(t == null ? new MethodInfo[0] : script.GetMethods(FLAGS).Concat(script.GetNestedTypes(BindingFlags.NonPublic).SelectMany(n => n.GetMethods(FLAGS))));
+			return Enumerable.Range(0, code.Count).Any(i => SetsActive(code, i) && ((FieldInfo)code[i].Value).Name == name && 1.Equals(code[i + 1].Value));
+		}
+
+		/// <summary>
+		/// The methods' code with its constants, a part's gameObject left out (a field, then
+		/// SetActive's argument, then SetActive, whether the field is the object or a component).
+		/// </summary>
+		private static List<KeyValuePair<OpCode, object>> SetActiveCode(IEnumerable<MethodInfo> methods)
+		{
 			List<KeyValuePair<OpCode, object>> code = new List<KeyValuePair<OpCode, object>>();
-			foreach (MethodInfo m in t == null ? new MethodInfo[0] : script.GetMethods(FLAGS).Concat(script.GetNestedTypes(BindingFlags.NonPublic).SelectMany(n => n.GetMethods(FLAGS))))
+			foreach (MethodInfo m in methods)
 			{
 				CodeScan.ScanMethod(m, code, true);
 			}
 			code.RemoveAll(i => i.Value is MethodInfo && ((MethodInfo)i.Value).Name == "get_gameObject");
-			return Enumerable.Range(0, Math.Max(0, code.Count - 2)).Any(i => code[i].Key == OpCodes.Ldfld && ((FieldInfo)code[i].Value).Name == name
-				&& 1.Equals(code[i + 1].Value) && code[i + 2].Value is MethodInfo && ((MethodInfo)code[i + 2].Value).Name == "SetActive");
+			return code;
+		}
+
+		/// <summary> The code at i loads a field, then a constant, then calls SetActive. </summary>
+		private static bool SetsActive(List<KeyValuePair<OpCode, object>> code, int i)
+		{
+			return i + 2 < code.Count && code[i].Key == OpCodes.Ldfld && code[i + 1].Value is int && code[i + 2].Value is MethodInfo && ((MethodInfo)code[i + 2].Value).Name == "SetActive";
 		}
 		#region Row templates
 		/// <summary>
