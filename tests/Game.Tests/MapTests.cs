@@ -4,7 +4,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// The map: a touch on a building opens its screen, a drag pans the camera and a pinch zooms it.
+	/// The map: a touch on a building opens its screen, a drag pans the camera and a pinch zooms it;
+	/// a touch on a monster throws nothing.
 	/// </summary>
 	[Collection("game")]
 	public class MapTests
@@ -32,6 +33,17 @@ namespace Game.Tests
 			Player.Device.Execute("pinch 200");
 			EngineLoop.RunUntil(() => map.baseCamera.orthographicSize != size, 60);
 			Assert.NotEqual(size, map.baseCamera.orthographicSize);
+
+			// Touches on a walking monster pick the monster, which the code leaves quiet.
+			MapMonster monster = Object.FindObjectOfType<MapMonster>();
+			for (int i = 0; i < 5; i++)
+			{
+				MapTile tile = map.GetTilePos(monster.transform.position);
+				GameFixture.Pan(tile.X, tile.Y);
+				tile = map.GetTilePos(monster.transform.position);
+				Player.Device.Execute("touch " + tile.X + " " + tile.Y);
+				EngineLoop.RunFrames(30);
+			}
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 	}
