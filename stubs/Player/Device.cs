@@ -443,7 +443,7 @@ namespace Player
 			if (null != elements[0] && ExecuteEvents.GetEventHandler<IDragHandler>(elements[0]) is GameObject list && list.TryGetComponent(out scroll))
 			{
 				// A list's row: the finger moves the list, measured as the list measures it.
-				for (int i = 0; i < points.Count && null == slider; i++)
+				for (int i = 0; i < points.Count; i++)
 				{
 					points[i] = DragPoint(null != elements[i] ? elements[i].transform.position : (Vector3)points[i]);
 				}

@@ -651,7 +651,11 @@ namespace UnityEngine
 			{
 				t = t.BaseType;
 			}
-			List<KeyValuePair<OpCode, object>> code = SetActiveCode(t == null ? new MethodInfo[0] : script.GetMethods(FLAGS).Concat(script.GetNestedTypes(BindingFlags.NonPublic).SelectMany(n => n.GetMethods(FLAGS))));
+			if (t == null)
+			{
+				return false;
+			}
+			List<KeyValuePair<OpCode, object>> code = SetActiveCode(script.GetMethods(FLAGS).Concat(script.GetNestedTypes(BindingFlags.NonPublic).SelectMany(n => n.GetMethods(FLAGS))));
 			return Enumerable.Range(0, code.Count).Any(i => SetsActive(code, i) && ((FieldInfo)code[i].Value).Name == name && 1.Equals(code[i + 1].Value));
 		}
 
@@ -675,6 +679,7 @@ namespace UnityEngine
 		{
 			return i + 2 < code.Count && code[i].Key == OpCodes.Ldfld && code[i + 1].Value is int && code[i + 2].Value is MethodInfo && ((MethodInfo)code[i + 2].Value).Name == "SetActive";
 		}
+
 		#region Row templates
 		/// <summary>
 		/// The interface a list script asks its rows for (a GetComponent&lt;I&gt; of an interface in
