@@ -222,6 +222,10 @@ public class UIDockShip : MonoBehaviour
 		shipInfo.stat = 1;
 		shipInfo.et = rt + sailTime;
 		Operation.DockStartSail(shipInfo.sNo, rt, iCash);
+		// The server picks the voyage's treasure: the dock is read again and MapDock refreshes this
+		// screen with it (UIDock.RefreshDock), as the sail button does for a crate that waits for help.
+		SingletoneObject<UIManager>.Instance.isRefreshUI = true;
+		Operation.Airfield();
 
 		// The dragons aboard fly off with the ship.
 		for (int i = 0; i < goFlyDragons.Length; i++)

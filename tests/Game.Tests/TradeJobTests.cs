@@ -17,6 +17,9 @@ namespace Game.Tests
 
 		private static UserManager Users { get { return UserManager.Instance; } }
 
+		/// <summary> The first ship, as the dock last read it. </summary>
+		private static AirfieldShipInfo Ship { get { return UserManager.USER.airfieldInfo[0]; } }
+
 		/// <summary>
 		/// Opens a building's screen as a tap on it does and waits until it shows.
 		/// </summary>
@@ -87,24 +90,30 @@ namespace Game.Tests
 		{
 			int errors = EngineLoop.Exceptions.Count;
 			Open<UIDock>(BuildingController.Instance.mapAirport);
-			AirfieldShipInfo ship = UserManager.USER.airfieldInfo[0];
-			int wheat = Users.GetItemCount(101), carrots = Users.GetItemCount(102);
-
 			PlaceDragon<UIDock>();
-			Tap<UIDock>("OnButtonSail");
-			Assert.Equal(1, ship.stat);
-			Assert.True(ship.et > WebManager.ServerTime);
-			Assert.Equal(wheat - 1, Users.GetItemCount(101));
 
-			// The sail button is gone while the ship is out; the voyage is finished with cash, then
-			// the treasure is unloaded.
-			Assert.DoesNotContain("OnButtonSail", Player.Device.ShowScreen());
-			int cash = UserManager.USER.cash;
-			Tap<UIDock>("CashComplete");
-			Assert.True(ship.et <= WebManager.ServerTime && UserManager.USER.cash < cash, "the voyage isn't bought");
-			Tap<UIDock>("GetTitem");
-			Assert.Equal(0, ship.stat);
-			Assert.Equal(carrots - 1 + 2, Users.GetItemCount(102));
+			// Twice: the treasure of the second voyage, kept by the server as the ship sails, comes
+			// back too.
+			for (int voyage = 0; voyage < 2; voyage++)
+			{
+				int wheat = Users.GetItemCount(101), carrots = Users.GetItemCount(102);
+				Tap<UIDock>("OnButtonSail");
+				Assert.Equal(1, Ship.stat);
+				Assert.True(Ship.et > WebManager.ServerTime);
+				Assert.Equal(wheat - 1, Users.GetItemCount(101));
+				// The dock is read again (MapDock.ResAirfield clears isRefreshUI) for the treasure.
+				Assert.True(EngineLoop.RunUntil(() => !UIManager.Instance.isRefreshUI && null != Ship.tItem, 300), "the ship sails with no treasure");
+
+				// The sail button is gone while the ship is out; the voyage is finished with cash,
+				// then the treasure is unloaded.
+				Assert.DoesNotContain("OnButtonSail", Player.Device.ShowScreen());
+				int cash = UserManager.USER.cash;
+				Tap<UIDock>("CashComplete");
+				Assert.True(Ship.et <= WebManager.ServerTime && UserManager.USER.cash < cash, "the voyage isn't bought");
+				Tap<UIDock>("GetTitem");
+				Assert.Equal(0, Ship.stat);
+				Assert.Equal(carrots - 1 + 2, Users.GetItemCount(102));
+			}
 			Assert.Equal(errors, EngineLoop.Exceptions.Count);
 			Close<UIDock>("OnButtonClose");
 		}
