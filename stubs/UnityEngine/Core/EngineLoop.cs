@@ -21,6 +21,9 @@ namespace UnityEngine
 		private static readonly List<Task> g_tasks = new List<Task>();
 		private static readonly List<KeyValuePair<int, Action>> g_nextFrame = new List<KeyValuePair<int, Action>>();
 		private static int g_buildingPrefab;
+		private static int g_treeVersion;
+		private static int g_liveVersion;
+		private static List<MonoBehaviour> g_live;
 
 		private class InvokeEntry
 		{
@@ -172,6 +175,7 @@ namespace UnityEngine
 				DestroyNow(root);
 			}
 			g_roots.Clear();
+			TreeChanged();
 			g_destroyQueue.Clear();
 			g_delayedDestroy.Clear();
 			g_invokes.Clear();
@@ -202,12 +206,23 @@ namespace UnityEngine
 			if (!g_roots.Contains(go))
 			{
 				g_roots.Add(go);
+				TreeChanged();
 			}
 		}
 
 		internal static void RemoveRoot(GameObject go)
 		{
 			g_roots.Remove(go);
+			TreeChanged();
+		}
+
+		/// <summary>
+		/// Marks the object tree changed (a root, child or component added, moved or removed, an
+		/// object destroyed), so that LiveBehaviours walks the scenes again.
+		/// </summary>
+		internal static void TreeChanged()
+		{
+			g_treeVersion++;
 		}
 
 		internal static int RootIndex(GameObject go)
@@ -223,49 +238,59 @@ namespace UnityEngine
 		internal static List<GameObject> AllSceneObjects()
 		{
 			List<GameObject> all = new List<GameObject>();
-			foreach (GameObject root in Roots())
-			{
-				Collect(root.transform, all);
-			}
+			VisitSceneObjects(all.Add);
 			return all;
 		}
 
-		private static void Collect(Transform t, List<GameObject> all)
+		/// <summary>
+		/// Calls visit on every object of the loaded scenes, in tree order, without making a list of
+		/// them (the scenes hold some twenty thousand objects); visit must not change the tree.
+		/// </summary>
+		internal static void VisitSceneObjects(Action<GameObject> visit)
 		{
-			all.Add(t.gameObject);
+			foreach (GameObject root in Roots())
+			{
+				Visit(root.transform, visit);
+			}
+		}
+
+		private static void Visit(Transform t, Action<GameObject> visit)
+		{
+			visit(t.gameObject);
 			foreach (Transform child in t.m_children)
 			{
-				Collect(child, all);
+				Visit(child, visit);
 			}
 		}
 
 		/// <summary>
 		/// Every script of the loaded scenes, in tree order, taken before any is called; the event
 		/// systems first, as a project's script execution order sets them (-1000), so the pointer
-		/// events of a frame come before the scripts that read them.
+		/// events of a frame come before the scripts that read them. While the tree is unchanged the
+		/// last list is the same (callers only read it).
 		/// </summary>
 		private static List<MonoBehaviour> LiveBehaviours()
 		{
+			if (g_live != null && g_liveVersion == g_treeVersion)
+			{
+				return g_live;
+			}
+			List<MonoBehaviour> eventSystems = new List<MonoBehaviour>();
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			int first = 0;
-			foreach (GameObject go in AllSceneObjects())
+			VisitSceneObjects(go =>
 			{
 				foreach (Component c in go.m_components)
 				{
 					MonoBehaviour mb = c as MonoBehaviour;
 					if (mb != null && !mb.m_destroyed)
 					{
-						if (mb is EventSystems.EventSystem)
-						{
-							list.Insert(first++, mb);
-						}
-						else
-						{
-							list.Add(mb);
-						}
+						(mb is EventSystems.EventSystem ? eventSystems : list).Add(mb);
 					}
 				}
-			}
+			});
+			list.InsertRange(0, eventSystems);
+			g_live = list;
+			g_liveVersion = g_treeVersion;
 			return list;
 		}
 
@@ -362,6 +387,7 @@ namespace UnityEngine
 					parent.m_children.Remove(transform);
 				}
 				g_roots.Remove(go);
+				TreeChanged();
 				return;
 			}
 			if (obj is Transform)

@@ -125,6 +125,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_gameObject = this;
 			m_components.Add(c);
+			EngineLoop.TreeChanged();
 			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				foreach (Type t in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })

@@ -130,6 +130,7 @@ namespace UnityEngine
 		internal virtual void OnEngineDestroy()
 		{
 			m_destroyed = true;
+			EngineLoop.TreeChanged();
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -224,11 +225,11 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> found = new List<Object>();
-			foreach (GameObject go in EngineLoop.AllSceneObjects())
+			EngineLoop.VisitSceneObjects(go =>
 			{
 				if (!go.activeInHierarchy)
 				{
-					continue;
+					return;
 				}
 				if (type.IsInstanceOfType(go))
 				{
@@ -241,7 +242,7 @@ namespace UnityEngine
 						found.Add(c);
 					}
 				}
-			}
+			});
 			return found.ToArray();
 		}
 		#endregion

@@ -98,6 +98,7 @@ namespace UnityEngine
 			{
 				EngineLoop.AddRoot(gameObject);
 			}
+			EngineLoop.TreeChanged();
 
 			if (worldPositionStays)
 			{
@@ -192,6 +193,7 @@ namespace UnityEngine
 			}
 			m_parent.m_children.Remove(this);
 			m_parent.m_children.Insert(Mathf.Clamp(index, 0, m_parent.m_children.Count), this);
+			EngineLoop.TreeChanged();
 		}
 
 		public void SetAsFirstSibling()
