@@ -3,9 +3,11 @@
 // key, each done through the engine stand-in's input and event calls.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -67,15 +69,16 @@ namespace Player
 				return;
 			}
 			int frames = (int)Math.Ceiling(seconds / EngineLoop.FrameStep - 0.0001);
-			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			Stopwatch clock = Stopwatch.StartNew();
 			for (int i = 0; i < frames && !Application.quitRequested; i++)
 			{
 				Program.RunFrame();
-				// No faster than the clock, as on a device: the server's times (a voyage's end) are clock times.
+				// No faster than the clock, as on a device: the server's times (a voyage's end) are
+				// clock times.
 				int aheadMs = (int)(((i + 1) * EngineLoop.FrameStep - clock.Elapsed.TotalSeconds) * 1000.0);
 				if (aheadMs > 0)
 				{
-					System.Threading.Thread.Sleep(aheadMs);
+					Thread.Sleep(aheadMs);
 				}
 			}
 		}
