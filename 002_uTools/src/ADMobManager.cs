@@ -182,6 +182,10 @@ public class ADMobManager : SingletoneObject<ADMobManager>
     /* [외부 호출] 베너 광고 표시 */
     public void ShowBannerAd()
     {
+        if (bannerView == null)
+        {
+            RequestBannerAd();
+        }
         bannerView.Show();
     }
 
