@@ -63,7 +63,6 @@ public class BoxInsertAction : MonoBehaviour
             if (i != MaxCount - 1)
             {
                 m_InsertItemAni[i].PlayAnimation();
-                isAction = false;
             }
             else
             {
