@@ -194,6 +194,10 @@ public class BuildingSpriteAnimation : MonoBehaviour {
           // At the end of a non-looping clip, the callback runs if set; otherwise the clip falls
           // back to "idle".
           if (loop == false) {
+            if (null != m_ieAnimation)
+              m_ieAnimation = null;
+            currAnimationName = "none";
+
             if (callback != null) {
               callback();
 
@@ -203,8 +207,6 @@ public class BuildingSpriteAnimation : MonoBehaviour {
             else
               Play("idle");
 
-            if (null != m_ieAnimation)
-              m_ieAnimation = null;
             yield break;
           }
         }
