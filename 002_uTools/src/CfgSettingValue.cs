@@ -78,9 +78,9 @@ public class CfgSettingValue : DataBase
 		if( dicCfgSettingValue == null || dicCfgSettingValue.ContainsKey( cKey ) == false )
 			return 0f;
 
-		// Convert.ToSingle uses the current culture, so "0.5" may fail to parse where the decimal
-		// separator is a comma. A null value gives 0.
-		return Convert.ToSingle( dicCfgSettingValue[ cKey ].value );
+		// Convert.ToSingle uses the invariant culture, so "0.5" parses the same whatever the decimal
+		// separator of the device. A null value gives 0.
+		return Convert.ToSingle( dicCfgSettingValue[ cKey ].value, System.Globalization.CultureInfo.InvariantCulture );
 	}
 
 }
