@@ -111,8 +111,8 @@ public class CurveAnimation : MonoBehaviour
 	public int BeforeAniIndex = -1;
 
 	/// <summary>
-	/// Copies the keys for PlayIndex and restarts the playback clock. Each channel's keys are
-	/// replaced only when its array has an entry at PlayIndex.
+	/// Copies the keys for PlayIndex and restarts the playback clock. A channel's keys are cleared
+	/// when its array has no entry at PlayIndex.
 	/// </summary>
 	private void SetInfo()
 	{
@@ -122,17 +122,29 @@ public class CurveAnimation : MonoBehaviour
 			Position.y = PositionCurve[PlayIndex].y.keys;
 			Position.z = PositionCurve[PlayIndex].z.keys;
 		}
+		else
+		{
+			Position = new VectorKeyFrame();
+		}
 		if (ScaleCurve.Length > PlayIndex)
 		{
 			Scale.x = ScaleCurve[PlayIndex].x.keys;
 			Scale.y = ScaleCurve[PlayIndex].y.keys;
 			Scale.z = ScaleCurve[PlayIndex].z.keys;
 		}
+		else
+		{
+			Scale = new VectorKeyFrame();
+		}
 		if (RotationCurve.Length > PlayIndex)
 		{
 			Rotation.x = RotationCurve[PlayIndex].x.keys;
 			Rotation.y = RotationCurve[PlayIndex].y.keys;
 			Rotation.z = RotationCurve[PlayIndex].z.keys;
+		}
+		else
+		{
+			Rotation = new VectorKeyFrame();
 		}
 		if (AlphaCurve.Length > PlayIndex)
 		{
@@ -147,6 +159,10 @@ public class CurveAnimation : MonoBehaviour
 			{
 				OutLines = goTarget.GetComponentsInChildren<CircleOutline>(true);
 			}
+		}
+		else
+		{
+			Alpha = null;
 		}
 		// A channel ends at its last key's time; e.g. position ending at 0.5 and alpha at 1.2
 		// gives TotalEnd 1.2. A channel with no keys counts as 0.
