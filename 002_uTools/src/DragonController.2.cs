@@ -134,10 +134,12 @@ public class DragonController : SingletoneObject<DragonController>, IWebResponse
     {
         string newNotification = null;
         // Written only while some flag is set. Once every flag is cleared the stored string is
-        // left as it was and is read back on the next Awake.
+        // emptied, so the next Awake starts from a fresh NotificationInfo.
         if (notification.IsNew) {
             newNotification = JsonHelper.Serialize(notification);
             UserPrefs.SetString(EUserPrefs.NEW_NOTIFICATION_DRAGON, newNotification);
+        } else {
+            UserPrefs.SetString(EUserPrefs.NEW_NOTIFICATION_DRAGON, string.Empty);
         }
 
         base.OnDestroyObject();
@@ -723,7 +725,7 @@ public class DragonController : SingletoneObject<DragonController>, IWebResponse
         {
             // Keeps only dragons standing on a movable battle tile. CheckBattleAreaDragon keeps
             // this list current afterwards.
-            ltMapDragon.RemoveAll(item => !item.StandardTile.IsMovalbeBattleTile);
+            ltMapDragon.RemoveAll(item => item.StandardTile == null || !item.StandardTile.IsMovalbeBattleTile);
         }
 
         m_ltBattleAreaDragon = ltMapDragon;
@@ -1113,8 +1115,13 @@ public class DragonController : SingletoneObject<DragonController>, IWebResponse
                     }
                 }
             } else {
-                // 일단 데이터의 수가 0이 아니기 때문에 신규 데이터 있음
-                return true;
+                // Without arguments only non-empty lists count, so keys emptied by ClearNewSkin
+                // do not.
+                foreach (var item in dtNewDragonSkin) {
+                    if (item.Value.Count > 0) {
+                        return true;
+                    }
+                }
             }
 
             return false;
