@@ -215,19 +215,20 @@ public class GameManager : SingletoneObject<GameManager>, IWebResponseHandler
             }
             else
             {
-                // With fewer animations than Quality, one advances per frame, cycling over the
-                // list. After removals the counter can be past the shortened list; it restarts at
-                // 0 and skips this frame.
-                if (QualityCheckCount < 0 || QualityCheckCount > ltSkeletonAnimation.Count - 1)
+                // With fewer animations than Quality, the counter still cycles over Quality frames
+                // and advances at most one animation per frame, so each advances once every
+                // Quality frames. Frames whose slot has no animation advance none.
+                if (QualityCheckCount < 0 || QualityCheckCount > SkeletonAnimationQuality - 1)
                 {
                     HDebug.SLogError("QualityCheckCount가 ltSkeletonAnimation 리스트의 인덱스 배열을 넘어간다");
                     QualityCheckCount = 0;
                     return;
                 }
 
-                ltSkeletonAnimation[QualityCheckCount].Update();
+                if (QualityCheckCount < ltSkeletonAnimation.Count)
+                    ltSkeletonAnimation[QualityCheckCount].Update();
                 QualityCheckCount++;
-                if (QualityCheckCount >= ltSkeletonAnimation.Count)
+                if (QualityCheckCount >= SkeletonAnimationQuality)
                 {
                     QualityCheckCount = 0;
                 }
