@@ -104,7 +104,7 @@ public class HSceneManager : SingletoneObject<HSceneManager>
             if (null == g_asyncLoadLevel)
                 return true;
 
-            return (false == IsLoadedScene && g_asyncLoadLevel.isDone);
+            return (false == IsLoadedScene || false == g_asyncLoadLevel.isDone);
         }
     }
 
@@ -185,7 +185,7 @@ public class HSceneManager : SingletoneObject<HSceneManager>
 
         // ClearScene is never recorded as the previous scene, so after A, then ClearScene, then B,
         // the referer stays A.
-        if (0 != currentScene.SceneName.CompareTo("ClearScene"))
+        if (null != currentScene && 0 != currentScene.SceneName.CompareTo("ClearScene"))
         {
             g_sceneHistoryItem.refererSceneAttribute = currentScene;
         }
@@ -375,13 +375,14 @@ public class HSceneManager : SingletoneObject<HSceneManager>
     // 씬(문자)에 대한 열거형 정보
     public ESceneName GetSceneName(string sceneName)
     {
-        // On a cache miss, GetSceneAttribute scans the enum and fills the maps before the read
-        // below.
+        // On a cache miss, GetSceneAttribute scans the enum and the enum comes from the attribute
+        // it returns.
         if (null == g_dtSceneNameStringToEnum || false == g_dtSceneNameStringToEnum.ContainsKey(sceneName))
         {
             SceneNameAttribute sceneNameAttr = GetSceneAttribute(sceneName);
             if(null == sceneNameAttr)
                 return ESceneName.NONE;
+            return sceneNameAttr.SceneNameEnum;
         }
 
         return g_dtSceneNameStringToEnum[sceneName];
