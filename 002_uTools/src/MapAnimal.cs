@@ -487,7 +487,7 @@ public class MapAnimal : MapMoveObject
         {
 			skeletonAnimation.skeletonDataAsset = spineAssetAnimal;
 			skeletonAnimation.Initialize(true);
-			skeletonAnimation.SetSkin(AnimalInfo.no.ToString());
+			if (AnimalInfo != null) skeletonAnimation.SetSkin(AnimalInfo.no.ToString());
 
             // The component stays disabled, so Unity does not tick it. The manual Update and
             // LateUpdate below build a first pose, and the state survives disabling.
