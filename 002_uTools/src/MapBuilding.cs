@@ -221,7 +221,7 @@ public class MapBuilding : MapObject
             {
                 nearEdges = new List<Vector2>();
             }
-            // Cached until the X or Y setter or Init clears it. Rotation alone does not clear it.
+            // Cached until the X or Y setter, Rotation or Init clears it.
             if (nearEdges.Count == 0)
             {
                 // Corners of the footprint in world space, starting from the standard tile. One
@@ -430,11 +430,10 @@ public class MapBuilding : MapObject
                 int checkNum = 0;
                 for (int i = 0; i < checkRangeMax; i++)
                 {
-                    // Checks start at the middle of the side and alternate outward. Because i / 2
-                    // is integer division, the same offset repeats: for checkRangeMax = 4 the
-                    // order is 2, 2, 3, 1. The checkNum < tiles.Count test covers sides with fewer
-                    // tiles than checkRangeMax.
-                    checkNum = checkRangeMax / 2 + Mathf.CeilToInt(i / 2) * (i % 2 == 0 ? 1 : -1);
+                    // Checks start at the middle of the side and alternate outward: for
+                    // checkRangeMax = 4 the order is 2, 1, 3, 0. The checkNum < tiles.Count test
+                    // covers sides with fewer tiles than checkRangeMax.
+                    checkNum = checkRangeMax / 2 + Mathf.CeilToInt(i / 2f) * (i % 2 == 0 ? 1 : -1);
                     if (checkNum < tiles.Count && tiles[checkNum].IsMovable)
                     {
                         this.entranceTile = tiles[checkNum];
@@ -536,7 +535,7 @@ public class MapBuilding : MapObject
                 int checkNum = 0;
                 for (int i = 0; i < checkRangeMax; i++)
                 {
-                    checkNum = checkRangeMax / 2 + Mathf.CeilToInt(i / 2) * (i % 2 == 0 ? 1 : -1);
+                    checkNum = checkRangeMax / 2 + Mathf.CeilToInt(i / 2f) * (i % 2 == 0 ? 1 : -1);
                     if (checkNum < tiles.Count && tiles[checkNum].IsMovable)
                     {
                         resultTile = tiles[checkNum];
@@ -1363,6 +1362,15 @@ public class MapBuilding : MapObject
     public override void Rotation(bool? bRotate = null)
     {
         this.Rotate = bRotate.HasValue ? bRotate.Value : !this.Rotate;
+
+        if (nearEdges != null)
+            nearEdges.Clear();
+        if (outLines != null)
+            outLines.Clear();
+        if (innerOuterTiles != null)
+            innerOuterTiles.Clear();
+        if (nearOuterTiles != null)
+            nearOuterTiles.Clear();
 
         if (this.BuildingInfo != null)
         {
