@@ -149,10 +149,10 @@ public class MapCamera : MonoBehaviour, ITouchEvent
 
             yield return null;
 
-            // Checked after the yield. The move ends early once the clamped position touches any
-            // map edge, and the callback then fires immediately.
-            if (m_mapCameraPointW.x + cameraSize.x >= newPos.x || newPos.x >= m_mapCameraPointW.y - cameraSize.x ||
-                m_vecMapCameraPointH.x + cameraSize.y >= newPos.y || newPos.y >= m_vecMapCameraPointH.y - cameraSize.y)
+            // Checked after the yield. The move ends early once the clamped position touches a
+            // map edge on both axes, and the callback then fires immediately.
+            if ((m_mapCameraPointW.x + cameraSize.x >= newPos.x || newPos.x >= m_mapCameraPointW.y - cameraSize.x) &&
+                (m_vecMapCameraPointH.x + cameraSize.y >= newPos.y || newPos.y >= m_vecMapCameraPointH.y - cameraSize.y))
                 break;
         }
 
