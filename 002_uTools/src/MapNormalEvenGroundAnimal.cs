@@ -291,6 +291,7 @@ public class MapNormalEvenGroundAnimal : MapAnimal
 
                 if (GetMovePath(3) == false)
                 {
+                    Speed = initSpeedRatio;
                     InitTimeOverData();
                     return;
                 }
