@@ -143,7 +143,8 @@ public class MapObjectEditHelper : MonoBehaviour
             {
                 if (nCounter < tileParent.childCount)
                 {
-                    render = tileParent.GetChild(nCounter).GetComponentInChildren<SpriteRenderer>();
+                    tileParent.GetChild(nCounter).gameObject.SetActive(true);
+                    render = tileParent.GetChild(nCounter).GetComponentInChildren<SpriteRenderer>(true);
                     UIHelper.SetActive(render, true);
 
                 }
