@@ -14,6 +14,7 @@ public class MapPublicBuilding : MapBuilding
 
 	// 드래곤
 	protected List<MapDragon>	ltMapDragon = new List<MapDragon>();
+	private Dictionary<MapDragon, Coroutine>	dicExitCoroutine = new Dictionary<MapDragon, Coroutine>();
 
 	// 드래곤 액션
 	protected List<MapDragon>	ltMapActionDragon = new List<MapDragon>();
@@ -45,7 +46,7 @@ public class MapPublicBuilding : MapBuilding
 
 		// Each dragon gets its own timer coroutine, so several dragons can be inside at once and
 		// each leaves on its own schedule.
-		StartCoroutine(ExitDragon(mapDragon));
+		dicExitCoroutine[mapDragon] = StartCoroutine(ExitDragon(mapDragon));
 	}
 	
 	private IEnumerator ExitDragon(MapDragon mapDragon)
@@ -80,16 +81,20 @@ public class MapPublicBuilding : MapBuilding
 		}
 
 		ltMapDragon.Remove(mapDragon);
+		dicExitCoroutine.Remove(mapDragon);
 		SingletoneObject<GameManager>.Instance.ExitPublicBuilding();
 	}
 
 	public void ForceExitDragon(MapDragon mapDragon, bool bShowEffect = true)
 	{
 		if(ltMapDragon == null)		return;
-		// StopAllCoroutines cancels the pending ExitDragon timers of every dragon inside, not only
-		// the one passed in. It also cancels them in ForceExitActionDragon and
-		// ForceExitAllActionDragon.
-		StopAllCoroutines();
+		// Only the pending ExitDragon timer of the dragon passed in is cancelled; the others keep running.
+		Coroutine coExit;
+		if(dicExitCoroutine.TryGetValue(mapDragon, out coExit))
+		{
+			if(coExit != null)	StopCoroutine(coExit);
+			dicExitCoroutine.Remove(mapDragon);
+		}
 
 		// 코인 이펙트를 발생
 		if(bShowEffect)
@@ -133,7 +138,7 @@ public class MapPublicBuilding : MapBuilding
 		int totalCoin = 0;
 		MapDragon mapDragon = null;
 		MapUIPublicBuilding mapUIPublicBuilding = SingletoneObject<UIManager>.Instance.ShowMapUI<MapUIPublicBuilding>(this, false, false);
-		if(mapUIPublicBuilding == null)		return;
+
 
 		for(int i = 0; i < ltMapDragon.Count; i++)
 		{
@@ -149,7 +154,8 @@ public class MapPublicBuilding : MapBuilding
 
 			UIHelper.SetActive(mapDragon, true);
 
-			mapUIPublicBuilding.RemovePublicDragon(mapDragon.CfgDragon.no);
+			if(mapUIPublicBuilding != null)
+				mapUIPublicBuilding.RemovePublicDragon(mapDragon.CfgDragon.no);
 
 			// Coins are added only when BuildingInfo is set and the player is not visiting.
 			if(!UserManager.IsVisitingFriendVillage && BuildingInfo != null)
@@ -165,6 +171,7 @@ public class MapPublicBuilding : MapBuilding
 		// The list is cleared after the loop rather than removed from inside it, so the indices
 		// stay valid while iterating.
 		ltMapDragon.Clear();
+		dicExitCoroutine.Clear();
 
 		if(!UserManager.IsVisitingFriendVillage)
 		{
@@ -203,9 +210,8 @@ public class MapPublicBuilding : MapBuilding
 		if ( mapDragon == null )	return;
 		
 		MapUIPublicBuilding mapUIPublicBuilding = SingletoneObject< UIManager >.Instance.ShowMapUI< MapUIPublicBuilding >( this, false, false );
-		if ( mapUIPublicBuilding == null )	return;
-		
-		mapUIPublicBuilding.RemoveActionDragon ( mapDragon );
+		if ( mapUIPublicBuilding != null )
+			mapUIPublicBuilding.RemoveActionDragon ( mapDragon );
 
 		mapDragon.DRAGONSTATE = MapDragon.DRAGON_STATE.DRAGON_ACTION;
 		mapDragon.DRAGONACTIONSTATE = MapDragon.DRAGON_ACTION_STATE.DRAGON_ACTION_EXIT_BUILDING;
@@ -222,8 +228,6 @@ public class MapPublicBuilding : MapBuilding
 	public void ForceExitActionDragon ( MapDragon mapDragon, bool bShowEffect = true )
 	{
 		if ( ltMapActionDragon == null )	return;
-		// This also stops the exit timers of dragons using the building the regular way.
-		StopAllCoroutines();
 		
 		MapUIPublicBuilding mapUIPublicBuilding = SingletoneObject< UIManager >.Instance.ShowMapUI< MapUIPublicBuilding >( this, false, false );
 		if ( mapUIPublicBuilding != null )
@@ -240,7 +244,6 @@ public class MapPublicBuilding : MapBuilding
 	public void ForceExitAllActionDragon()
 	{
 		if ( ltMapActionDragon == null )	return;
-		StopAllCoroutines();
 		
 		MapDragon mapDragon		= null;
 		MapUIPublicBuilding mapUIPublicBuilding = SingletoneObject< UIManager >.Instance.ShowMapUI< MapUIPublicBuilding >( this, false, false );
@@ -271,6 +274,10 @@ public class MapPublicBuilding : MapBuilding
 	{
 		StopAllCoroutines();
 		base.Init();
+
+		foreach(Coroutine coExit in dicExitCoroutine.Values)
+			if(coExit != null)	StopCoroutine(coExit);
+		dicExitCoroutine.Clear();
 
 		MapUIPublicBuilding mapUIPublicBuilding = SingletoneObject<UIManager>.Instance.ShowMapUI<MapUIPublicBuilding>(this, false, false);
 

@@ -172,6 +172,16 @@ namespace Game.Tests
 			Tap<MapUIBank>("OnButtonUpgrade");
 			Tap<UIUpgradeBuilding>("OnButtonOK");
 			Assert.Equal(lv + 1, bank.bLv);
+
+			// A dragon called out of the public building (as a delivery calls it) leaves the others
+			// inside to come out on their own time.
+			MapDragon other = DragonController.Instance.GetMapDragon(UserManager.USER.dragons[1].dIdx);
+			pub.EnterDragon(dragon);
+			pub.EnterDragon(other);
+			pub.ForceExitDragon(dragon);
+			Assert.True(EngineLoop.RunUntil(() => !other.IsInUsePublicBuilding, 30 * 10), "the other dragon stays inside");
+			// Dragons of one kind share one portrait over the building, which stays up after both are out.
+			pub.GetMapUI<MapUIPublicBuilding>().Hide();
 		}
 
 		[Fact]
