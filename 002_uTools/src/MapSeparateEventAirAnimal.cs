@@ -379,7 +379,7 @@ public class MapSeparateEventAirAnimal : MapAnimal
         Vector3 separateVector = new Vector3();
         // Each neighbour adds a push away scaled by 1/distance, so closer birds push harder. Zero
         // distance is skipped to avoid dividing by zero.
-        var neighbors = SingletoneObject<AnimalController>.Instance.GetNeighbors(this, m_fSeparationPriority);
+        var neighbors = SingletoneObject<AnimalController>.Instance.GetNeighbors(this, m_fSeparationRadiusy);
 
         if (neighbors.Count == 0)
         {
