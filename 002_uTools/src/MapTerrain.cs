@@ -90,6 +90,7 @@ public class MapTerrain : MonoBehaviour
         if (bottom == 0 || left == 0 || right == 0 || top == 0)
         {
             spriteTerrain.enabled = false;
+            this.spriteVartiation.enabled = false;
         }
         else
         {
