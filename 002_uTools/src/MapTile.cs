@@ -425,10 +425,10 @@ public class MapTile : MonoBehaviour
     /// </summary>
     private void RefreshRoad()
     {
-        _RoadData[0] = NearTiles[0].Road == 0 ? 0 : 1;
-        _RoadData[1] = NearTiles[1].Road == 0 ? 0 : 1;
-        _RoadData[2] = NearTiles[2].Road == 0 ? 0 : 1;
-        _RoadData[3] = NearTiles[3].Road == 0 ? 0 : 1;
+        _RoadData[0] = (null == NearTiles[0] || NearTiles[0].Road == 0) ? 0 : 1;
+        _RoadData[1] = (null == NearTiles[1] || NearTiles[1].Road == 0) ? 0 : 1;
+        _RoadData[2] = (null == NearTiles[2] || NearTiles[2].Road == 0) ? 0 : 1;
+        _RoadData[3] = (null == NearTiles[3] || NearTiles[3].Road == 0) ? 0 : 1;
 
         Sprite sprite = null;
 
@@ -502,11 +502,12 @@ public class MapTile : MonoBehaviour
             // means the same terrain as this tile.
             int[] nearTileTemp = new int[5];
 
-            nearTileTemp[0] = NearTiles[0].ETerrain != ETerrain ? 0 : 1;
-            nearTileTemp[1] = NearTiles[1].ETerrain != ETerrain ? 0 : 1;
-            nearTileTemp[2] = NearTiles[2].ETerrain != ETerrain ? 0 : 1;
-            nearTileTemp[3] = NearTiles[3].ETerrain != ETerrain ? 0 : 1;
-            nearTileTemp[4] = SingletoneObject<MapManager>.Instance.GetTile(X + 1, Y + 1).ETerrain != ETerrain ? 0 : 1; // bottom
+            MapTile diagonalTile = SingletoneObject<MapManager>.Instance.GetTile(X + 1, Y + 1);
+            nearTileTemp[0] = (null == NearTiles[0] || NearTiles[0].ETerrain != ETerrain) ? 0 : 1;
+            nearTileTemp[1] = (null == NearTiles[1] || NearTiles[1].ETerrain != ETerrain) ? 0 : 1;
+            nearTileTemp[2] = (null == NearTiles[2] || NearTiles[2].ETerrain != ETerrain) ? 0 : 1;
+            nearTileTemp[3] = (null == NearTiles[3] || NearTiles[3].ETerrain != ETerrain) ? 0 : 1;
+            nearTileTemp[4] = (null == diagonalTile || diagonalTile.ETerrain != ETerrain) ? 0 : 1; // bottom
 
             nearTile = string.Format("{0}{1}{2}{3}{4}", nearTileTemp[0], nearTileTemp[1], nearTileTemp[2], nearTileTemp[3], nearTileTemp[4]);
             switch (nearTile)
@@ -588,9 +589,10 @@ public class MapTile : MonoBehaviour
         if (ePavementType == ETilePavementType.E)
         {
             int[] nearTileTemp = new int[3];
-            nearTileTemp[0] = NearTiles[0].EPavement != ePavementType ? 0 : 1;
-            nearTileTemp[1] = SingletoneObject<MapManager>.Instance.GetTile(X + 1, Y + 1).EPavement != ePavementType ? 0 : 1;
-            nearTileTemp[2] = NearTiles[3].EPavement != ePavementType ? 0 : 1;
+            MapTile diagonalTile = (null == NearTiles[0] || null == NearTiles[3]) ? null : SingletoneObject<MapManager>.Instance.GetTile(X + 1, Y + 1);
+            nearTileTemp[0] = (null == NearTiles[0] || NearTiles[0].EPavement != ePavementType) ? 0 : 1;
+            nearTileTemp[1] = (null == diagonalTile || diagonalTile.EPavement != ePavementType) ? 0 : 1;
+            nearTileTemp[2] = (null == NearTiles[3] || NearTiles[3].EPavement != ePavementType) ? 0 : 1;
 
             string nearTile = string.Format("{0}{1}{2}", nearTileTemp[0], nearTileTemp[1], nearTileTemp[2]);
             switch (nearTile)
@@ -794,9 +796,12 @@ public class MapTile : MonoBehaviour
             {
                 // These are (X,Y-1), (X-1,Y) and (X-1,Y-1), the tiles whose E sprites look at this
                 // cell.
-                NearTiles[1].Refresh();
-                NearTiles[2].Refresh();
-                SingletoneObject<MapManager>.Instance.GetTile(X - 1, Y - 1).Refresh();
+                if (null != NearTiles[1])
+                    NearTiles[1].Refresh();
+                if (null != NearTiles[2])
+                    NearTiles[2].Refresh();
+                if (null != NearTiles[1] && null != NearTiles[2])
+                    SingletoneObject<MapManager>.Instance.GetTile(X - 1, Y - 1).Refresh();
                 Refresh();
             }
         }
