@@ -21,6 +21,9 @@ public class MapUIDragonActionIcon : MapUIBehaviour
     public Image imgNoti = null;
     public Text txtActionEndTimer = null;
 
+    private Coroutine progressRoutine = null;
+    private Coroutine endCountRoutine = null;
+
     public DragonInfo DragonInfo
     {
         get
@@ -52,8 +55,8 @@ public class MapUIDragonActionIcon : MapUIBehaviour
 
             // These start even if the lookup failed. ActionProgress then logs every frame instead
             // of filling the bar.
-            StartCoroutine(ActionProgress());
-            StartCoroutine(ActionEndCount());
+            progressRoutine = StartCoroutine(ActionProgress());
+            endCountRoutine = StartCoroutine(ActionEndCount());
         }
     }
 
@@ -168,10 +171,12 @@ public class MapUIDragonActionIcon : MapUIBehaviour
         SetActiveView(true);
 
         // Coroutines need an active object, so they start here only when it is in the hierarchy.
+        if (progressRoutine != null) StopCoroutine(progressRoutine);
+        if (endCountRoutine != null) StopCoroutine(endCountRoutine);
         if (gameObject.activeInHierarchy && DragonInfo != null && DragonInfo.aEt > WebManager.ServerTime)
         {
-            StartCoroutine(ActionProgress());
-            StartCoroutine(ActionEndCount());
+            progressRoutine = StartCoroutine(ActionProgress());
+            endCountRoutine = StartCoroutine(ActionEndCount());
         }
     }
 
