@@ -108,8 +108,8 @@ public class MapUIProgressInfo : MapUIBehaviour
             yield return null;
         }
 
-        // Moves tutorial 1000 to step 76 if it has not reached it yet.
-        if (TutorialManager.TutorialNo == 1000 && TutorialManager.TutorialSequence < 76)
+        // Moves tutorial 10000 to step 76 if it has not reached it yet.
+        if (TutorialManager.TutorialNo == 10000 && TutorialManager.TutorialSequence < 76)
         {
             SingletoneObject<TutorialManager>.Instance.MoveSequence(76);
         }
