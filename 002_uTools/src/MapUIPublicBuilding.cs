@@ -94,6 +94,7 @@ public class MapUIPublicBuilding : MapUIBehaviour
         }
 
         UIHelper.SetActive(trActionDragons, true);
+        goPublicDragons.SetActive(false);
         UIHelper.SetActive(mdai, true);
         mdai.SetDataPublicBuilding(mapBuilding, mapDragon);
         dtActionDragon.Add(mapDragon.DragonInfo.dNo, mdai);
@@ -117,6 +118,12 @@ public class MapUIPublicBuilding : MapUIBehaviour
         {
             if (ltPublicDragon.Count > 0)
             {
+                for (int i = 0; i < ltPublicDragon.Count; i++)
+                {
+                    imgPublicDragons[i].sprite = ResourceManager.Instance.LoadSpriteInAtlas("UI/Dragon", string.Format("icon_{0}", ltPublicDragon[i]));
+                    UIHelper.SetActive(imgPublicDragons[i], true);
+                }
+
                 goPublicDragons.SetActive(true);
                 UIHelper.SetActive(trActionDragons, false);
                 return;
@@ -170,6 +177,10 @@ public class MapUIPublicBuilding : MapUIBehaviour
         }
 
         ltPublicDragon.Remove(dNo);
+        for (int i = 0; i < ltPublicDragon.Count; i++)
+        {
+            imgPublicDragons[i].sprite = ResourceManager.Instance.LoadSpriteInAtlas("UI/Dragon", string.Format("icon_{0}", ltPublicDragon[i]));
+        }
         UIHelper.SetActive(imgPublicDragons[ltPublicDragon.Count], false);
 
         if (dtActionDragon.Count == 0 && ltPublicDragon.Count == 0)
