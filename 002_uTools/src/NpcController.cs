@@ -222,7 +222,7 @@ public class NpcController : SingletoneObject<NpcController>
             }
             else
             {
-                yNum += x.et < y.et ? 0 : -1;
+                yNum += y.et < x.et ? -1 : 0;
             }
             return xNum - yNum;
         });
