@@ -77,6 +77,10 @@ public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHa
 		m_LoadedBundles = new Dictionary<string, AssetBundle>(0);
 		
 		m_LoadedObjects.Clear();
+		if (unload)
+		{
+			m_LoadedAtlasSprite.Clear();
+		}
 		
 	}
     /// <summary>
@@ -157,7 +161,6 @@ public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHa
 				{
 					asset = Resources.Load<T>(assetPath);
 				}
-				return asset;
 			}
 			else
 			{
@@ -440,8 +443,9 @@ public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHa
 
 		atlasPath = string.Format(ATLAS_PATH, atlasPath);
 
-		// Once an atlas is cached, a missing sprite returns null without reloading.
-		if (m_LoadedAtlasSprite.ContainsKey (atlasPath)) {
+		// Once an atlas is cached, a missing sprite returns null without reloading, unless
+		// serachName is given.
+		if (m_LoadedAtlasSprite.ContainsKey (atlasPath) && (null == serachName || m_LoadedAtlasSprite [atlasPath].ContainsKey (spriteName))) {
 			if (m_LoadedAtlasSprite [atlasPath].ContainsKey (spriteName)) {
 				sprite = m_LoadedAtlasSprite [atlasPath] [spriteName];
 			}
@@ -494,9 +498,8 @@ public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHa
 				
 				if (null != sprites && sprites.Length > 0)
 				{
-					// The sheet loaded last is stored under the stripped key, so later calls with
-					// that key look only in this sheet.
-					m_LoadedAtlasSprite.Add(atlasPath, new Dictionary<string, Sprite>());
+					// The sheet loaded last replaces any sheet stored under the stripped key.
+					m_LoadedAtlasSprite[atlasPath] = new Dictionary<string, Sprite>();
 					for (int i = 0; i < sprites.Length; ++i)
 					{
 						// Dictionary.Add throws on a duplicate sprite name within one sheet.
@@ -679,7 +682,8 @@ public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHa
 				bRetryLoadBundle = false;
 				UIServerPopup.Show((int)ERROR_CODE.NETWORK_FAILED);
 				
-				yield return new WaitWhile(()=> bRetryLoadBundle);
+				yield return new WaitUntil(()=> bRetryLoadBundle);
+				bRetryLoadBundle = false;
 				i--;
 			}
 			else
@@ -813,7 +817,8 @@ public class ResourceManager : SingletoneObject<ResourceManager>, IWebResponseHa
 				bRetryLoadBundle = false;
 				UIServerPopup.Show((int)ERROR_CODE.NETWORK_FAILED);
 				
-				yield return new WaitWhile(()=> bRetryLoadBundle);
+				yield return new WaitUntil(()=> bRetryLoadBundle);
+				bRetryLoadBundle = false;
 				i--;
 
 			}
