@@ -8,6 +8,7 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
 using Firebase.Messaging;
+using Firebase.Extensions;
 
 using UnityEngine.Events;
 using UnityCustomDebug;
@@ -157,7 +158,7 @@ public class SocialManager : SingletoneObject<SocialManager> {
                 }
                 // firebase 인증
                 FirebaseAuth auth = FirebaseAuth.DefaultInstance;
-                auth.SignInAnonymouslyAsync().ContinueWith(task => {
+                auth.SignInAnonymouslyAsync().ContinueWithOnMainThread(task => {
                     if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted) {
                         Firebase.Auth.FirebaseUser newUser = task.Result;
 
@@ -252,7 +253,7 @@ public class SocialManager : SingletoneObject<SocialManager> {
 
         FirebaseAuth auth = FirebaseAuth.DefaultInstance;
         Credential credential = FacebookAuthProvider.GetCredential(aToken.TokenString);
-        auth.SignInWithCredentialAsync(credential).ContinueWith(task => {
+        auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task => {
             if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted) {
 
                 if(IDReturnCallBack != null) {
@@ -362,7 +363,7 @@ public class SocialManager : SingletoneObject<SocialManager> {
         FirebaseAuth auth = FirebaseAuth.DefaultInstance;
         // Only the id token is passed; the access-token argument is null.
         Credential credential = GoogleAuthProvider.GetCredential(idToken, null);
-        auth.SignInWithCredentialAsync(credential).ContinueWith(task => {
+        auth.SignInWithCredentialAsync(credential).ContinueWithOnMainThread(task => {
             if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted) {                
 
                 if (IDReturnCallBack != null) {

@@ -7,7 +7,7 @@ namespace Firebase.Auth
 {
 	/// <summary>
 	/// The app's sign-in service. Sign-ins answer on the engine's next frame through a
-	/// MainThreadTask, whose continuations run on the frame loop.
+	/// MainThreadTask; ContinueWithOnMainThread runs their continuations on the frame loop.
 	/// </summary>
 	public sealed class FirebaseAuth
 	{

@@ -8,11 +8,8 @@ using System.Threading.Tasks;
 namespace Firebase
 {
 	/// <summary>
-	/// Stand-in only. The SDK returns a plain Task&lt;T&gt;, whose ContinueWith runs its continuation
-	/// on a worker thread; the project's callers touch engine objects in their continuations, so
-	/// this Task&lt;T&gt; completes on the engine's next frame and runs the continuations given to
-	/// ContinueWith on the frame loop too (as the SDK's ContinueWithOnMainThread does). Everything
-	/// else is Task&lt;T&gt;'s own.
+	/// Stand-in only: a Task&lt;T&gt; that completes on the engine's next frame. Its continuations
+	/// are Task&lt;T&gt;'s own; ContinueWithOnMainThread runs them on the frame loop.
 	/// </summary>
 	public sealed class MainThreadTask<T> : Task<T>
 	{
@@ -21,18 +18,6 @@ namespace Firebase
 		internal MainThreadTask(Func<T> function) : base(function)
 		{
 			Start(FrameScheduler.Instance);
-		}
-
-		#endregion
-
-		#region Continuations
-
-		/// <summary>
-		/// Runs the continuation on the engine's frame after this task has completed.
-		/// </summary>
-		public new Task ContinueWith(Action<Task<T>> continuationAction)
-		{
-			return base.ContinueWith(continuationAction, FrameScheduler.Instance);
 		}
 
 		#endregion
