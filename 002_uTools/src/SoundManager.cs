@@ -26,6 +26,8 @@ public class SoundManager : SingletoneObject<SoundManager>
     // AudioSource
     private static List<AudioSource> ltAudioSourceEffect = new List<AudioSource>();
     private static List<AudioSource> ltAudioSourceEffectAmbience = new List<AudioSource>();
+    // Pooled sources handed to a play that has not started its clip yet.
+    private static HashSet<AudioSource> hsAudioSourceEffectPending = new HashSet<AudioSource>();
     private GameObject goEffect = null;
     private GameObject goEffectAmbience = null;
 
@@ -103,7 +105,7 @@ public class SoundManager : SingletoneObject<SoundManager>
                 value = 1;
             }
 
-			audioSourceBGM.volume = value;
+			audioSourceBGM.volume = bDecreaseBGMVolumeForUI ? value * POPUP_SHOW_SOUND : value;
             // set to device prefs.
             DevicePrefs.SetFloat(EDevicePrefs.SOUND_BGM_VOLUME, value);
         }
@@ -180,12 +182,12 @@ public class SoundManager : SingletoneObject<SoundManager>
                 ltAudioSourceEffectAmbience[i].volume = value;
             }
 
+            // set to device prefs.
+            DevicePrefs.SetFloat(EDevicePrefs.SOUND_EFFECT_VOLUME, value);
+
 			// Runs after the flat assignment above, so whenever a map camera exists, ambient
 			// sources end at the zoom-scaled volume.
 			ZoomEffectAmvienceVolume();
-            
-            // set to device prefs.
-            DevicePrefs.SetFloat(EDevicePrefs.SOUND_EFFECT_VOLUME, value);
         }
     }
 
@@ -352,6 +354,8 @@ public class SoundManager : SingletoneObject<SoundManager>
             yield return null;
         }
 
+        hsAudioSourceEffectPending.Remove( audioSource );
+
         if ( true == loop )
         {   //  소리가 겹처서 출력이 되는 경우는 없음.
             audioSource.clip = audioClip;
@@ -422,7 +426,7 @@ public class SoundManager : SingletoneObject<SoundManager>
 
             for( int index = 0; index < ltAudioSourceEffect.Count; ++index )
             {
-                if( true == ltAudioSourceEffect[ index ].isPlaying )
+                if( true == ltAudioSourceEffect[ index ].isPlaying || hsAudioSourceEffectPending.Contains( ltAudioSourceEffect[ index ] ) )
                 {
                     continue;
                 }
@@ -447,6 +451,7 @@ public class SoundManager : SingletoneObject<SoundManager>
             }
 
             // sound clip
+            hsAudioSourceEffectPending.Add( audioSource );
             SingletoneObject<SoundManager>.Instance.StartCoroutine( SoundManager.PlayAudioClip( audioSource, cfgSound, delay, loop ) );
         }
 		else if( cfgSound.allow_repeat == 0 )
@@ -455,6 +460,10 @@ public class SoundManager : SingletoneObject<SoundManager>
 
             for( int index = 0; index < ltAudioSourceEffect.Count; ++index )
             {
+                if ( hsAudioSourceEffectPending.Contains( ltAudioSourceEffect[ index ] ) )
+                {
+                    continue;
+                }
                 if ( true == ltAudioSourceEffect[ index ].isPlaying )
                 {
                     // A non-repeating sound is dropped while a pooled source is playing a clip
@@ -486,6 +495,7 @@ public class SoundManager : SingletoneObject<SoundManager>
             }
 
             // sound clip
+            hsAudioSourceEffectPending.Add( audioSource );
             SingletoneObject<SoundManager>.Instance.StartCoroutine( SoundManager.PlayAudioClip( audioSource, cfgSound, delay, loop ) );
         }
         else
@@ -556,7 +566,7 @@ public class SoundManager : SingletoneObject<SoundManager>
         audioSourceEffect.Play();
 
         for ( int i = 0; i < ltAudioSourceEffectAmbience.Count; ++i )
-            ltAudioSourceEffectAmbience[i].Play();
+            ltAudioSourceEffectAmbience[i].UnPause();
     }
 
     public static void PlayBGMSound()
@@ -575,7 +585,7 @@ public class SoundManager : SingletoneObject<SoundManager>
 
         for ( int i = 0; i < ltAudioSourceEffectAmbience.Count; ++i )
         {
-            ltAudioSourceEffectAmbience[ i ].Play();
+            ltAudioSourceEffectAmbience[ i ].UnPause();
         }
     }
 
