@@ -152,9 +152,9 @@ public class TextImg : Text
 			{
 				if (positions.Count > 0 || rotations.Count > 0)
 				{
-					for(int i = 0;i < ltImagePool.Count;++i)
+					for(int i = 0;i < ltImagePool.Count && i < positions.Count && i < rotations.Count;++i)
 					{
-						if (ltImagePool[i].rectTransform.anchoredPosition != positions[i] || ltImagePool[i].rectTransform.localRotation.eulerAngles == rotations[i])
+						if (ltImagePool[i].rectTransform.anchoredPosition != positions[i] || ltImagePool[i].rectTransform.localRotation.eulerAngles != rotations[i])
 						{
 							bUpdateTransform = true;
 							break;
@@ -309,7 +309,7 @@ public class TextImg : Text
 		// Needs one pooled Image per parsed tag.
 		if (ltImagePool == null || ltImageInfo == null || ltImageVertexIndex == null ||
 		    ltImagePool.Count == 0 || ltImageInfo.Count == 0 || ltImageVertexIndex.Count == 0 ||
-			ltImageInfo.Count != ltImagePool.Count)
+			ltImageInfo.Count > ltImagePool.Count)
 		{
             return;
 		}
@@ -317,12 +317,12 @@ public class TextImg : Text
 		Image img;
 		SpriteInfo info;
 
-		for (int i = 0;i < ltImagePool.Count;++i)
+		for (int i = 0;i < ltImageInfo.Count;++i)
 		{
 			img = ltImagePool[i];
 			info = ltImageInfo[i];
-			// A sprite is loaded only while the image has none, and never during a mesh build.
-			if(null == img.sprite && !string.IsNullOrEmpty(info.sprite) && !bPopulateMesh)
+			// A sprite is loaded only while the image has none or a differently named one, and never during a mesh build.
+			if((null == img.sprite || img.sprite.name != info.sprite) && !string.IsNullOrEmpty(info.sprite) && !bPopulateMesh)
 			{
 				Sprite _sprite = null;
 				if(useAtlas)
@@ -343,12 +343,12 @@ public class TextImg : Text
 		img.color = this.colorWhite;
 
 		// Positions exist only after OnPopulateMesh has added one for every image.
-		if (positions.Count == ltImagePool.Count && !bPopulateMesh)
+		if (positions.Count == ltImageInfo.Count && !bPopulateMesh)
 		{
 			img.rectTransform.anchoredPosition = positions[ltImageVertexIndex.Count - 1];
 		}
 
-		if (rotations.Count == ltImagePool.Count && !bPopulateMesh)
+		if (rotations.Count == ltImageInfo.Count && !bPopulateMesh)
 		{
 			// Reset first so repeated calls don't add up rotations.
 			img.transform.localRotation = Quaternion.identity;
@@ -394,9 +394,10 @@ public class TextImg : Text
 
         int _index = 0;
 		fixedString = text;
+		realText = text;
 		foreach (var info in ltImageInfo) {
 
-			realText = fixedString.Replace (info.originValue, string.Empty);
+			realText = realText.Replace (info.originValue, string.Empty);
 			// A tag becomes a space plus a quad whose size is the image width. A 32-pixel sprite
 			// named a gives " <quad name=a size=32 width=1 />".
 			fixedString = fixedString.Replace (info.originValue, string.Format (" <quad name={0} size={1} width=1 />", info.sprite, info.size.x));
