@@ -138,6 +138,8 @@ public class ToastUIMessage : MonoBehaviour
 
         uiCamera = UIManager.Instance.UICamera;
         rectTransform.position = worldPosition;
+        holdScreenPosition = uiCamera.WorldToScreenPoint(worldPosition);
+        MapCameraPos = MapManager.Instance.baseCamera.transform.position;
 
         gameObject.SetActive(true);
 
