@@ -287,17 +287,19 @@ public class TutorialManager : SingletoneObject<TutorialManager>, IWebResponseHa
         // which starts the next step before returning. The comparison below then skips
         // UIDialog.StartSequence for the step that was left, because the inner call has already
         // started the new one.
-        oldSequence = TutorialSequence;
+        int startSequence = TutorialSequence;
+        oldSequence = startSequence;
 
         SequenUpdate();
 
         // The dialog is started only if the handler stayed on the same step.
-        if (oldSequence == TutorialSequence)
+        if (startSequence == TutorialSequence)
             UIDialog.StartSequence();
     }
 
     public void SequenUpdate()
     {
+        int startSequence = oldSequence;
         int tutoNo = TutorialNo;
 
         switch (tutoNo)
@@ -313,7 +315,7 @@ public class TutorialManager : SingletoneObject<TutorialManager>, IWebResponseHa
             ClearSuspendedTutorial();
 
         //같은 시퀀스에서 다시 시작되는것도 있으니 체크
-        if (oldSequence == TutorialSequence)
+        if (startSequence == TutorialSequence)
             MessageManager.NotifyObservers("TUTORIAL_SEQUENCE_UPDATE");
     }
 
