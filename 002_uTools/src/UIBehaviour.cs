@@ -170,7 +170,7 @@ public class UIBehaviour : MonoBehaviour {
             if (null == m_canvasGroup)
                 return false;
 
-            return !m_canvasGroup.blocksRaycasts;
+            return m_canvasGroup.blocksRaycasts;
         }
         set
         {
@@ -412,8 +412,8 @@ public class UIBehaviour : MonoBehaviour {
         if (PlayShowAndHideSound == false || isPlayedUIShowSound == true)
             return;
 
-        // Sounds play only for UIs with UseDim. Needs a UIAttribute.
-        if (Attribute.UseDim == true)
+        // Sounds play only for UIs with a UIAttribute that has UseDim.
+        if (Attribute != null && Attribute.UseDim == true)
         {
             SoundManager.Play(UIShowSound);
             isPlayedUIShowSound = true;
@@ -425,7 +425,7 @@ public class UIBehaviour : MonoBehaviour {
         if (PlayShowAndHideSound == false || isPlayedUIHideSound == true)
             return;
 
-        if (Attribute.UseDim == true)
+        if (Attribute != null && Attribute.UseDim == true)
         {
             SoundManager.Play(UIHideSound, 0.1f);
             isPlayedUIHideSound = true;
