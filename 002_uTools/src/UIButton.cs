@@ -194,8 +194,8 @@ public class UIButton : Button, IPointerClickHandler, IPointerEnterHandler, IPoi
         // The field is cleared at once, so clicks during the wait do not start this running
         // iterator again. When the wait ends, a fresh iterator is stored for the next click.
         ieButtonDubbleClick = null; 
-        // Scaled time, unlike the repeat above, which uses real time.
-        yield return new WaitForSeconds(fDefendDoubleClickTime);
+        // Real time, like the repeat above, so the wait also ends while Time.timeScale is 0.
+        yield return new WaitForSecondsRealtime(fDefendDoubleClickTime);
 
         isPressedButtonState = false;
         ieButtonDubbleClick = DefendButtonDubbleClick();
