@@ -46,7 +46,7 @@ public class UIChangeResource : UIBehaviour
 		mapBuilding.spriteBuilding.sprite = sprite;
 
 		// Exact type match, so a subclass of MapLockArea does not get its spriteName set.
-		if (mapBuilding.GetType() == typeof(MapLockArea))
+		if (null != sprite && mapBuilding.GetType() == typeof(MapLockArea))
 		{
 			MapLockArea area = (MapLockArea)mapBuilding;
 			area.spriteName = sprite.name;
