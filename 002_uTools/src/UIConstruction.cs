@@ -306,7 +306,7 @@ class UIConstruction : UIBehaviour
             // focusBuilding is matched against no_re, and 0 means no focus, which leaves the list
             // on index 0.
             if (focusBuilding > 0 && focusBuilding == building.no_re)
-                focusIdx = i;
+                focusIdx = m_ReuseableScroller.Count;
 
             m_ReuseableScroller.Add(buildings[i]);
         }
