@@ -201,10 +201,10 @@ public class UIDragonHall : UIObjectBehaviour
         SetUserName( UserManager.USER.nick );
 
         rsProfileItem.Clear();
-        // Reads the user list directly. After SortStatisticsInfo this is the same sorted list.
-        for( int i = 0; i < UserManager.USER.ResStatistics.statistics.Count; ++i )
+        // Reads the sorted list filled by SortStatisticsInfo.
+        for( int i = 0; i < ltStatisticsItem.Count; ++i )
         {
-            rsProfileItem.Add( i, UserManager.USER.ResStatistics.statistics[i] );
+            rsProfileItem.Add( i, ltStatisticsItem[i] );
         }
 
         var isComplete = false;
