@@ -223,6 +223,7 @@ public class UIDragonHallAchieveItem : MonoBehaviour, IReuseableScrollerElement
         Vector3 v3Pos = UIHelper.GetTouchMapPosToUIPos();
         UserManager.Instance.IncreaseCash( cfgAchievements.reward_cash, v3Pos );
         UserManager.Instance.IncreaseExp( cfgAchievements.reward_exp, v3Pos );
+        UserManager.Instance.IncreaseCoin( cfgAchievements.reward_coin, v3Pos );
 
         // 추가 보상이 또 있으면
         if (eType != ERewardType.NONE)
@@ -311,6 +312,7 @@ public class UIDragonHallAchieveItem : MonoBehaviour, IReuseableScrollerElement
         }
 
         // 유저 데이터 갱신
+        if (UserManager.USER.ResAchieve.achieve != null)
         for (int i = 0; i < UserManager.USER.ResAchieve.achieve.Count; i++)
         {
             // The user entry is replaced by acNo, because the new info object is not the one held
