@@ -1085,9 +1085,10 @@ public class UIDragonManagement : UIBehaviour
             // The effect type is 15 plus the attribute, so each attribute gets its own effect.
             int nMoveItemEffectType = 15 + UserDragonInfo.CfgDragon.attribute;
 
+            DragonInfo spiritDragonInfo = UserDragonInfo;
             SingletoneObject<UserManager>.Instance.MoveItemEffect(imgSoul.transform.position, spineDragon.transform.position, nMoveItemEffectType
                 , null, imgSoul.rectTransform.sizeDelta, false, 1f, true
-                , AddSpirit
+                , () => AddSpirit(spiritDragonInfo)
                 , ESoundEffect.BOOK_SPIRIT_IN
                 );
 
@@ -1123,6 +1124,11 @@ public class UIDragonManagement : UIBehaviour
     //! 정신력을 추가한다.
     public void AddSpirit()
     {
+        AddSpirit(UserDragonInfo);
+    }
+
+    void AddSpirit(DragonInfo spiritDragonInfo)
+    {
         // The entries still queued after this pop are spirits in flight. Their sum is subtracted
         // from soul, so the bar only counts arrived spirits. Example: soul 2, three quick taps
         // make soul 5. When the first one lands, two are still queued, so the bar shows 3.
@@ -1134,30 +1140,32 @@ public class UIDragonManagement : UIBehaviour
             nAddSpritit += qAddingSpirit.Peek(i);
         }
 
-        int nUserDragonSoul = UserDragonInfo.soul - nAddSpritit;
+        int nUserDragonSoul = spiritDragonInfo.soul - nAddSpritit;
+        bool bShown = IsDragonSpirit && spiritDragonInfo == UserDragonInfo;
 
         // 레벨업을 했을 경우
-        CfgDragonLv curCfgDragonLv = CfgDragonLv.Get(UserDragonInfo.lv);
+        CfgDragonLv curCfgDragonLv = CfgDragonLv.Get(spiritDragonInfo.lv);
         // Once the arrived amount reaches the requirement, the requirement is taken off soul and
         // the level goes up. Soul already counted in-flight taps, so only the surplus carries
         // over, while the bar restarts at 0.
         if (nUserDragonSoul >= curCfgDragonLv.soul)
         {
             nUserDragonSoul = 0;
-            UserDragonInfo.soul -= curCfgDragonLv.soul;
-            UserDragonInfo.lv += 1;
-            txtLevel.text = UserDragonInfo.lv.ToString();
+            spiritDragonInfo.soul -= curCfgDragonLv.soul;
+            spiritDragonInfo.lv += 1;
+            if (spiritDragonInfo == UserDragonInfo)
+                txtLevel.text = spiritDragonInfo.lv.ToString();
 
-            curCfgDragonLv = CfgDragonLv.Get(UserDragonInfo.lv);
+            curCfgDragonLv = CfgDragonLv.Get(spiritDragonInfo.lv);
             // AddSpirit animates the bar, the scale tween and the level-up effect only while this
             // is true. Moving to another dragon resets it.
-            if (IsDragonSpirit)
+            if (bShown)
             {
                 ShowDragonLevelUpEffect();
             }
         }
 
-        if (IsDragonSpirit)
+        if (bShown)
         {
             tweenScaleDragon.ForceStart = true;
             tweenScaleDragon.enabled = true;
