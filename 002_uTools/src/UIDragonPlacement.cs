@@ -53,10 +53,14 @@ public class UIDragonPlacement : MonoBehaviour, ITouchEvent
     }
     private void UpdateUI()
     {
-        // When the list was built without an attribute, the message leaves the list as it is.
+        // When the list was built without an attribute, it is rebuilt without one.
         if (sortFirstAttribute != null)
         {
             RefreshDragonList(sortFirstAttribute);
+        }
+        else
+        {
+            RefreshDragonList(null);
         }
     }
     protected void InitPrefab()
