@@ -365,7 +365,7 @@ public class UIDragonSummon : UIObjectBehaviour, IWebResponseHandler
     void SummonTime()
     {
         int lefttime = nEndTime - WebManager.ServerTime;
-        if (nEndTime < 0 || lefttime < 0)
+        if (nEndTime < 0)
             return;
 
         if (lefttime >= 0)
