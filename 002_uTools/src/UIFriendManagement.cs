@@ -442,15 +442,10 @@ public class UIFriendManagement : UIBehaviour, IWebResponseHandler
                     SortY = y.skinRate;
                     break;
                 case EFriendSort.Name:          // 이름(가나다) 순
-                    byte[] bytesX = System.Text.Encoding.Default.GetBytes(x.nick);
-                    // Only the first byte of each nick is used, so names with the same first byte
-                    // compare as equal. This uses the platform's default encoding, and an empty
-                    // nick has no byte at index 0.
-                    for (int i = 0; i < 1; i++)
-                        SortX += bytesX[i];
-                    byte[] bytesY = System.Text.Encoding.Default.GetBytes(y.nick);
-                    for (int i = 0; i < 1; i++)
-                        SortY += bytesY[i];
+                    // The whole nicks are compared by character code, and the sign of the result
+                    // becomes the key, so it stays small beside the helper offset.
+                    SortX = Math.Sign(string.CompareOrdinal(x.nick, y.nick));
+                    SortY = 0;
                     Debug.Log( string.Format("{0} : {1}   {2} : {3}", x.nick, SortX, y.nick, SortY ) );
                     break;
                 case EFriendSort.Clover:        // 클로버 순
@@ -461,11 +456,11 @@ public class UIFriendManagement : UIBehaviour, IWebResponseHandler
 
             if (SortKind == true)
             {
-                // Adds 10000 to a helper's key so helpers sort first. Only one side is adjusted,
-                // and x wins when both sides are helpers. For example, a helper at level 3 against
-                // a non-helper at level 50 gives 10003 against 50.
+                // Adds 10000 to a helper's key so helpers sort first. Each side is adjusted on its
+                // own, so two helpers compare by their keys. For example, a helper at level 3
+                // against a non-helper at level 50 gives 10003 against 50.
                 if (x.type == (int)EFriendManagementType.MY_FRIEND_HELPER)  SortX += 10000;     // 도우미는 따로 처리해
-                else if (y.type == (int)EFriendManagementType.MY_FRIEND_HELPER) SortY += 10000;
+                if (y.type == (int)EFriendManagementType.MY_FRIEND_HELPER) SortY += 10000;
 
                 // Returning the subtraction assumes the keys stay well inside the int range.
                 return SortY - SortX;
@@ -473,7 +468,7 @@ public class UIFriendManagement : UIBehaviour, IWebResponseHandler
 
             // Ascending order takes 10000 away instead, so helpers still end up first.
             if (x.type == (int)EFriendManagementType.MY_FRIEND_HELPER) SortX -= 10000;
-            else if (y.type == (int)EFriendManagementType.MY_FRIEND_HELPER) SortY -= 10000;
+            if (y.type == (int)EFriendManagementType.MY_FRIEND_HELPER) SortY -= 10000;
 
             return SortX - SortY;
         });
