@@ -258,7 +258,7 @@ public class UIItem : MonoBehaviour, IReuseableScrollerElement
 		imgItem.enabled 	= value;
 		txtCount.enabled	= value;
 		txtRequireCount.enabled= value;
-		imgOutLine.enabled	= value;
+		imgOutLine.enabled	= value && (null == itemInfo || itemInfo.useOutline);
 		imgOutLine.GetComponent<CircleOutline>().enabled = value;
 		imgOutLine.GetComponent<uTools.uTweenScale>().enabled = false;
 		imgOutLine.transform.localScale = Vector3.one;
