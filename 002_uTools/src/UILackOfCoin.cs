@@ -111,7 +111,6 @@ public class UILackOfCoin : UIBehaviour
             }
             else if (chargeCoin)
             {
-                SingletoneObject<UserManager>.Instance.DecreaseCash(UserManager.USER.coin);
                 SingletoneObject<UserManager>.Instance.IncreaseCoin(nLackCoin);
 
                 Operation.UserInfoBuyCoinWithCash(nLackCoin);
