@@ -34,7 +34,7 @@ public class UISelectThumbnailCell : MonoBehaviour, IReuseableScrollerElement
 		{
 			// Shows a placeholder frame while the photo downloads; the download is started only
 			// when there is no sprite yet.
-			info.sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Depth2/FriendManagement", "frame_SNSfacebook", null);
+			imgThumbnail.sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Depth2/FriendManagement", "frame_SNSfacebook", null);
 			string url = string.Format("{0}/picture?width=150&height=150&type=normal&redirect=true", info.thumbnail);
 			StartCoroutine(CommonHelper.DownloadImage(url, 150, 150, DownloadFacebookImage, null));
 		}
