@@ -238,7 +238,7 @@ public class UserManager : SingletoneObject<UserManager> {
 		UserManager.USER = new User();
 		UserManager.OTHER_USER = new UserBase();
 		// Stops the running recharge so it cannot grant tickets to the fresh User.
-		if(coChargeTicket != null) StopCoroutine(coChargeTicket);
+		if(coChargeTicket != null) { StopCoroutine(coChargeTicket); coChargeTicket = null; }
 	}
 
 	/// <summary> 유저 정보 설정
@@ -486,13 +486,17 @@ public class UserManager : SingletoneObject<UserManager> {
 		maxClover = CfgSettingValue.GetInt32("MaxClover");
 		if(USER.clover + value > maxClover && MustAdd == false) return false;
 		var msg = EAddingObj.Clover;
-		// The clover count changes only when the effect lands, not when this is called.
+		// With a start position, the clover count changes only when the effect lands, not when this is called.
 		if(startPos.HasValue) IncreaseEffect(startPos.Value , msg , value , true , false , () => {
 			USER.clover += value;
 			if(USER.clover > maxClover) USER.clover = maxClover;
 		}
 		);
-		else RefreshUIValue(msg);
+		else {
+			USER.clover += value;
+			if(USER.clover > maxClover) USER.clover = maxClover;
+			RefreshUIValue(msg);
+		}
 		return true;
 	}
 	/// <summary> 클로버 차감
@@ -601,7 +605,7 @@ public class UserManager : SingletoneObject<UserManager> {
 		if(USER.spirit[no] < 0) USER.spirit[no] = 0;
 		var count = USER.spirit[no];
 		if(count > maxCoin) count = maxCoin;
-		txtCoin.text = CommonHelper.GetThousandCommaText(count);
+		RefreshUIValue(EAddingObj.Coin);
 		SingletoneObject<BuildingController>.Instance.RefreshItemMapBuilding();
 		return true;
 	}
@@ -769,6 +773,13 @@ public class UserManager : SingletoneObject<UserManager> {
 	public void AddPost(int itemNo , int itemCnt , Vector3? startPos = null , UnityAction callback = null) {
 
 		var msg = EAddingObj.Post;
+		if(startPos.HasValue == false) {
+			if(callback != null) {
+				callback();
+			}
+			RefreshUIValue(msg);
+			return;
+		}
 		if(g_dtEffectValue.ContainsKey(msg) == false) {
 			g_dtEffectValue.Add(msg , new ListQueue<int>());
 		}
@@ -1238,7 +1249,7 @@ public class UserManager : SingletoneObject<UserManager> {
 		}
 
 		var ndx = ltData[index++];
-		SingletoneObject<MapManager>.Instance.mapCamera.Move(SingletoneObject<DragonController>.Instance.GetMapDragon(summondragon[ndx].dNo).transform.position);
+		SingletoneObject<MapManager>.Instance.mapCamera.Move(SingletoneObject<DragonController>.Instance.GetMapDragon(summondragon[ndx].dIdx).transform.position);
 		return SingletoneObject<DragonController>.Instance.GetMapDragon(summondragon[ndx].dIdx);
 	}
 
