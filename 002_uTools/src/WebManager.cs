@@ -565,6 +565,7 @@ public class WebManager : SingletoneObject<WebManager>
 #else
 					UIServerPopup.Show(0);
 #endif
+					if (g_qRequest.Count >= 1 && !g_qRequest.Peek(0).IsValid) StartCoroutine(_Request(g_qRequest.Peek(0)));
 					yield break;
 				}
 
@@ -573,6 +574,7 @@ public class WebManager : SingletoneObject<WebManager>
 					string errMsg = string.Empty;
 
 					UIServerPopup.Show(response.rs, response.eMsg);
+					if (g_qRequest.Count >= 1 && !g_qRequest.Peek(0).IsValid) StartCoroutine(_Request(g_qRequest.Peek(0)));
 					yield break;
 				}
 				else
