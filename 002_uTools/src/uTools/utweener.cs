@@ -195,7 +195,7 @@ namespace uTools
 					{
 						this.mStay = 0f;
 						this.stayEnable = false;
-						if (this.OnFinishedOnceCircleForLoop != null && this.OnFinishedOnceCircleForLoop.GetPersistentEventCount() > 0)
+						if (this.OnFinishedOnceCircleForLoop != null)
 						{
 							this.OnFinishedOnceCircleForLoop.Invoke();
 						}
@@ -226,7 +226,7 @@ namespace uTools
 					{
 						// Keeps the overshoot: 1.25 wraps to 0.25.
 						this.mFactor -= Mathf.Floor(this.mFactor);
-						if (this.OnFinishedOnceCircleForLoop != null && this.OnFinishedOnceCircleForLoop.GetPersistentEventCount() > 0)
+						if (this.OnFinishedOnceCircleForLoop != null)
 						{
 							this.OnFinishedOnceCircleForLoop.Invoke();
 						}
@@ -278,7 +278,7 @@ namespace uTools
 					// Leaving 0..1 in either direction ends the tween.
 					if (this.duration == 0f || this.mFactor > 1f || this.mFactor < 0f)
 					{
-						this.Sample(1f, true);
+						this.Sample(this.mFactor < 0f ? 0f : 1f, true);
 						base.enabled = false;
 						if (this.onFinished != null)
 						{
@@ -377,6 +377,13 @@ namespace uTools
 		/// </summary>
 		public void Play(PlayDirection dir)
 		{
+			if (this.bForceStart)
+			{
+				this.mDuration = 0f;
+				this.mStartTime = this.CurrentTime + this.delay;
+				this.mFactor = (dir == PlayDirection.Reverse) ? 1f : 0f;
+				this.bForceStart = false;
+			}
 			this.mAmountPerDelta = ((dir == PlayDirection.Reverse) ? (-Mathf.Abs(this.AmountPerDelta)) : Mathf.Abs(this.AmountPerDelta));
 			base.enabled = true;
 			this.Update();
