@@ -383,11 +383,15 @@ public class BuildingController : SingletoneObject<BuildingController>
     {
         string jsonString = null;
 
-        // Saved only while at least one mark remains.
+        // Saved while at least one mark remains; emptied once all are cleared.
         if (Notification.IsNew)
         {
             jsonString = JsonHelper.Serialize(Notification);
             UserPrefs.SetString(EUserPrefs.NEW_NOTIFICATION_BUIDLING, jsonString);
+        }
+        else
+        {
+            UserPrefs.SetString(EUserPrefs.NEW_NOTIFICATION_BUIDLING, string.Empty);
         }
 
         base.OnDestroyObject();
