@@ -25,7 +25,7 @@ public class MapDragonHall : MapBuilding
 		bool bRewardWaiting = false;
 		if (false == UserManager.IsVisitingFriendVillage
 			&& null != BuildingInfo && 0 == BuildingInfo.et
-			&& null != UserManager.USER && null != UserManager.USER.ResAchieve)
+			&& null != UserManager.USER && null != UserManager.USER.ResAchieve && null != UserManager.USER.ResAchieve.achieve)
 		{
 			bRewardWaiting = UserManager.USER.ResAchieve.achieve.Exists(item => item.stat == ACHIEVE_STAT_REWARD);
 		}
