@@ -344,8 +344,8 @@ public class MapCamera : MonoBehaviour, ITouchEvent
     private void UpdateZoom(float offset, float zoomSpeed, bool positionHold = false)
     {
         // With offset 100 and zoomSpeed 1, the size drops by 0.33; a positive offset zooms in.
-        var temp = BaseCamera.orthographicSize - (offset * (zoomSpeed * ZoomSpeed) / PixelPerUnit);
-        var tempZoomSize = Mathf.Clamp(temp, CameraMinSize, CameraMaxSize);
+        var requestedSize = BaseCamera.orthographicSize - (offset * (zoomSpeed * ZoomSpeed) / PixelPerUnit);
+        var tempZoomSize = Mathf.Clamp(requestedSize, CameraMinSize, CameraMaxSize);
 
         m_fZoomDistance = System.Math.Abs((tempZoomSize - CameraMinSize) / ((CameraMaxSize - CameraMinSize) * 1.1765f) - 1);
 
@@ -354,36 +354,36 @@ public class MapCamera : MonoBehaviour, ITouchEvent
         // Map height and width versus view height and width, in pixels at the new size. If the
         // view would exceed the map on the tighter axis, the size is cut so that axis fits
         // exactly.
-        var an1 = -MapSizeH.x + MapSizeH.y;
-        var an2 = -MapSizeW.x + MapSizeW.y;
+        var mapHeight = -MapSizeH.x + MapSizeH.y;
+        var mapWidth = -MapSizeW.x + MapSizeW.y;
 
-        var a1 = tempZoomSize * 2 * (PixelPerUnit);
-        var b1 = BaseCamera.aspect * a1;
+        var viewHeight = tempZoomSize * 2 * (PixelPerUnit);
+        var viewWidth = BaseCamera.aspect * viewHeight;
 
-        var ab = an1 - a1;
-        var cd = an2 - b1;
+        var spareHeight = mapHeight - viewHeight;
+        var spareWidth = mapWidth - viewWidth;
 
-        if (ab < cd)
+        if (spareHeight < spareWidth)
         {
-            if (ab < 0)
-                tempZoomSize = an1 * 0.5f / PixelPerUnit;
+            if (spareHeight < 0)
+                tempZoomSize = mapHeight * 0.5f / PixelPerUnit;
         }
         else
         {
-            if (cd < 0)
+            if (spareWidth < 0)
             {
-                var vm = an2 / BaseCamera.aspect;
-                tempZoomSize = vm * 0.5f / PixelPerUnit;
+                var fitHeight = mapWidth / BaseCamera.aspect;
+                tempZoomSize = fitHeight * 0.5f / PixelPerUnit;
             }
         }
 
-        bool zone = true;
+        bool bSizeChanged = true;
 
         // When the size did not change, because it is at a limit, there is no pull toward the
         // pinch point.
         if (BaseCamera.orthographicSize == tempZoomSize)
         {
-            zone = false;
+            bSizeChanged = false;
         }
 
         BaseCamera.orthographicSize = tempZoomSize;
@@ -395,7 +395,7 @@ public class MapCamera : MonoBehaviour, ITouchEvent
         {
             // Pulls toward the world point under the first pinch touch by the same amount the size
             // changed.
-            if (zone)
+            if (bSizeChanged)
                 transform.position = Vector2.MoveTowards(transform.position, BaseCamera.ScreenToWorldPoint(TouchManager.FirstPinchPosToScreen), offset * (zoomSpeed * ZoomSpeed) / PixelPerUnit);
         }
 
