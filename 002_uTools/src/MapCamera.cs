@@ -59,13 +59,11 @@ public class MapCamera : MonoBehaviour, ITouchEvent
 
     private Vector2 m_vecMapCameraPointH;
 
-    private Vector2 m_fMapCameraSize;
+    private Vector2 m_vecMapCameraSize;
 
     private Vector2 m_MoveAnimalSizeW = Vector2.zero;
 
     private Vector2 m_MoveAnimalSizeH = Vector2.zero;
-
-    private static Action akn;
 
 
     private static bool isLock = false;
@@ -440,11 +438,11 @@ public class MapCamera : MonoBehaviour, ITouchEvent
         m_mapCameraPointW = MapSizeW / PixelPerUnit;
         m_vecMapCameraPointH = MapSizeH / PixelPerUnit;
 
-        m_fMapCameraSize.x = m_mapCameraPointW.y - m_mapCameraPointW.x;
-        m_fMapCameraSize.y = m_vecMapCameraPointH.y - m_vecMapCameraPointH.x;
+        m_vecMapCameraSize.x = m_mapCameraPointW.y - m_mapCameraPointW.x;
+        m_vecMapCameraSize.y = m_vecMapCameraPointH.y - m_vecMapCameraPointH.x;
 
-        mapCenterPos.x = m_mapCameraPointW.x + (m_fMapCameraSize.x) * 0.5f;
-        mapCenterPos.y = m_vecMapCameraPointH.x + (m_fMapCameraSize.y) * 0.5f;
+        mapCenterPos.x = m_mapCameraPointW.x + (m_vecMapCameraSize.x) * 0.5f;
+        mapCenterPos.y = m_vecMapCameraPointH.x + (m_vecMapCameraSize.y) * 0.5f;
 
     }
 
@@ -495,8 +493,8 @@ public class MapCamera : MonoBehaviour, ITouchEvent
     /// </summary>
     public Vector2 NextTargetCheck(Vector2 vecPos)
     {
-        float x = m_fMapCameraSize.x * 0.5f;
-        float y = m_fMapCameraSize.y * 0.5f;
+        float x = m_vecMapCameraSize.x * 0.5f;
+        float y = m_vecMapCameraSize.y * 0.5f;
 
         Vector2 CenterMapPosW = new Vector2(mapCenterPos.x - (x * 0.6f), mapCenterPos.x + (x * 0.6f));
         Vector2 CenterMapPosH = new Vector2(mapCenterPos.y - (y * 0.5f), mapCenterPos.y + (y * 0.5f));
