@@ -1483,9 +1483,9 @@ public class UserManager : SingletoneObject<UserManager> {
 	/// </summary>
 	public void RefreshOtherUserUI() {
 		txtOtherUserLevel.text = OTHER_USER.lv.ToString();
-		var bIlove = USER.myLovelyUser.Contains(OTHER_USER.uNo);
-		goBtnLike.SetActive(!bIlove);
-		goLikeCount.SetActive(bIlove);
+		var bLiked = USER.myLovelyUser.Contains(OTHER_USER.uNo);
+		goBtnLike.SetActive(!bLiked);
+		goLikeCount.SetActive(bLiked);
 
 		txtBtnLikeCount.text = txtLikeCount.text = OTHER_USER.lovely.ToString();
 
@@ -1550,11 +1550,11 @@ public class UserManager : SingletoneObject<UserManager> {
 	/// <returns></returns>
 	public IEnumerator ChargeTicket(int? IncreaseTicketCount = null) {
 		int nRemainTime = 0;
-		int fNeedTime = USER.ticketTime + CfgSettingValue.GetInt32("ActTicketTime");//차감된 시간
+		int nNeedTime = USER.ticketTime + CfgSettingValue.GetInt32("ActTicketTime");//차감된 시간
 
-		while(WebManager.ServerTime < (int)fNeedTime) {
+		while(WebManager.ServerTime < nNeedTime) {
 			yield return null;
-			nRemainTime = (int)fNeedTime - WebManager.ServerTime;
+			nRemainTime = nNeedTime - WebManager.ServerTime;
 			txtTicketTimer.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}" , nRemainTime);
 
 		}
