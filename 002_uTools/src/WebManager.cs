@@ -242,7 +242,7 @@ public class WebManager : SingletoneObject<WebManager>
 	private const int TIME_OUT = 10;
 	private const int TIME_OUT_RETRY_COUNT = 1;
 	private const float REQUEST_BUNDLING_TIME = 0.5f;
-	private float SHOW_LOADING = 0.5f;
+	private float fShowLoadingDelay = 0.5f;
 
 	public delegate void WebResponseDelegate(long _apiKey, WebResponseAPI api);
 	event WebResponseDelegate OnWebResponse;
@@ -415,10 +415,10 @@ public class WebManager : SingletoneObject<WebManager>
 		switch (scene.name)
 		{
 			case "02.Main":
-				SHOW_LOADING = 1.0f;
+				fShowLoadingDelay = 1.0f;
 				break;
 			default:
-				SHOW_LOADING = 0.5f;
+				fShowLoadingDelay = 0.5f;
 				break;
 		}
 	}
@@ -516,7 +516,7 @@ public class WebManager : SingletoneObject<WebManager>
 			while (request.isDone == false)
 			{
 				time += Time.deltaTime;
-				if (!ConnectedInternet || (time > SHOW_LOADING && !UIManager.Instance.IsShowLoading))
+				if (!ConnectedInternet || (time > fShowLoadingDelay && !UIManager.Instance.IsShowLoading))
 				{
 					UIManager.Instance.ShowLoading();
 				}
