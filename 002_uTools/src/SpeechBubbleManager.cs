@@ -151,15 +151,15 @@ public class SpeechBubbleManager : SingletoneObject<SpeechBubbleManager>
 				return;
 
 			// Lines are keyed by the dragon's config no as a string.
-			string fFindKey = mDragon.CfgDragon.no.ToString() ;
-			if( Data.DataDic.ContainsKey( fFindKey ) == false )
+			string dragonKey = mDragon.CfgDragon.no.ToString() ;
+			if( Data.DataDic.ContainsKey( dragonKey ) == false )
 				return ;
 
-			string[] TalarList = Data.DataDic[fFindKey]	;
-			int Counter = TalarList.Length;
+			string[] lines = Data.DataDic[dragonKey]	;
+			int lineCount = lines.Length;
 			// Integer Random.Range excludes the upper bound, so any index up to Length - 1 can be
 			// picked.
-			string talk = TalarList[ Random.Range( 0, Counter  ) ];
+			string talk = lines[ Random.Range( 0, lineCount  ) ];
 
 			// 드래곤이 말함
 			mDragon.ShowMapUISpeechBubble( talk );
