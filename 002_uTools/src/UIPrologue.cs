@@ -141,7 +141,7 @@ public class UIPrologue : UIBehaviour
     private TweenActionVector tweenRotationDataImage;
 
     private bool bBeforeBGM = false;
-    private string bBeforeBGMID = "";
+    private string strBeforeBGMID = "";
     private float fBeforeBGMVolume = 0f;
 
     private EPROLOGUE_SCENE PROLOGUE_SCENE = EPROLOGUE_SCENE.NONE;
@@ -181,7 +181,7 @@ public class UIPrologue : UIBehaviour
 
         if (bBeforeBGM)
         {
-            SoundManager.PlayBGM(bBeforeBGMID, true);
+            SoundManager.PlayBGM(strBeforeBGMID, true);
         }
 
         SoundManager.BGM_VOLUME = fBeforeBGMVolume;
@@ -197,7 +197,7 @@ public class UIPrologue : UIBehaviour
         // true.
         if (bBeforeBGM)
         {
-            bBeforeBGMID = SoundManager.BGM_ID;
+            strBeforeBGMID = SoundManager.BGM_ID;
             fBeforeBGMVolume = SoundManager.BGM_VOLUME;
             SoundManager.StopBGMSound();
         }
