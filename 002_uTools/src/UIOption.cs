@@ -10,7 +10,7 @@ public class UIOption : UIBehaviour {
     /// Platform of the pending social login. CheckUserID reads it when the login callback returns,
     /// so it is set before SocialLogin is called.
     /// </summary>
-    private ESocial isPlatform;
+    private ESocial ePlatform;
 
     [Header("[Default]")]
     public Text txtTitle;
@@ -217,7 +217,7 @@ public class UIOption : UIBehaviour {
 
     public void OnButtonConnectFacebook()
     {
-        isPlatform = ESocial.FaceBook;
+        ePlatform = ESocial.FaceBook;
         SingletoneObject<SocialManager>.Instance.SocialLogin(ESocial.FaceBook, CheckUserID);
 
         // Blocks UI input while the social login is in progress.
@@ -226,7 +226,7 @@ public class UIOption : UIBehaviour {
 
     public void OnButtonConnectGoogle()
     {
-        isPlatform = ESocial.Google;
+        ePlatform = ESocial.Google;
         SingletoneObject<SocialManager>.Instance.SocialLogin(ESocial.Google, CheckUserID);
 
         SingletoneObject<UIManager>.Instance.BlockEvent();
@@ -239,8 +239,8 @@ public class UIOption : UIBehaviour {
     public void CheckUserID(string ID)
     {
         UserManager.USER.SaveAid = ID;
-        UserManager.USER.SaveAt = (int)isPlatform;
-        Operation.RegisterAccount(isPlatform, ID);
+        UserManager.USER.SaveAt = (int)ePlatform;
+        Operation.RegisterAccount(ePlatform, ID);
     }
 
     public void OnButtonLogout()
