@@ -18,8 +18,8 @@ class UIConstruction : UIBehaviour
     /// </summary>
     static Comparison<ConstructionItemInfo> itemComparison = (ConstructionItemInfo x, ConstructionItemInfo y) =>
     {
-        int luckA = x.isNew ? 0 : 1000000;
-        int luckB = y.isNew ? 0 : 1000000;
+        int scoreA = x.isNew ? 0 : 1000000;
+        int scoreB = y.isNew ? 0 : 1000000;
 
         // Grouped items (is_multi > 0) take their unlock level from the config that is_multi
         // points to, so every tier of a group sorts at the group's level.
@@ -58,10 +58,10 @@ class UIConstruction : UIBehaviour
             }
         }
 
-        luckA += openLevelA;
-        luckB += openLevelB;
+        scoreA += openLevelA;
+        scoreB += openLevelB;
 
-        return luckA - luckB;
+        return scoreA - scoreB;
     };
 
     private Dictionary<EConstructionType, List<ConstructionItemInfo>> dtBuilding = new Dictionary<EConstructionType, List<ConstructionItemInfo>>();
