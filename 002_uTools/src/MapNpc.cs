@@ -510,13 +510,13 @@ public class MapNpc : MapMoveObject, IMapMoveObjectState
         Vector3 center = (transform.position + FlyTargetPos) * 0.5f;
         center -= new Vector3(0f, LandingDistance, 0f);
 
-        Vector3 Slope = transform.position - center;
-        Vector3 Slope1 = FlyTargetPos - center;
+        Vector3 fromOffset = transform.position - center;
+        Vector3 toOffset = FlyTargetPos - center;
 
         // The step grows as the remaining distance shrinks. Slerp clamps t at 1, and at 1 the
         // position lands exactly on FlyTargetPos.
         moveAmount += Time.deltaTime * TILE_CENTER_DISTANCE / LandingDistance;
-        transform.position = Vector3.Slerp(Slope, Slope1, moveAmount);
+        transform.position = Vector3.Slerp(fromOffset, toOffset, moveAmount);
         transform.position += center;
 
         if (0.02f > LandingDistance)
