@@ -134,12 +134,12 @@ public class MonsterController : SingletoneObject<MonsterController>, IWebRespon
 
     private MapMonster CreateMonster()
     {
-        GameObject obj = SingletoneObject<ResourceManager>.Instance.Load<GameObject>(PATH_OBJECT_PREFAB);
-        GameObject obj2 = Object.Instantiate(obj);
-        UIHelper.SetParent(obj2, SingletoneObject<MapManager>.Instance.MonsterParent);
+        GameObject prefab = SingletoneObject<ResourceManager>.Instance.Load<GameObject>(PATH_OBJECT_PREFAB);
+        GameObject goMonster = Object.Instantiate(prefab);
+        UIHelper.SetParent(goMonster, SingletoneObject<MapManager>.Instance.MonsterParent);
         // Each monster is the shared map-object prefab with MapMonster added at runtime. The pool
         // grows by one whenever no inactive monster is free.
-        MapMonster mapMonster = obj2.AddComponent<MapMonster>();
+        MapMonster mapMonster = goMonster.AddComponent<MapMonster>();
         if (ltMapMonsterPool.Contains(mapMonster) == false)
         {
             ltMapMonsterPool.Add(mapMonster);

@@ -81,10 +81,10 @@ public class NpcController : SingletoneObject<NpcController>
 
     private MapNpc CreateMerchant()
     {
-        GameObject obj = SingletoneObject<ResourceManager>.Instance.Load<GameObject>(PATH_OBJECT_PREFAB);
-        GameObject obj2 = Instantiate(obj);
-        UIHelper.SetParent(obj2, SingletoneObject<MapManager>.Instance.NpcParent);
-        MapNpc mapMerchant = obj2.AddComponent<MapNpc>();
+        GameObject prefab = SingletoneObject<ResourceManager>.Instance.Load<GameObject>(PATH_OBJECT_PREFAB);
+        GameObject goMerchant = Instantiate(prefab);
+        UIHelper.SetParent(goMerchant, SingletoneObject<MapManager>.Instance.NpcParent);
+        MapNpc mapMerchant = goMerchant.AddComponent<MapNpc>();
         if (ltMapMerchantPool.Contains(mapMerchant) == false)
         {
             ltMapMerchantPool.Add(mapMerchant);
