@@ -196,10 +196,10 @@ public class UIMarket : UIObjectBehaviour, IWebResponseHandler
         }
 
         // The bought box is emptied in the stored market info, then the list is rebuilt from it.
-        MarketBoxInfo info2 = UserManager.USER.ResMarketInfo.BoxInfo[SelectInfo.index];
-        info2.iType = "NONE";
-        info2.item.Clear();
-        info2.mIdx = 0;
+        MarketBoxInfo boughtBox = UserManager.USER.ResMarketInfo.BoxInfo[SelectInfo.index];
+        boughtBox.iType = "NONE";
+        boughtBox.item.Clear();
+        boughtBox.mIdx = 0;
         RefreshInfo();
     }
 
