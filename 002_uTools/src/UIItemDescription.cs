@@ -167,22 +167,22 @@ public class UIItemDescription : UIBehaviour
 
 		// Fills one slot per material in dictionary order, so there must be no more materials than
 		// slots.
-		int i2 = 0;
+		int slot = 0;
 		foreach (KeyValuePair<int, int> kvp in dicProductMaterial)
 		{
-			ImgRequireItems[i2].sprite = GameHelper.GetItemSprite(kvp.Key);
-			txtRequireItems[i2].text = string.Format("{0}/{1}", SingletoneObject<UserManager>.Instance.GetItemCount(kvp.Key), kvp.Value);
+			ImgRequireItems[slot].sprite = GameHelper.GetItemSprite(kvp.Key);
+			txtRequireItems[slot].text = string.Format("{0}/{1}", SingletoneObject<UserManager>.Instance.GetItemCount(kvp.Key), kvp.Value);
 			// Color 105 marks a shortfall, and color 103 marks an owned amount that covers the
 			// need.
 			if(SingletoneObject<UserManager>.Instance.GetItemCount(kvp.Key) - kvp.Value < 0)
-				txtRequireItems[i2].color = CommonHelper.NumberToColor(105);
+				txtRequireItems[slot].color = CommonHelper.NumberToColor(105);
 			else
-				txtRequireItems[i2].color = CommonHelper.NumberToColor(103);
+				txtRequireItems[slot].color = CommonHelper.NumberToColor(103);
 
-			UIHelper.SetActive(txtRequireItems[i2], true);
-			UIHelper.SetActive(ImgRequireItems[i2], true);
-			UIHelper.SetActive(ImgRequireItems[i2].transform.parent, true);
-			i2 ++;
+			UIHelper.SetActive(txtRequireItems[slot], true);
+			UIHelper.SetActive(ImgRequireItems[slot], true);
+			UIHelper.SetActive(ImgRequireItems[slot].transform.parent, true);
+			slot ++;
 		}
 
 		//가운데 놈 한놈 남을 때 레이아웃  이상해짐
