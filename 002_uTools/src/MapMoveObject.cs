@@ -1126,9 +1126,9 @@ public class MapMoveObject : MapObject
 
     public void SnakeObjectMove()
     {
-        var lDis = 0f;
+        var gap = 0f;
         Transform prev, curr;
-        var __speed = this.Speed;
+        var speed = this.Speed;
         // Index 0 is the leader and is never moved here. Each later entry chases the one before
         // it.
         for (int i = 1; i < SnakeObjects.Count; i++)
@@ -1136,7 +1136,7 @@ public class MapMoveObject : MapObject
             prev = SnakeObjects[i - 1].transform;
             curr = SnakeObjects[i].transform;
 
-            lDis = Vector3.Distance(prev.position, curr.position);
+            gap = Vector3.Distance(prev.position, curr.position);
 
             var prevPos = prev.position;
             // Followers are aimed at the leader's height, not their predecessor's, which keeps the
@@ -1146,7 +1146,7 @@ public class MapMoveObject : MapObject
             // The step grows with the gap and the leader's speed and is capped at 0.5. Example: dt
             // 0.02, gap 2, speed 1.5 gives t = 0.06, so a follower that falls behind closes in
             // faster.
-            var t = Time.deltaTime * lDis / MINIMUM_DISTANCE_BETWEEN_OBJECTS * __speed;
+            var t = Time.deltaTime * gap / MINIMUM_DISTANCE_BETWEEN_OBJECTS * speed;
             if (t > 0.5f) t = 0.5f;
             curr.position = Vector3.Slerp(curr.position, prevPos, t);
             curr.rotation = Quaternion.Slerp(curr.rotation, prev.rotation, t);
