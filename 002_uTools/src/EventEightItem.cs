@@ -157,9 +157,9 @@ public class EventEightItem : MonoBehaviour
     /// <summary>
     /// Clears both previews so a reused slot does not show the previous reward.
     /// </summary>
-    protected void CheckAllItemInfoObejct(bool bSwitch_)
+    protected void CheckAllItemInfoObejct(bool bShow)
     {
-        if(goDragonBG != null) goDragonBG.SetActive(bSwitch_);
-        if(goItemBG != null) goItemBG.SetActive(bSwitch_);
+        if(goDragonBG != null) goDragonBG.SetActive(bShow);
+        if(goItemBG != null) goItemBG.SetActive(bShow);
     }
 }
