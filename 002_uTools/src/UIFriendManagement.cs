@@ -416,9 +416,9 @@ public class UIFriendManagement : UIBehaviour, IWebResponseHandler
         if (SelectSortState == SortKind)
             SortState[_SortKind] = !SortState[_SortKind];
 
-        bool Sortbool = SortState[_SortKind];        
+        bool bDescending = SortState[_SortKind];        
         SelectSortState = SortKind;
-        FriendSort(Sortbool);
+        FriendSort(bDescending);
         SetData();
     }
 
