@@ -59,7 +59,7 @@ public class ToastUIMessage : MonoBehaviour
     /// <summary>
     /// Waits to the end of the frame so the text's size is laid out before it is measured.
     /// </summary>
-    private IEnumerator Delay()
+    private IEnumerator ClampFromScreenPosition()
     {
         yield return new WaitForEndOfFrame();
         Vector3 position = uiCamera.ScreenToWorldPoint(holdScreenPosition);
@@ -95,10 +95,10 @@ public class ToastUIMessage : MonoBehaviour
     }
 
     /// <summary>
-    /// Same edge clamp as Delay, but it keeps the world position set by the caller instead of
-    /// deriving it from a screen point.
+    /// Same edge clamp as ClampFromScreenPosition, but it keeps the world position set by the caller
+    /// instead of deriving it from a screen point.
     /// </summary>
-    private IEnumerator Delay2()
+    private IEnumerator ClampFromWorldPosition()
     {
         yield return new WaitForEndOfFrame();
         Canvas canvas = UIManager.Instance.GetCanvas(bUnderUI ? EUICanvasType.UI : EUICanvasType.NONE);
@@ -143,7 +143,7 @@ public class ToastUIMessage : MonoBehaviour
 
         gameObject.SetActive(true);
 
-        StartCoroutine(Delay2());
+        StartCoroutine(ClampFromWorldPosition());
 
         tweenAlpha.enabled = true;
         tweenPosition.enabled = true;
@@ -160,7 +160,7 @@ public class ToastUIMessage : MonoBehaviour
 
         gameObject.SetActive(true);
 
-        StartCoroutine(Delay());
+        StartCoroutine(ClampFromScreenPosition());
 
         tweenAlpha.enabled = true;
         tweenPosition.enabled = true;
