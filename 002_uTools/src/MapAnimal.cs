@@ -157,7 +157,7 @@ public class MapAnimal : MapMoveObject
 			Speed							= initSpeedRatio;
 			m_bDestinationArrivalState		= true;
 
-			PlayIdle_1						( true );
+			PlayIdle						( true );
 		}
 	}
 
@@ -189,7 +189,7 @@ public class MapAnimal : MapMoveObject
 		skeletonAnimation.PlayAnimation( strAnimal, true );
 	}
 	
-	protected void PlayIdle_1		( bool bLoopState = true )
+	protected void PlayIdle		( bool bLoopState = true )
 	{
 		skeletonAnimation.timeScale		= SingletoneObject<GameManager>.Instance.SkeletonAnimationQuality;
 
@@ -201,7 +201,7 @@ public class MapAnimal : MapMoveObject
 		skeletonAnimation.PlayAnimation	( strAnimal, bLoopState );
 	}
 	
-	protected void PlayIdle_2		( bool bLoopState = true )
+	protected void PlayIdleFly		( bool bLoopState = true )
 	{
 		skeletonAnimation.timeScale		= SingletoneObject<GameManager>.Instance.SkeletonAnimationQuality;
 

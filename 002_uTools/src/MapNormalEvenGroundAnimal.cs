@@ -27,7 +27,7 @@ public class MapNormalEvenGroundAnimal : MapAnimal
                             InitTimeOverData();
                         }
                 
-                        PlayIdle_1(true);
+                        PlayIdle(true);
 
                         break;
 
@@ -42,7 +42,7 @@ public class MapNormalEvenGroundAnimal : MapAnimal
                             InitTimeOverData();
                         }
                         
-                        PlayIdle_2(true);
+                        PlayIdleFly(true);
 
                         break;
 
@@ -179,7 +179,7 @@ public class MapNormalEvenGroundAnimal : MapAnimal
                             return;
                         }
 
-                        PlayIdle_1(true);
+                        PlayIdle(true);
 
                         break;
 
@@ -360,9 +360,9 @@ public class MapNormalEvenGroundAnimal : MapAnimal
             int _idleNumber = Random.Range(0, 2);
 
             if (_idleNumber == 0)
-                PlayIdle_1(true);
+                PlayIdle(true);
             else if (_idleNumber == 1)
-                PlayIdle_2(true);
+                PlayIdleFly(true);
         }
     }
 
@@ -375,9 +375,9 @@ public class MapNormalEvenGroundAnimal : MapAnimal
             int _idleNumber = Random.Range(0, 2);
 
             if (_idleNumber == 0)
-                PlayIdle_1(true);
+                PlayIdle(true);
             else if (_idleNumber == 1)
-                PlayIdle_2(true);
+                PlayIdleFly(true);
         }
     }
 
@@ -512,7 +512,7 @@ public class MapNormalEvenGroundAnimal : MapAnimal
                         m_fNormalTime = 0f;
 
                         // Tapping again during MOVE_NORMAL restarts it from an idle pose.
-                        PlayIdle_1(true);
+                        PlayIdle(true);
 
                         ClickMoveNormalPattern();
 

@@ -128,10 +128,10 @@ public class MapSeparateEventAirAnimal : MapAnimal
                     switch (m_eAnimalIdleState)
                     {
                         case ANIMALIDLESTATE.ANIMAL_IDLE_1:
-                            PlayIdle_1();
+                            PlayIdle();
                             break;
                         case ANIMALIDLESTATE.ANIMAL_IDLE_2:
-                            PlayIdle_2();
+                            PlayIdleFly();
                             break;
                     }
                 }
