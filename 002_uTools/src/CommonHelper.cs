@@ -147,7 +147,7 @@ public static class CommonHelper
 	/// two-digit text, e.g. "{0}:{1}:{2}" with 3725 gives "01:02:05". Hours are not wrapped at a
 	/// day (90000 gives "25:00:00"). A negative duration counts as 0.
 	/// </summary>
-	public static string ConvertTimeToString2(string format, int nSeconds)
+	public static string ConvertTimeToClock(string format, int nSeconds)
 	{
 		if (nSeconds < 0)
 		{

@@ -101,7 +101,7 @@ public class MapUIDragonActionIcon : MapUIBehaviour
             // Waits a frame before the first update, so the first frame shows the text's previous
             // value.
             yield return null;
-            txtActionEndTimer.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", rtTime - WebManager.ServerTime);
+            txtActionEndTimer.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", rtTime - WebManager.ServerTime);
         }
 
         UIHelper.SetActive(txtActionEndTimer.transform.parent, false);

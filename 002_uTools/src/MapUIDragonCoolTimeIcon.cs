@@ -61,7 +61,7 @@ public class MapUIDragonCoolTimeIcon : MapUIBehaviour
         while (DragonInfo != null && DragonInfo.cEt > WebManager.ServerTime)
         {
             imgProgress.fillAmount = UIHelper.GetProgressAmount(DragonInfo.cSt, DragonInfo.cEt);
-            txtActionEndTimer.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", DragonInfo.cEt - WebManager.ServerTime);
+            txtActionEndTimer.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", DragonInfo.cEt - WebManager.ServerTime);
             yield return null;
         }
 

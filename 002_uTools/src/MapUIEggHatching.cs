@@ -39,7 +39,7 @@ public class MapUIEggHatching : MapUIBehaviour
         while (EndTime > WebManager.ServerTimeForPregress)
         {
             nRemainTime = EndTime - WebManager.ServerTime;
-            txtTime.text = CommonHelper.ConvertTimeToString2( "{0}:{1}:{2}" , nRemainTime );
+            txtTime.text = CommonHelper.ConvertTimeToClock( "{0}:{1}:{2}" , nRemainTime );
 
             yield return null;
         }

@@ -52,7 +52,7 @@ public class MapUIEggMerchant : MapUIBehaviour
 
         while (merchantInfo.et > WebManager.ServerTime)
         {
-            txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", merchantInfo.et - WebManager.ServerTime);
+            txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", merchantInfo.et - WebManager.ServerTime);
             time += Time.deltaTime;
             if (time >= fShowTime && merchantInfo.no != NpcController.Instance.LowFindEggTimeMerchant)
             {

@@ -79,7 +79,7 @@ public class MapUIImmediatelyComplete : MapUIBehaviour
         while (endTime > WebManager.ServerTime)
         {
             nRemainTime = endTime - WebManager.ServerTime;
-            txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", nRemainTime); //드래곤 활동 시간
+            txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", nRemainTime); //드래곤 활동 시간
 
             CurCashCost = GameHelper.CashPerSecond(nRemainTime);
             if (CurCashCost != OldCashCost)

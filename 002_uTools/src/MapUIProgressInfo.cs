@@ -95,7 +95,7 @@ public class MapUIProgressInfo : MapUIBehaviour
             imgProgress.fillAmount = UIHelper.GetProgressAmount(StartTime, EndTime);
 
             nRemainTime = EndTime - WebManager.ServerTime;
-            txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", nRemainTime);
+            txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", nRemainTime);
             
             // nOldPrice starts at 0, so a first price of 0 does not rewrite txtPrice.
             nCurrPirce = GameHelper.CashPerSecond(nRemainTime);

@@ -105,7 +105,7 @@ public class UIDelivery : UIObjectBehaviour {
 
         if (SelectDeliveryItem.deliveryInfo.IsCancel)
         {
-            txtRefreshTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", SelectDeliveryItem.deliveryInfo.RemainTime);
+            txtRefreshTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", SelectDeliveryItem.deliveryInfo.RemainTime);
             txtRefreshCash.text = CommonHelper.GetThousandCommaText(GameHelper.CashPerSecond(SelectDeliveryItem.deliveryInfo.RemainTime));
         }
     }
@@ -409,7 +409,7 @@ public class UIDelivery : UIObjectBehaviour {
 
             goReward.SetActive(false);
 
-            txtRefreshTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", SelectDeliveryItem.deliveryInfo.RemainTime);
+            txtRefreshTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", SelectDeliveryItem.deliveryInfo.RemainTime);
 
             UIHelper.SetActive(txtRefreshTime.transform.parent, true);
         }

@@ -74,7 +74,7 @@ public class UIDeliveryItem : MonoBehaviour
 
 		if (deliveryInfo.IsSended || deliveryInfo.IsCancel)
 		{
-			txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", deliveryInfo.RemainTime);
+			txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", deliveryInfo.RemainTime);
 		}
 		else if (UIHelper.IsActiveSelf(goSended) || UIHelper.IsActiveSelf(goCancel))
 		{
@@ -189,7 +189,7 @@ public class UIDeliveryItem : MonoBehaviour
 
 		if (bSended || bCancel)
 		{
-			txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", deliveryInfo.RemainTime);
+			txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", deliveryInfo.RemainTime);
 		}
 	}
 	#endregion

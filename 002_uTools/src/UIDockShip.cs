@@ -128,7 +128,7 @@ public class UIDockShip : MonoBehaviour
 		txtDestination.text = null != cfgDestination ? Localize.GetValue(cfgDestination.text_id) : string.Empty;
 
 		CfgDockDestination cfgDockDestination = CfgDockDestination.Get(info.des);
-		txtSailTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", null != cfgDockDestination ? cfgDockDestination.sail_time : 0);
+		txtSailTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", null != cfgDockDestination ? cfgDockDestination.sail_time : 0);
 
 		for (int i = 0; i < DockBoxes.Length; i++)
 		{
@@ -343,7 +343,7 @@ public class UIDockShip : MonoBehaviour
 	private void RefreshRemainTime()
 	{
 		int remainTime = GameHelper.GetRemainTime(shipInfo.et);
-		txtRemainTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", remainTime);
+		txtRemainTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", remainTime);
 		txtImmediatelyCash.text = GameHelper.CashPerSecond(remainTime).ToString();
 	}
 	#endregion

@@ -178,7 +178,7 @@ public class UIDockTabBtn : MonoBehaviour
         // given to the three-field format.
         var sec = m_DockShipInfo.et - WebManager.ServerTime;
 
-        SailingTime.text = CommonHelper.ConvertTimeToString2("{0:00}:{1:00}:{2:00}", sec);
+        SailingTime.text = CommonHelper.ConvertTimeToClock("{0:00}:{1:00}:{2:00}", sec);
     }
 
     /// <summary>

@@ -369,7 +369,7 @@ public class UIDragonSummon : UIObjectBehaviour, IWebResponseHandler
             return;
 
         if (lefttime >= 0)
-            txtHatchTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", lefttime);
+            txtHatchTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", lefttime);
 
         SummonRefreshCash();
 

@@ -455,7 +455,7 @@ public class UIFactoryBox : UIObjectBehaviour, IWebResponseHandler
 
 	private void RefreshTime()
 	{
-		txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", GameHelper.GetRemainTime(product.et));
+		txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", GameHelper.GetRemainTime(product.et));
 		imgGauge.fillAmount = UIHelper.GetProgressAmount(product.et - cfg.m_time, product.et);
 	}
 	#endregion

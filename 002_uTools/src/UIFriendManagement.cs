@@ -151,7 +151,7 @@ public class UIFriendManagement : UIBehaviour, IWebResponseHandler
         while (refreshTime > WebManager.ServerTime)
         {
             yield return null;
-            txtRefreshTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", refreshTime - WebManager.ServerTime);
+            txtRefreshTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", refreshTime - WebManager.ServerTime);
         }
         UIHelper.SetActive(txtRefreshTime.transform.parent, false);
 

@@ -75,7 +75,7 @@ public class UIImmediatelyComplete : UIBehaviour
 		int nRemainTime = GameHelper.GetRemainTime(m_nEndTime);
 		m_nPrice = GameHelper.CashPerSecond(nRemainTime);
 
-		txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", nRemainTime);
+		txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", nRemainTime);
 		txtPrice.text = m_nPrice.ToString();
 	}
 

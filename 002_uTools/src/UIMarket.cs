@@ -75,7 +75,7 @@ public class UIMarket : UIObjectBehaviour, IWebResponseHandler
         // OpenSec is the number of seconds until restock, measured on server time. At zero or
         // below, one market request is sent.
         int OpenSec = m_MarketInfo.r_et - WebManager.ServerTime;
-        txtRefreshTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", OpenSec);
+        txtRefreshTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", OpenSec);
 
         RefreshCash();
         if (OpenSec <= 0)

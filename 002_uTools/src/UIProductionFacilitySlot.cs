@@ -393,7 +393,7 @@ public class UIProductionFacilitySlot : UIObjectBehaviour, IWebResponseHandler
 			return;
 
 		int remainTime = GameHelper.GetRemainTime(product.et);
-		txtTime.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}", remainTime);
+		txtTime.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}", remainTime);
 		imgGauge.fillAmount = UIHelper.GetProgressAmount(product.rt, product.et);
 
 		if (IsShowInfomation)

@@ -1555,7 +1555,7 @@ public class UserManager : SingletoneObject<UserManager> {
 		while(WebManager.ServerTime < nNeedTime) {
 			yield return null;
 			nRemainTime = nNeedTime - WebManager.ServerTime;
-			txtTicketTimer.text = CommonHelper.ConvertTimeToString2("{0}:{1}:{2}" , nRemainTime);
+			txtTicketTimer.text = CommonHelper.ConvertTimeToClock("{0}:{1}:{2}" , nRemainTime);
 
 		}
 
