@@ -2,12 +2,14 @@
 // Facebook and Google providers; the SDK can't be had here): sign-in succeeds with a user id made on
 // this machine; nothing leaves the machine.
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Firebase.Auth
 {
 	/// <summary>
-	/// The app's sign-in service. Sign-ins answer on the engine's next frame through a
-	/// MainThreadTask; ContinueWithOnMainThread runs their continuations on the frame loop.
+	/// The app's sign-in service. Sign-ins answer on the engine's next frame (FrameScheduler);
+	/// ContinueWithOnMainThread runs their continuations on the frame loop.
 	/// </summary>
 	public sealed class FirebaseAuth
 	{
@@ -41,14 +43,14 @@ namespace Firebase.Auth
 		/// Signs in as the anonymous user of this machine: its id is made at the first anonymous
 		/// sign-in and kept, as Firebase keeps the anonymous user on the device.
 		/// </summary>
-		public MainThreadTask<FirebaseUser> SignInAnonymouslyAsync()
+		public Task<FirebaseUser> SignInAnonymouslyAsync()
 		{
-			return new MainThreadTask<FirebaseUser>(() =>
+			return Task<FirebaseUser>.Factory.StartNew(() =>
 			{
 				string uid = LocalIds.Kept("AnonymousUser.txt", () => LocalIds.Random(28));
 				CurrentUser = new FirebaseUser(uid, true, "firebase");
 				return CurrentUser;
-			});
+			}, CancellationToken.None, TaskCreationOptions.None, FrameScheduler.Instance);
 		}
 
 		/// <summary>
@@ -56,15 +58,15 @@ namespace Firebase.Auth
 		/// the credential's token, so the same account gets the same id; a credential without a token
 		/// fails, as the SDK refuses a malformed credential.
 		/// </summary>
-		public MainThreadTask<FirebaseUser> SignInWithCredentialAsync(Credential credential)
+		public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
 		{
-			return new MainThreadTask<FirebaseUser>(() =>
+			return Task<FirebaseUser>.Factory.StartNew(() =>
 			{
 				if (credential == null || string.IsNullOrEmpty(credential.Token))
 					throw new ArgumentException("The supplied auth credential is malformed or has expired.");
 				CurrentUser = new FirebaseUser(LocalIds.Derived(credential.Provider + ":" + credential.Token), false, credential.Provider);
 				return CurrentUser;
-			});
+			}, CancellationToken.None, TaskCreationOptions.None, FrameScheduler.Instance);
 		}
 
 		#endregion
