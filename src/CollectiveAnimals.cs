@@ -117,7 +117,7 @@ public class CollectiveAnimals : AnimalSpecies  {
                             {
                                 // A zero target counts as unset and is seeded from the map center.
                                 // A real target at the origin would also be reseeded.
-                                wanderTarget = (Vector2)new Vector3((float)MapCamera.mapCenterPos.x, (float)MapCamera.mapCenterPos.y);
+                                wanderTarget = MapCamera.mapCenterPos;
                             }
 
                             wanderTarget = MapManager.Instance.mapCamera.NextTargetCheck(wanderTarget);
@@ -177,7 +177,7 @@ public class CollectiveAnimals : AnimalSpecies  {
                 {
                     if (wanderTarget == Vector2.zero)
                     {
-                        wanderTarget = (Vector2)new Vector3((float)MapCamera.mapCenterPos.x, (float)MapCamera.mapCenterPos.y);
+                        wanderTarget = MapCamera.mapCenterPos;
                     }
 
                     wanderTarget = MapManager.Instance.mapCamera.NextTargetCheck(wanderTarget);
@@ -234,7 +234,7 @@ public class CollectiveAnimals : AnimalSpecies  {
                 {
                     if (wanderTarget == Vector2.zero)
                     {
-                        wanderTarget = (Vector2)new Vector3((float)MapCamera.mapCenterPos.x, (float)MapCamera.mapCenterPos.y);
+                        wanderTarget = MapCamera.mapCenterPos;
                     }
 
                     wanderTarget = MapManager.Instance.mapCamera.NextTargetCheck(wanderTarget);

@@ -275,7 +275,7 @@ public class LocalNotificationManager : SingletoneObject<LocalNotificationManage
     var DepositRate = (float)(Deposit - 1) / UserManager.USER.bankInfo.cfgBankLv.max_store;
     // Below the caps, both rates fall under 1 and lengthen the wait.
     var doragon_rate = Mathf.Pow(Mathf.Min(1.0f, dragon_Set / (float)maxpop_Set), 1.3f);
-    var civili_rate = Mathf.Pow(Mathf.Min(1.0f, civilian_Set / (float)41), 1.3f); // (41 = 가능만덩치 + 기본인원수(30))
+    var civili_rate = Mathf.Pow(Mathf.Min(1.0f, civilian_Set / 41f), 1.3f); // (41 = 가능만덩치 + 기본인원수(30))
     
     var standard = 150000;
     var result = Mathf.Ceil(DepositRate / doragon_rate / civili_rate * standard);

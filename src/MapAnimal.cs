@@ -16,7 +16,7 @@ public class MapAnimal : MapMoveObject
 	protected float m_fEscapeLimitTime			= 2.0f;
 	protected float m_fFollowLimitTime			= 1.0f;
 
-	protected int m_iWeightTargetRadius			= (int) 1;			//랜덤 타겟을 찾기 위해 선택하게 되는 가중치 반경
+	protected int m_iWeightTargetRadius			= 1;			//랜덤 타겟을 찾기 위해 선택하게 되는 가중치 반경
 	public float m_fMaxFOV						= 120.0f;
     
     protected float m_fMultipleScale			= 1.0f;				//크고 작게 길때 곱해지는 비율

@@ -40,7 +40,7 @@ public class SoundManager : SingletoneObject<SoundManager>
         get
         {
             // get from device prefs. 0 <= return value <= 1
-            return (float)DevicePrefs.GetFloat(EDevicePrefs.SOUND_MASTER_VOLUME, 1.0f);
+            return DevicePrefs.GetFloat(EDevicePrefs.SOUND_MASTER_VOLUME, 1.0f);
         }
 
         set
@@ -91,7 +91,7 @@ public class SoundManager : SingletoneObject<SoundManager>
         get
         {
             // get from device prefs. 0 <= return value <= 1
-            return (float)DevicePrefs.GetFloat(EDevicePrefs.SOUND_BGM_VOLUME, 0.7f);
+            return DevicePrefs.GetFloat(EDevicePrefs.SOUND_BGM_VOLUME, 0.7f);
         }
 
         set
@@ -156,7 +156,7 @@ public class SoundManager : SingletoneObject<SoundManager>
         get
         {
             // get from device prefs. 0 <= return value <= 1
-            return (float)DevicePrefs.GetFloat(EDevicePrefs.SOUND_EFFECT_VOLUME, 0.7f);
+            return DevicePrefs.GetFloat(EDevicePrefs.SOUND_EFFECT_VOLUME, 0.7f);
         }
 
         set
@@ -196,7 +196,7 @@ public class SoundManager : SingletoneObject<SoundManager>
         get
         {
             // get from device prefs. 0 <= return value <= 1
-            return (float)DevicePrefs.GetFloat(EDevicePrefs.SOUND_EFFECT_AMBIENCE_VOLUME, 0.7f);
+            return DevicePrefs.GetFloat(EDevicePrefs.SOUND_EFFECT_AMBIENCE_VOLUME, 0.7f);
         }
 
         set
