@@ -183,8 +183,7 @@ public class MapAnimal : MapMoveObject
 	{
 		skeletonAnimation.timeScale = SingletoneObject<GameManager>.Instance.SkeletonAnimationQuality;
 
-		string strAnimal			= Direction == EDirection.BOTTOM || Direction == EDirection.LEFT	? "fly_f"
-									: "fly_f";
+		string strAnimal			= "fly_f";
 
 		skeletonAnimation.PlayAnimation( strAnimal, true );
 	}
@@ -205,8 +204,7 @@ public class MapAnimal : MapMoveObject
 	{
 		skeletonAnimation.timeScale		= SingletoneObject<GameManager>.Instance.SkeletonAnimationQuality;
 
-		string strAnimal					= Direction == EDirection.BOTTOM || Direction == EDirection.LEFT	? "fly_f"
-											: "fly_f";
+		string strAnimal					= "fly_f";
 
 		skeletonAnimation.PlayAnimation	( strAnimal, bLoopState );
 	}

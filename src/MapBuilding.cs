@@ -657,7 +657,7 @@ public class MapBuilding : MapObject
                 return false;
             }
 
-            return this.BuildingInfo.rtt == 1 ? true : false;
+            return this.BuildingInfo.rtt == 1;
         }
         set
         {
@@ -883,7 +883,7 @@ public class MapBuilding : MapObject
         // StandardTile is set before Move. Move also assigns X and Y, which clears the cached
         // geometry.
         this.StandardTile = MapManager.Instance.GetTile(X, Y); //건물 설치 시작 기준 타일
-        this.Rotate = BuildingInfo.rtt == 1 ? true : false; //건물 회전 여부
+        this.Rotate = BuildingInfo.rtt == 1; //건물 회전 여부
         this.Move(this.StandardTile);
         this.Rotation(this.Rotate);
 

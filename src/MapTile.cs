@@ -452,7 +452,7 @@ public class MapTile : MonoBehaviour
             case "0101":
             case "1010":
                 sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas(TILE_ATLAS, string.Format(TILE_ROAD, ERoad, 3));
-                spriteRenderer.flipX = (nearTile == "0101") ? true : false;
+                spriteRenderer.flipX = nearTile == "0101";
                 break;
             case "0110":
                 sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas(TILE_ATLAS, string.Format(TILE_ROAD, ERoad, 4));
@@ -463,12 +463,12 @@ public class MapTile : MonoBehaviour
             case "1101":
             case "1011":
                 sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas(TILE_ATLAS, string.Format(TILE_ROAD, ERoad, 6));
-                spriteRenderer.flipX = (nearTile == "1011") ? true : false;
+                spriteRenderer.flipX = nearTile == "1011";
                 break;
             case "1110":
             case "0111":
                 sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas(TILE_ATLAS, string.Format(TILE_ROAD, ERoad, 7));
-                spriteRenderer.flipX = (nearTile == "1110") ? true : false;
+                spriteRenderer.flipX = nearTile == "1110";
                 break;
             case "1111":
                 sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas(TILE_ATLAS, string.Format(TILE_ROAD, ERoad, 8));

@@ -64,7 +64,7 @@ public class UIDock : UIObjectBehaviour
                     if (UserManager.OTHER_USER.airfieldInfo[i].stat == 1)
                         continue;
                 
-                    bool ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1 ? true : false;
+                    bool ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1;
 
                     if (ShowHelpMark)
                     {
@@ -104,7 +104,7 @@ public class UIDock : UIObjectBehaviour
                 bool ShowHelpMark = false;
                 if (i < UserManager.OTHER_USER.airfieldInfo.Count)
                 {
-                    ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1 ? true : false;
+                    ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1;
                 }
 
                 // When visiting, a tab gets its ship data only if that ship asked for help.
@@ -394,7 +394,7 @@ public class UIDock : UIObjectBehaviour
                 // still docked (stat 0).
                 if (i < UserManager.OTHER_USER.airfieldInfo.Count && UserManager.OTHER_USER.airfieldInfo[i].stat == 0)
                 {
-                    ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1 ? true : false;
+                    ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1;
                 }
 
                 TabBtns[i].SettingBtn(ShowHelpMark ? UserManager.OTHER_USER.airfieldInfo[i] : null);
@@ -517,7 +517,7 @@ public class UIDock : UIObjectBehaviour
                 bool ShowHelpMark = false;
                 if (i < UserManager.OTHER_USER.airfieldInfo.Count)
                 {
-                    ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1 ? true : false;
+                    ShowHelpMark = UserManager.OTHER_USER.airfieldInfo[i].nItem.FindIndex(d => d.is_help == 1) != -1;
                 }
 
                 TabBtns[i].SettingBtn(i + 1 > UserManager.OTHER_USER.airfieldInfo.Count || !ShowHelpMark ? null : UserManager.OTHER_USER.airfieldInfo[i]);

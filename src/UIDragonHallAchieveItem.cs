@@ -97,11 +97,11 @@ public class UIDragonHallAchieveItem : MonoBehaviour, IReuseableScrollerElement
 
         // Rewards stay listed until stat 2. While claimable, the rank stars give way to the reward
         // button.
-        SetReward(achieveItemInfo.stat < 2 ? true : false);
-        SetRank(achieveItemInfo.stat == 1 ? false : true);
-        goButtonReward.SetActive(achieveItemInfo.stat == 1 ? true : false);
+        SetReward(achieveItemInfo.stat < 2);
+        SetRank(achieveItemInfo.stat != 1);
+        goButtonReward.SetActive(achieveItemInfo.stat == 1);
 
-        UIHelper.SetActive(imgNoti, achieveItemInfo.stat == 1 ? true : false);
+        UIHelper.SetActive(imgNoti, achieveItemInfo.stat == 1);
 
         Sprite sprite = null;
         // reward_item_type must be an exact ERewardType name, or Enum.Parse throws.

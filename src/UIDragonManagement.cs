@@ -680,7 +680,7 @@ public class UIDragonManagement : UIBehaviour
         {
             ei = new EpisodeInfo();
             ei.cfgEpisode = ltEpisode[i];
-            ei.isReward = UnityEngine.Random.Range(0, 2) == 0 ? true : false;
+            ei.isReward = UnityEngine.Random.Range(0, 2) == 0;
             ei.OnButtonDown = OnButtonDonwEpisodeCondition;
             ei.OnButtonUp = OnButtonUpEpisodeCondition;
             ltTemp.Add(ei);

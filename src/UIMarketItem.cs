@@ -140,7 +140,7 @@ public class UIMarketItem : MonoBehaviour, IReuseableScrollerElement
         Price = m_Info.m_MarketBoxInfo.sale > 0 ? m_Info.m_MarketBoxInfo.sale : m_Info.m_MarketBoxInfo.price;
         // Three or more items use the package layout. One or two use the single layout, where each
         // element writes to the same image and labels, so the last element is shown.
-        isPackage = m_Info.m_MarketBoxInfo.item.Count >= 3 ? true : false;
+        isPackage = m_Info.m_MarketBoxInfo.item.Count >= 3;
 
         goNormal.SetActive(!isPackage);
         goPackage.SetActive(isPackage);
