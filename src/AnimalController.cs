@@ -125,8 +125,7 @@ public class AnimalController : SingletoneObject<AnimalController>
 		GameObject prefab = ResourceManager.Instance.Load<GameObject>(PATH_OBJECT_PREFAB);
 		GameObject obj = Instantiate(prefab);
 		UIHelper.SetParent(obj, MapManager.Instance.AnimalParent);
-		T animal = obj.AddComponent<T>();
-		return animal;
+		return obj.AddComponent<T>();
 	}
 
 	public void AddAnimal(AnimalInfo animalInfo)

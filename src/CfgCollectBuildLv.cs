@@ -55,8 +55,7 @@ public class CfgCollectBuildLv : DataBase
     {
         List<CfgCollectBuildLv> cfgCollectbuild = DataManager.GetCfgList<CfgCollectBuildLv>();
         // Linear scan rather than the keyed dictionary; returns the first match or null.
-        var info = cfgCollectbuild.Find((item) => item.build_no == build_no && item.lv == lv);
-        return info;
+        return cfgCollectbuild.Find((item) => item.build_no == build_no && item.lv == lv);
     }
 
     /// <summary>

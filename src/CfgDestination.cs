@@ -38,7 +38,6 @@ public class CfgDestination : DataBase
     {
         List<CfgDestination> cfgDestinations = DataManager.GetCfgList<CfgDestination>();
         // Linear scan by no instead of the keyed dictionary; null when nothing matches.
-        var info = cfgDestinations.Find((item) => item.no == no);
-        return info;
+        return cfgDestinations.Find((item) => item.no == no);
     }
 }

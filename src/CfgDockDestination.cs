@@ -36,7 +36,6 @@ public class CfgDockDestination : DataBase
     {
         List<CfgDockDestination> cfgDockDest = DataManager.GetCfgList<CfgDockDestination>();
         // Linear scan; returns the first row with this number, or null.
-        var info = cfgDockDest.Find((item) => item.no == no);
-        return info;
+        return cfgDockDest.Find((item) => item.no == no);
     }
 }

@@ -89,7 +89,6 @@ public class CfgExtendStorage : DataBase
 		List<CfgExtendStorage> list = DataManager.GetCfgList<CfgExtendStorage>(false);
         // Unlike CfgExtendMap.Get, this needs an exact extend_cnt match and returns null when no
         // row has that count, so callers must handle null.
-        CfgExtendStorage cfg = list.Find(item => item.extend_cnt == extend_cnt );
-        return cfg;
+        return list.Find(item => item.extend_cnt == extend_cnt );
 	}
 }

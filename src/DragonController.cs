@@ -524,8 +524,7 @@ public class DragonController : SingletoneObject<DragonController>, IWebResponse
         }
 
         // Unassigned dragons carry bIdx 0 and bSlot -1, so they match no real building slot.
-        DragonInfo dragonInfo = HaveDragonInfoList.Find(item => item.bIdx == bIdx && item.bSlot == bSlot);
-        return dragonInfo;
+        return HaveDragonInfoList.Find(item => item.bIdx == bIdx && item.bSlot == bSlot);
     }
 
     public MapDragon GetRegistMapDragon(BuildingInfo info, int bSlot)
@@ -551,8 +550,7 @@ public class DragonController : SingletoneObject<DragonController>, IWebResponse
         }
 
         // Null entries are skipped.
-        List<DragonInfo> dragonInfos = HaveDragonInfoList.FindAll(item => item != null && item.bIdx == info.bIdx);
-        return dragonInfos;
+        return HaveDragonInfoList.FindAll(item => item != null && item.bIdx == info.bIdx);
     }
 
     public List<MapDragon> GetRegistMapDragon(BuildingInfo info)

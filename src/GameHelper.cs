@@ -71,16 +71,14 @@ public static class GameHelper
     public static Spine.Unity.SkeletonDataAsset GetBuidlingSkeletonDataAsset(CfgBuild cfgBuild)
     {
         EConstructionType type = (EConstructionType)((cfgBuild.ShopType == 0) ? (int)EConstructionType.special : cfgBuild.ShopType);
-        var skeletonData = SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Atlas/Building/{0}/{1}/{1}_SkeletonData", type, cfgBuild.no_re));
-        return skeletonData;
+        return SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Atlas/Building/{0}/{1}/{1}_SkeletonData", type, cfgBuild.no_re));
     }
 
     public static Sprite GetBuildingThumbnailSprite(CfgBuild cfgBuild)
     {
         EConstructionType type = (EConstructionType)((cfgBuild.ShopType == 0) ? (int)EConstructionType.special : cfgBuild.ShopType);
         string path = cfgBuild.no_re.ToString();
-        Sprite sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas(string.Format("Building/{0}", type), path);
-        return sprite;
+        return SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas(string.Format("Building/{0}", type), path);
     }
     public static Sprite GetBuildingThumbnailSprite(int no_re)
     {
@@ -92,8 +90,7 @@ public static class GameHelper
     public static Sprite GetDecoStandThumbnailSprite(CfgDeco cfgDeco)
     {
         //Base/DecoSkin/{장식엎드림번호}/stand
-        Sprite sprite = SingletoneObject<ResourceManager>.Instance.Load<Sprite>(string.Format("Base/DecoSkin/{0}/stand", cfgDeco.no));
-        return sprite;
+        return SingletoneObject<ResourceManager>.Instance.Load<Sprite>(string.Format("Base/DecoSkin/{0}/stand", cfgDeco.no));
     }
 
     public static Sprite GetDecoStandThumbnailSprite(int _no)
@@ -295,33 +292,28 @@ public static class GameHelper
 
     public static Spine.Unity.SkeletonDataAsset GetNpcSpine(int nNo)
     {
-        var skeletonData = SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Npc/{0}/npc_{0}_SkeletonData", nNo));
-        return skeletonData;
+        return SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Npc/{0}/npc_{0}_SkeletonData", nNo));
     }
     public static Spine.Unity.SkeletonDataAsset GetNpcShadowSpine(int nNo)
     {
-        var skeletonData = SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Npc/{0}/npc_{0}_shadow_SkeletonData", nNo));
-        return skeletonData;
+        return SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Npc/{0}/npc_{0}_shadow_SkeletonData", nNo));
     }
     public static Spine.Unity.SkeletonDataAsset GetDragonSpine(int dNo)
     {
         // Dragon numbers above 6000 reuse the skeleton 1000 lower. Example: 6005 loads
         // dragon_5005. 6000 itself is not remapped.
         int _dNo = ((dNo > 6000) ? (dNo - 1000) : (dNo));
-        var skeletonData = SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Dragon/{0}/dragon_{0}_SkeletonData", _dNo));
-        return skeletonData;
+        return SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Dragon/{0}/dragon_{0}_SkeletonData", _dNo));
     }
 
     public static Spine.Unity.SkeletonDataAsset GetAnimalSpine(int group_no)
     {
-        var skeletonData = SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Animal/{0}/animal_{0}_SkeletonData", group_no));
-        return skeletonData;
+        return SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Animal/{0}/animal_{0}_SkeletonData", group_no));
     }
 
     public static Spine.Unity.SkeletonDataAsset GetBuildingSpine(int group_no)
     {
-        var skeletonData = SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Building/{0}/{0}_SkeletonData", group_no));
-        return skeletonData;
+        return SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Building/{0}/{0}_SkeletonData", group_no));
     }
 
     public static Sprite GetRandomEgg(int Attribute)
@@ -370,8 +362,7 @@ public static class GameHelper
     public static Sprite getEggOpenResultTitle(int kind)
     {
         // The "_kor" suffix is fixed, so every language gets the same ribbon.
-        Sprite sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Depth2/DragonSummon", string.Format("ribbon{0}_kor", kind));
-        return sprite;
+        return SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Depth2/DragonSummon", string.Format("ribbon{0}_kor", kind));
     }
 
     /// <summary>
@@ -391,8 +382,7 @@ public static class GameHelper
 
     public static Sprite GetDragonEgg(int dNo)
     {
-        Sprite sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Dragon", string.Format("egg_{0}", dNo));
-        return sprite;
+        return SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Dragon", string.Format("egg_{0}", dNo));
     }
 
     public static Sprite GetDragonThumbnailSprite(int no)
@@ -476,8 +466,7 @@ public static class GameHelper
                 path = "icon_dra_ing_rest";
         }
 
-        Sprite sprite = SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Depth2/DragonManagement", path);
-        return sprite;
+        return SingletoneObject<ResourceManager>.Instance.LoadSpriteInAtlas("UI/Depth2/DragonManagement", path);
     }
 
     public static Sprite GetSpiritIcon(string strName)
@@ -780,14 +769,12 @@ public static class GameHelper
                 break;
         }
 
-        Sprite sprite = GetAtlasSprite("Depth1/Depth1", string.Format("action_{0}_belt", strClass));
-        return sprite;
+        return GetAtlasSprite("Depth1/Depth1", string.Format("action_{0}_belt", strClass));
     }
 
     public static Spine.Unity.SkeletonDataAsset GetMonsterSpine(int _no)
     {
-        var skeletonData = SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Monster/{0}/monster_{0}_SkeletonData", _no));
-        return skeletonData;
+        return SingletoneObject<ResourceManager>.Instance.Load<Spine.Unity.SkeletonDataAsset>(string.Format("Base/Monster/{0}/monster_{0}_SkeletonData", _no));
     }
 
     public static Sprite GetMonsterThumbnailSprite(int no)
@@ -1776,8 +1763,7 @@ public static class GameHelper
     {
         // Percent bonus of 0.1 × (lv − 1) / 3.5 × 100, rounded to one decimal. Example: level 1
         // gives 0, level 5 gives 11.4 and level 8 gives 20.0.
-        double dRet = System.Math.Round(0.1 * (nLv - 1) / 3.5 * 100, 1);
-        return dRet;
+        return System.Math.Round(0.1 * (nLv - 1) / 3.5 * 100, 1);
     }
 
     /// <summary>
@@ -1790,8 +1776,7 @@ public static class GameHelper
         // Turns a multiplier into a percent above 1. Example: 1.4 gives about 40. The 0.0001 nudge
         // lifts float results such as 1.3f − 1 = 0.29999995, which would give 29.999995, back over
         // the whole number.
-        float fRet = (fBaseRate - fRate) * 100 + 0.0001f;
-        return fRet;
+        return (fBaseRate - fRate) * 100 + 0.0001f;
     }
 
     /// <summary>
@@ -1804,8 +1789,7 @@ public static class GameHelper
         // Returns ((1 + (lv − 1) × 0.0285) × rate − 1) × 100, rounded to one decimal. Example:
         // level 11 and rate 1.2 give 1.285 × 1.2 = 1.542, so 54.2. The 0.0285 per-level step is
         // the same as in GetDeliveryCoin, and the two must stay in step.
-        double dRate = System.Math.Round((((1 + ((nLv - 1) * 0.0285)) * fDeliveryRate) - 1) * 100, 1);
-        return dRate;
+        return System.Math.Round((((1 + ((nLv - 1) * 0.0285)) * fDeliveryRate) - 1) * 100, 1);
     }
 
     /// <summary>
@@ -1814,8 +1798,7 @@ public static class GameHelper
     public static int GetBuildingInDragonCoin(int nDragonLv, int nFavoriteBuildingNo)
     {        
         // Example: dragon level 5 with nFavoriteBuildingNo 2 gives 5 × 3 = 15.
-        int nRet = Mathf.CeilToInt(nDragonLv * (1 + nFavoriteBuildingNo));
-        return nRet;
+        return Mathf.CeilToInt(nDragonLv * (1 + nFavoriteBuildingNo));
     }
 
     /// <summary>
@@ -1827,8 +1810,7 @@ public static class GameHelper
     {
         // The int cast truncates toward zero, keeping one decimal. Example: 1.5 × 1.23 = 1.845
         // becomes 18 and then 1.8.
-        float fRet = (int)(fCrease * fAirrieldRate * 10)*0.1f;
-        return fRet;
+        return (int)(fCrease * fAirrieldRate * 10)*0.1f;
     }
 
     /// <summary>
@@ -1839,7 +1821,6 @@ public static class GameHelper
         // Coin × (1 + (lv − 1) × 0.0285) × rate, rounded to the nearest whole number. Example: 100
         // coin, level 11 and rate 1.2 give 154.2, so 154. Mathf.RoundToInt sends exact halves to
         // the even number.
-        int nRet = Mathf.RoundToInt(nDeliveryCoin * (1 + ((nDragonLv-1) * 0.0285f))*fDeliveryRate);
-        return nRet;
+        return Mathf.RoundToInt(nDeliveryCoin * (1 + ((nDragonLv-1) * 0.0285f))*fDeliveryRate);
     }
 }

@@ -50,14 +50,12 @@ public class SpiritShopInfo
     /// </summary>
     public DateTime StartDateConverToDateTime()
     {
-        DateTime sTime = Convert.ToDateTime(sDate);
-        return sTime;
+        return Convert.ToDateTime(sDate);
     }
 
     public DateTime EndDateConverToDateTime()
     {
-        DateTime eTime = Convert.ToDateTime(eDate);
-        return eTime;
+        return Convert.ToDateTime(eDate);
     }
 
     /// <summary>
