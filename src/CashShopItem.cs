@@ -32,15 +32,15 @@ public class CashShopItem : MonoBehaviour
                 m_InAppData = lists[i];
 
              //다이야이다.
-                goItemKind[0].SetActive(m_InAppData.reward_no == 12);
+                goItemKind[0].SetActive(m_InAppData.reward_no == (int)EMoneyType.Coin);
                 //코인이다.
-                goItemKind[1].SetActive(m_InAppData.reward_no == 11);
+                goItemKind[1].SetActive(m_InAppData.reward_no == (int)EMoneyType.Cash);
 
                 // 보상 개수
                 txtItemCount.text = m_InAppData.reward_cnt.ToString();
                 // 아틀라스 이미지 변경.
-                atlasIndex = (m_InAppData.reward_no == 12) ? 6 : 0;                   // 2001 ~ 2006 2101 ~ 2106(코인)
-                string atlasPath = (m_InAppData.reward_no == 12) ? "shop_gold{0}" : "shop_dia{0}";
+                atlasIndex = (m_InAppData.reward_no == (int)EMoneyType.Coin) ? 6 : 0;                   // 2001 ~ 2006 2101 ~ 2106(코인)
+                string atlasPath = (m_InAppData.reward_no == (int)EMoneyType.Coin) ? "shop_gold{0}" : "shop_dia{0}";
 
                     // E.g. reward_no 12 with no 8 gives 8 - 6 + 1 = 3, so the sprite is
                     // "shop_gold3".

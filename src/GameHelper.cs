@@ -1610,7 +1610,7 @@ public static class GameHelper
                 break;
             case ERewardType.M:
                 //재화 표시 코인 or 캐시
-                if(rewardInfoInfo.no == 11)
+                if(rewardInfoInfo.no == (int)EMoneyType.Cash)
                     SingletoneObject<UserManager>.Instance.IncreaseCash(rewardInfoInfo.cnt, UIHelper.GetTouchMapPosToUIPos());
                 else
                     SingletoneObject<UserManager>.Instance.IncreaseCoin(rewardInfoInfo.cnt, UIHelper.GetTouchMapPosToUIPos());

@@ -821,7 +821,7 @@ public class MapBuilding : MapObject
             this.skeletonAdditional = this.trResource.GetChild(1).GetComponentInChildren<SkeletonAnimation>(true);
         }
 
-        this.SortingLayerName = "Object";
+        this.SortingLayerName = Define.MAP.SORTING_LAYER_OBJECT;
 
         if (null == this.tweenScale)
         {

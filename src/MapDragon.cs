@@ -1071,7 +1071,7 @@ public class MapDragon : MapMoveObject, IMapMoveObjectState
 				if (m_fDeliveryDelay <= 0f)
 				{
 					// In the air the dragon draws above the map objects, as a flying NPC does.
-					skeletonAnimation.meshRenderer.sortingLayerName = "Btween Object And MapUI";
+					skeletonAnimation.meshRenderer.sortingLayerName = Define.MAP.SORTING_LAYER_BTWEEN_OBJECT_MAPUI;
 					m_eDeliveryState = EDeliveryState.FLY;
 					SoundManager.Play(ESoundEffect.DELIVERY_FLY);
 				}
@@ -1081,7 +1081,7 @@ public class MapDragon : MapMoveObject, IMapMoveObjectState
 				transform.position = Vector3.MoveTowards(transform.position, m_vecDeliveryTarget, Time.deltaTime * m_fDeliverySpeed);
 				if (Vector2.Distance(transform.position, m_vecDeliveryTarget) < 0.01f)
 				{
-					skeletonAnimation.meshRenderer.sortingLayerName = "Object";
+					skeletonAnimation.meshRenderer.sortingLayerName = Define.MAP.SORTING_LAYER_OBJECT;
 					ForceMove(MoveNearTile(m_deliveryBuilding), true);
 					m_deliveryBuilding = null;
 					StartRest();

@@ -45,7 +45,7 @@ public class MapDragonSummon : MapBuilding
         // Initialize(true) rebuilds the skeleton so the newly assigned data asset takes effect.
         eggSpine.Initialize(true);
         eggSpine.loop = true;
-        eggSpine.meshRenderer.sortingLayerName = "Object"; // 캐릭터 스파인 렌더러 레이어명.
+        eggSpine.meshRenderer.sortingLayerName = Define.MAP.SORTING_LAYER_OBJECT; // 캐릭터 스파인 렌더러 레이어명.
         eggSpine.meshRenderer.sortingOrder = spriteBuilding.sortingOrder + 1; // 현재 건물 렌더러 오더값보다 1 높게한다.
     }
 

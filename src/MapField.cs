@@ -132,7 +132,7 @@ public class MapField : MapBuilding
     void PlantEffect()
     {
         spriteEffect.sprite = GameHelper.GetItemSprite(cfgProduct.no);
-        spriteEffect.sortingLayerName = "MapUI";
+        spriteEffect.sortingLayerName = Define.MAP.SORTING_LAYER_MAPUI;
         spriteEffect.sortingOrder = RenderOrder;
 
         taEffect.from = 1f;

@@ -98,7 +98,7 @@ public class MapMonster : MapMoveObject, IMapMoveObjectState
 				m_spMonsterSmoke.skeletonDataAsset = SingletoneObject<ResourceManager>.Instance.Load<SkeletonDataAsset>("Base/Effect/Monster_Smoke/Spine/monster_smoke_SkeletonData", null);
 				m_spMonsterSmoke.loop = false;
 				m_mrSmokeAnimation = m_spMonsterSmoke.GetComponent<MeshRenderer>();
-				m_mrSmokeAnimation.sortingLayerName = "Object";
+				m_mrSmokeAnimation.sortingLayerName = Define.MAP.SORTING_LAYER_OBJECT;
 			}
 			// The sorting order is refreshed on every access so the smoke always draws one above
 			// the monster's current RenderOrder.
@@ -970,7 +970,7 @@ public class MapMonster : MapMoveObject, IMapMoveObjectState
 			goEffect.transform.localScale = Vector3.one * 0.6f;
 			var spriteEffect = goEffect.AddComponent<SpriteRenderer>();
 			spriteEffect.sprite = GameHelper.GetItemSprite(iCoinIndex);
-			spriteEffect.sortingLayerName = "MapUI";
+			spriteEffect.sortingLayerName = Define.MAP.SORTING_LAYER_MAPUI;
 			tweenPositon = goEffect.AddComponent<uTweenPosition>();
 			tweenPositon.duration = 0.4f;
 			tweenPositon.stay = TILE_CENTER_DISTANCE;

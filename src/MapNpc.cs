@@ -475,7 +475,7 @@ public class MapNpc : MapMoveObject, IMapMoveObjectState
 
         // During the flight the NPC draws on a layer between objects and map UI. FlyMove sets
         // "Object" back on landing.
-        skeletonAnimation.meshRenderer.sortingLayerName = "Btween Object And MapUI";
+        skeletonAnimation.meshRenderer.sortingLayerName = Define.MAP.SORTING_LAYER_BTWEEN_OBJECT_MAPUI;
 
         CfgEgg cfgEgg = CfgEgg.Get(merchantInfo.eNo);
         isRareEgg = cfgEgg.egg_rarity == 5;
@@ -523,7 +523,7 @@ public class MapNpc : MapMoveObject, IMapMoveObjectState
         {
             FlyMoveState = false;
 
-            skeletonAnimation.meshRenderer.sortingLayerName = "Object";
+            skeletonAnimation.meshRenderer.sortingLayerName = Define.MAP.SORTING_LAYER_OBJECT;
             // The NPC sits one step above the summoning building so it draws in front of it.
             RenderOrder = SingletoneObject<BuildingController>.Instance.mapDragonSummon.RenderOrder + 1;
             SingletoneObject<BuildingController>.Instance.mapDragonSummon.Repos();

@@ -281,7 +281,7 @@ public class MapObjectEditHelper : MonoBehaviour
 
 
         editTarget.transform.SetParent(targetParent);
-        editTarget.SortingLayerName = "Btween Object And MapUI";
+        editTarget.SortingLayerName = Define.MAP.SORTING_LAYER_BTWEEN_OBJECT_MAPUI;
         // These orders sit above the valid-tile order 32763 and below the invalid-tile order
         // 32767.
         editTarget.RenderOrder = 32764;                 // Btween Object And MapUI
@@ -455,7 +455,7 @@ public class MapObjectEditHelper : MonoBehaviour
                         // landed.
                         editTarget.X = StandardTile.X;
                         editTarget.Y = StandardTile.Y;
-                        editTarget.SortingLayerName = "Object";
+                        editTarget.SortingLayerName = Define.MAP.SORTING_LAYER_OBJECT;
                         editTarget.RefreshRenderOrder();
 
                         editTarget.CheckFindConfinedObjectInBuilding();

@@ -329,8 +329,8 @@ public class MapPublicBuilding : MapBuilding
 			goCoin.transform.localScale = Vector3.one * 0.6f;
 
 			SpriteRenderer sprite = goCoin.AddComponent< SpriteRenderer >();
-			sprite.sprite = GameHelper.GetItemSprite(12);
-			sprite.sortingLayerName = "MapUI";
+			sprite.sprite = GameHelper.GetItemSprite((int)EMoneyType.Coin);
+			sprite.sortingLayerName = Define.MAP.SORTING_LAYER_MAPUI;
 
 			tweenPositon = goCoin.AddComponent<uTools.uTweenPosition>();
 			tweenPositon.duration = 0.4f;

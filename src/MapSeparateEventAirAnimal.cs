@@ -170,7 +170,7 @@ public class MapSeparateEventAirAnimal : MapAnimal
                         }
                         else
                         {
-                            SortingLayerName = "Btween Object And MapUI";
+                            SortingLayerName = Define.MAP.SORTING_LAYER_BTWEEN_OBJECT_MAPUI;
                             m_eAnimalFlyState = ANIMALFLYSTATE.ANIMAL_FLY_LOOP;
                         }
 
@@ -252,7 +252,7 @@ public class MapSeparateEventAirAnimal : MapAnimal
                                 StandardTile = SingletoneObject<MapManager>.Instance.GetTilePos(transform.position);
                                 StandardTile.TargetMoveObject.Add(this);
 
-                                SortingLayerName = "Object";
+                                SortingLayerName = Define.MAP.SORTING_LAYER_OBJECT;
                                 RefreshRenderOrder();
 
                                 // Resets the fly state so the next flight starts with take-off and
@@ -278,7 +278,7 @@ public class MapSeparateEventAirAnimal : MapAnimal
                 // it shrinks to 1.2 and stays there.
                 if (m_bSeparationState == true)
                 {
-                    SortingLayerName = "Btween Object And MapUI";
+                    SortingLayerName = Define.MAP.SORTING_LAYER_BTWEEN_OBJECT_MAPUI;
                     if (m_CumulativeScaleValue < m_MaxScaleValue)
                     {
                         m_CumulativeScaleValue += Time.deltaTime * Speed * 0.5f;

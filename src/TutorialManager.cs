@@ -741,8 +741,7 @@ public class TutorialManager : SingletoneObject<TutorialManager>, IWebResponseHa
 				break;
 
             case 62:
-                // 201 is the same value as kNPCMerchant.
-                MapNpc npc = SingletoneObject<NpcController>.Instance.GetMapNpc(201);
+                MapNpc npc = SingletoneObject<NpcController>.Instance.GetMapNpc(kNPCMerchant);
                 if (UIHelper.IsActiveSelf(npc) == false)
                 {
                     UIHelper.SetActive(npc, true);

@@ -178,7 +178,7 @@ public class UIMarket : UIObjectBehaviour, IWebResponseHandler
             if (SelectInfo.m_MarketBoxInfo.iType == "M")
             {
                 // For money boxes, item 11 goes to cash and every other item goes to coin.
-                if (info.no == 11)
+                if (info.no == (int)EMoneyType.Cash)
                 {
                     SingletoneObject<UserManager>.Instance.IncreaseCash(info.cnt, m_AddingStartPos);
                 }
