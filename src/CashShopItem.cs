@@ -31,9 +31,9 @@ public class CashShopItem : MonoBehaviour
             {
                 m_InAppData = lists[i];
 
-             //다이야이다.
+             //코인이다.
                 goItemKind[0].SetActive(m_InAppData.reward_no == (int)EMoneyType.Coin);
-                //코인이다.
+                //다이야이다.
                 goItemKind[1].SetActive(m_InAppData.reward_no == (int)EMoneyType.Cash);
 
                 // 보상 개수
