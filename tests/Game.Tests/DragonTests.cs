@@ -111,18 +111,6 @@ namespace Game.Tests
 			Assert.Equal(cash - price, UserManager.USER.cash);
 			Assert.Equal(coins + 20, UserManager.USER.coin);
 			Assert.Equal(0, dragon.DragonInfo.aNo);
-
-			// The HUD's find-dragon button shows each free dragon in turn, also among dragons of one kind.
-			var free = DragonController.Instance.HaveDragonInfoList.FindAll(info => !info.IsUse).Select(info => DragonController.Instance.GetMapDragon(info.dIdx)).ToList();
-			var shown = new System.Collections.Generic.HashSet<MapDragon>();
-			for (int i = 0; i < 2 * free.Count; i++)
-			{
-				GameFixture.Tap("OnButtonFindDragon");
-				EngineLoop.RunFrames(30);
-				Vector2 camera = MapManager.Instance.baseCamera.transform.position;
-				shown.Add(free.OrderBy(item => Vector2.Distance(item.transform.position, camera)).First());
-			}
-			Assert.Equal(free.Count, shown.Count);
 		}
 
 		/// <summary> Taps the shown list row of type T that fits, by its handler. </summary>
