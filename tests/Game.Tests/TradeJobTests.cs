@@ -180,8 +180,8 @@ namespace Game.Tests
 			pub.EnterDragon(other);
 			pub.ForceExitDragon(dragon);
 			Assert.True(EngineLoop.RunUntil(() => !other.IsInUsePublicBuilding, 30 * 10), "the other dragon stays inside");
-			// Dragons of one kind share one portrait over the building, which stays up after both are out.
-			pub.GetMapUI<MapUIPublicBuilding>().Hide();
+			// Dragons of one kind share one portrait over the building, which may stay up after both are out.
+			pub.GetMapUI<MapUIPublicBuilding>()?.Hide();
 		}
 
 		[Fact]
