@@ -275,8 +275,6 @@ public class MapPublicBuilding : MapBuilding
 		StopAllCoroutines();
 		base.Init();
 
-		foreach(Coroutine coExit in dicExitCoroutine.Values)
-			if(coExit != null)	StopCoroutine(coExit);
 		dicExitCoroutine.Clear();
 
 		MapUIPublicBuilding mapUIPublicBuilding = SingletoneObject<UIManager>.Instance.ShowMapUI<MapUIPublicBuilding>(this, false, false);
