@@ -220,8 +220,8 @@ public class MapObject : MonoBehaviour , IWebResponseHandler
 		for (int i = 0; i < MapUIList.Count; i++)
 		{
 			MapUIList[i].Init();
-			MapUIList.Clear();
 		}
+		MapUIList.Clear();
 
 		// The ambience ID is cleared so a pooled object reused later does not replay the old
 		// sound.
