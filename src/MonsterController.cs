@@ -246,7 +246,7 @@ public class MonsterController : SingletoneObject<MonsterController>, IWebRespon
     private MapMonster AddMonster(CfgMonster cfgMonster, MapTile createTile = null)
     {
         MapMonster mapMonster = PeekMapMonsterInPool;
-        mapMonster.SetMonster(cfgMonster.no);
+        mapMonster.SetMonster(cfgMonster.no, createTile);
 
         if(null == m_dtMapMonster)
         {
