@@ -180,7 +180,7 @@ public class GameScene : BaseScene
                         SingletoneObject<UserManager>.Instance.IncreaseCoin(_GachaInfo.cnt);
                         break;
                     case EMoneyType.SCoin:
-                        SingletoneObject<UserManager>.Instance.IncreaseCoin(_GachaInfo.cnt);
+                        UserManager.USER.sCoin += _GachaInfo.cnt;
                         break;
                     case EMoneyType.Ticket:
                         SingletoneObject<UserManager>.Instance.IncreaseTicket(_GachaInfo.cnt);

@@ -135,7 +135,7 @@ public class UIPost : UIBehaviour, IWebResponseHandler
                         SingletoneObject<UserManager>.Instance.IncreaseCoin(item.cnt, BtnPos);
                         break;
                     case EMoneyType.SCoin:
-                        SingletoneObject<UserManager>.Instance.IncreaseCoin(item.cnt, BtnPos);
+                        UserManager.USER.sCoin += item.cnt;
                         break;
                     case EMoneyType.Ticket:
                         SingletoneObject<UserManager>.Instance.IncreaseTicket(item.cnt, BtnPos);

@@ -38,6 +38,14 @@ namespace Game.Tests
 			Assert.Equal(cash + 5, UserManager.USER.cash);
 			Assert.Contains("Post_2", game.Server.Answered);
 
+			// Special coins go to their own balance, not to the coins.
+			coin = UserManager.USER.coin;
+			int sCoin = UserManager.USER.sCoin;
+			Cell("Special coin gift").OnButtonGet();
+			EngineLoop.RunFrames(60);
+			Assert.Equal(sCoin + 3, UserManager.USER.sCoin);
+			Assert.Equal(coin, UserManager.USER.coin);
+
 			Cell("Hello").OnButtonGet();
 			EngineLoop.RunFrames(5);
 			Assert.Equal("Welcome to the village!", UIManager.Instance.GetUI<UIPostMsgPopup>().txtMsg.text);
