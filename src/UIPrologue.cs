@@ -153,13 +153,14 @@ public class UIPrologue : UIBehaviour
 
     #region Unity Override Function
     /// <summary>
-    /// Sets the intro music volume, saves and stops any playing music in InitData, then starts
-    /// scene 1.
+    /// Saves the player's music volume and sets the intro's, saves and stops any playing music in
+    /// InitData, then starts scene 1.
     /// </summary>
     protected override void OnEnable()
     {
         base.OnEnable();
 
+        fBeforeBGMVolume = SoundManager.BGM_VOLUME;
         // This value is also the starting point for the fade-out in SlowDownBGMSound, which is 0.5
         // divided by 0.05, or ten steps.
         SoundManager.BGM_VOLUME = 0.5f;
@@ -193,12 +194,11 @@ public class UIPrologue : UIBehaviour
     {
         // 스토리에는 BGM 재생하지 않지만 UI 열릴때는 켜져있으면 꺼주는 예외처리
         bBeforeBGM = SoundManager.IsPlayBGMSound();
-        // Nothing is saved when no music was playing, so OnDisable only replays when this flag was
+        // No music is saved when none was playing, so OnDisable only replays when this flag was
         // true.
         if (bBeforeBGM)
         {
             strBeforeBGMID = SoundManager.BGM_ID;
-            fBeforeBGMVolume = SoundManager.BGM_VOLUME;
             SoundManager.StopBGMSound();
         }
         
@@ -866,6 +866,9 @@ public class UIPrologue : UIBehaviour
     public override void CompleteHide()
     {
         // DON'T CALL BASE FUNTION!
+        // The intro stays active, so OnDisable doesn't run when it closes: the player's music
+        // volume is set back here.
+        SoundManager.BGM_VOLUME = fBeforeBGMVolume;
     }
 
     /// <summary>

@@ -37,6 +37,8 @@ namespace Game.Tests
 			Assert.DoesNotContain("UIPrologue]", output.Substring(back));
 			Assert.Contains("[UIManager/Canvas_MIDDLE/UIDialog]", output.Substring(back));
 			Assert.DoesNotContain("UIConstruction]", output.Substring(output.IndexOf("> tap OnButtonShop", StringComparison.Ordinal)));
+			// The prologue plays its music at half volume and leaves the player's own (the default 0.7).
+			Assert.Matches("\"SOUND_BGM_VOLUME\":\\s*\\{\\s*\"float\":\\s*0\\.7", File.ReadAllText(Path.Combine(device, "PlayerPrefs.json")));
 		}
 
 	}
