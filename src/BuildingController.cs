@@ -501,10 +501,13 @@ public class BuildingController : SingletoneObject<BuildingController>
                 type = typeof(MapBuilding);
             }
 
-            // Matching is by exact component type and inactive state. The type picked above must
-            // agree with the component CreateBuilding adds, or pooled objects are never reused. A
-            // reused object is reset with Init; a new one is not.
-            tmpBuilding = ltMapBuildingPool.Find(item => item.GetType() == type && UIHelper.IsActiveSelf(item) == false);
+            // Matching is by exact component type, inactive state and the prefab that CreateBuilding
+            // would instantiate, which names the object. The type picked above must agree with the
+            // component CreateBuilding adds, or pooled objects are never reused. A reused object is
+            // reset with Init; a new one is not.
+            GameObject pfMapBuilding = SPECAIL_BUILDING_NUMBER.Contains(cfgBuild.no_re) ? ResourceManager.Instance.Load<GameObject>($"{PATH_BUILDING_PREFAB}_{cfgBuild.no_re}") : null;
+            string cloneName = (pfMapBuilding != null ? pfMapBuilding : ResourceManager.Instance.Load<GameObject>(PATH_BUILDING_PREFAB)).name + "(Clone)";
+            tmpBuilding = ltMapBuildingPool.Find(item => item.GetType() == type && UIHelper.IsActiveSelf(item) == false && item.name == cloneName);
 
             if (tmpBuilding == null)
             {
