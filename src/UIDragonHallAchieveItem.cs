@@ -215,6 +215,13 @@ public class UIDragonHallAchieveItem : MonoBehaviour, IReuseableScrollerElement
     /// </summary>
     public void OnButtonReward()
     {
+        // An item reward that the storage can't hold is not claimed: the row waits.
+        if (eType == ERewardType.I && !UserManager.Instance.CheckPosibleAddItem(cfgAchievements.reward_item_cnt))
+        {
+            UIManager.Instance.Show<UIStorageFull>();
+            return;
+        }
+
         Operation.AchieveReward(achieveItemInfo.acNo);
         SocialManager.Instance.GoogleAchieve(achieveItemInfo.acNo, achieveItemInfo.rank);
 
@@ -256,7 +263,7 @@ public class UIDragonHallAchieveItem : MonoBehaviour, IReuseableScrollerElement
                             UserManager.Instance.IncreaseCoin(cfgAchievements.reward_item_cnt, imgAdditionalReward.transform.position);
                             break;
                         case EMoneyType.SCoin:
-                            UserManager.Instance.IncreaseCoin(cfgAchievements.reward_item_cnt, imgAdditionalReward.transform.position);
+                            UserManager.USER.sCoin += cfgAchievements.reward_item_cnt;
                             break;
                         case EMoneyType.Ticket:
                             UserManager.Instance.IncreaseTicket(cfgAchievements.reward_item_cnt, imgAdditionalReward.transform.position);

@@ -80,13 +80,29 @@ namespace Game.Tests
 			GameFixture.Tap("UIDragonHall/OnButtonAchieve");
 			EngineLoop.RunFrames(5);
 			Assert.Contains(Object.FindObjectsOfType<UIDragonHallAchieveItem>(), item => item.isActiveAndEnabled);
-			// The new user's achievement 2 waits for its rank 1 reward: claimed, it pays and goes on to rank 2.
+			// The new user's achievement 2 waits for its rank 1 reward, two items: with room for one
+			// only, the storage-full screen opens and nothing is claimed.
 			UIDragonHallAchieveItem waiting = Object.FindObjectsOfType<UIDragonHallAchieveItem>().First(item => item.isActiveAndEnabled && item.goButtonReward.activeSelf);
-			int cash = UserManager.USER.cash, errors = EngineLoop.Exceptions.Count;
-			GameFixture.Tap(waiting.name + "[" + waiting.transform.GetSiblingIndex() + "]/OnButtonReward");
+			string claim = waiting.name + "[" + waiting.transform.GetSiblingIndex() + "]/OnButtonReward";
+			int cash = UserManager.USER.cash, errors = EngineLoop.Exceptions.Count, filler = UserManager.Instance.StorageMaxCount - UserManager.Instance.StorageCount - 1;
+			UserManager.Instance.AddItem(102, filler, true);
+			GameFixture.Tap(claim);
+			EngineLoop.RunFrames(30);
+			Assert.True(GameFixture.IsOpen<UIStorageFull>());
+			Assert.Equal(cash, UserManager.USER.cash);
+			Assert.Equal(1, UserManager.USER.ResAchieve.achieve.Find(item => item.acNo == 2).rank);
+			Assert.DoesNotContain("Achieve_2", game.Server.Answered);
+			UIManager.Instance.Hide<UIStorageFull>();
+			UserManager.Instance.RemoveItem(102, filler);
+			EngineLoop.RunFrames(30);
+
+			// With room, claimed, it pays and goes on to rank 2.
+			int items = UserManager.Instance.GetItemCount(101);
+			GameFixture.Tap(claim);
 			EngineLoop.RunFrames(30);
 			Assert.Equal(errors, EngineLoop.Exceptions.Count);
 			Assert.Equal(cash + CfgAchievements.Get(2, 1).reward_cash, UserManager.USER.cash);
+			Assert.Equal(items + 2, UserManager.Instance.GetItemCount(101));
 			Assert.Equal(2, UserManager.USER.ResAchieve.achieve.Find(item => item.acNo == 2).rank);
 			UIManager.Instance.HideAll();
 			EngineLoop.RunFrames(30);
